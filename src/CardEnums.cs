@@ -1,0 +1,70 @@
+using System;
+
+namespace fenmevan
+{
+	public enum CardAction
+	{
+		None,
+		Drop,
+		Tap,
+		DTap,
+		Swip, 
+		LongTap,
+	}
+
+
+	public enum BoardState
+	{
+		None,
+		Undo,
+		Win,
+		Lost,
+		Att,
+		Trial,
+		DeselctTarget,
+		Progress,
+		UnProgress,
+		SpecialButton,
+		InfoUpdate,
+		AutoFinish,
+		FinishEnd,
+		DealNext,
+		DealGolf,
+		StartUndo,
+		StartUndo2,
+		ClearMsg,
+		Info,
+		InfoUpdateSpecial,
+		UMenu,
+		SpecialThread,
+		TimerStart,
+		TimerStop,
+		UserInfo,
+
+	}
+
+	public enum EndCondition
+	{
+		AllOnFundation,
+		AllOnTableau, 
+		EmptyDeckAndWaste,
+		AllOnFundationForceGolf,
+		AllOnTableauSpider,
+		EmptyTableau,
+		FullFundation,
+		NOnFundation,
+		NOnTableau,
+		AllInOneOnTableau,
+		EmptyFundation,
+	}
+
+
+
+	public enum ComparisonType 
+	{
+		None, 
+		Suit,
+		Range,
+		RangeAce14,
+	}
+}

@@ -1,0 +1,5 @@
+namespace fenmevan
+{
+   internal delegate bool ItemAction(SettingsItem i); //Ret - availability
+
+}
