@@ -15,10 +15,7 @@ using Java.IO;
 using static Android.Graphics.PorterDuff;
 
 using mUtils;
-using mUtils.file;
 
-using static fenmevan.CInfo;
-using mULib;
 using static Android.Text.Layout;
 
 namespace fenmevan {

@@ -6,17 +6,10 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Cards;
-using DroidMonoSol;
-using mEventH;
-using mLib;
 using mUtils;
 using System.IO;
 using Android.Graphics;
-using CardGameBase;
 using Android.Util;
-using GameStorage;
-using _platform;
 
 namespace fenmevan
 {

@@ -8,7 +8,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using mUtils;
-using Cards;
 
 namespace fenmevan
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using Android.Content;
 using System.Linq;
-using fenmevan.INC;
 
 namespace fenmevan
 {

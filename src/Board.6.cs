@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using mUtils;
-using mGame;
 using System.Collections.Generic;
 
 namespace fenmevan

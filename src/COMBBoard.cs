@@ -5,7 +5,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Collections.Generic;
-using mCardsLib;
 using mUtils;
 
 namespace fenmevan {

@@ -12,13 +12,10 @@ using mUtils;
 using Android.OS;
 using Android.Graphics.Drawables.Shapes;
 using Android.Graphics.Drawables;
-using fenmevan.game;
 using static Android.Text.Layout;
 
 using PorterDuff = Android.Graphics.PorterDuff;
-using mUtils.file;
 using Java.IO;
-using mULib;
 
 namespace fenmevan
 {

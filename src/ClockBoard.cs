@@ -5,13 +5,11 @@ using Android.Graphics;
 using System.IO;
 using Android.Webkit;
 using Android.Content.Res;
-using mm;
 using mUtils;
 
 using Android.Content;
 using Android.Views;
 using Android.Widget;
-using mDialogs;
 using Android.OS;
 
 namespace fenmevan

@@ -13,7 +13,6 @@ using Android.Provider;
 using Android.Net;
 using Android.Util;
 using mUtils;
-using mGame;
 
 
 namespace fenmevan

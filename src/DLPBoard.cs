@@ -10,7 +10,6 @@ using Android.Util;
 using Android.Graphics; 
 using Java.Lang; 
 using mUtils;
-using mGame;
 
 namespace fenmevan
 {

@@ -11,8 +11,6 @@ using Android.Views;
 using Android.Widget;
 
 using mUtils;
-using mGames;
-using mUtils.Layout;
 using Mu = mUtils;
 
 namespace fenmevan

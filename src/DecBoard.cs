@@ -1,7 +1,6 @@
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using CmdMessenger;
 using mUtils;
 using System;
 using System.Collections;
@@ -16,7 +15,6 @@ using Android.OS;
 using Android.Provider;
 using System.IO;
 using Android.Views.InputMethods;
-using SVG_android;
 using static Android.Graphics.Paint;
 
 namespace fenmevan

@@ -6,7 +6,6 @@ using mUtils;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
-using Cards;
 
 namespace fenmevan
 {

@@ -7,7 +7,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Views;
 using Android.Widget;
-using Cards;
 
 namespace fenmevan
 {

@@ -16,7 +16,6 @@ using Android.Media;
 using Android.Util;
 using Android.Views.Animations;
 using Android.Animation;
-using CalteRio.CustomControls;
 using Android.Renderscripts;
 using Android.Text;
 using Java.Nio;

@@ -6,7 +6,6 @@ using Android.Graphics;
 using Android.Views;
 using Android.OS;
 using Android.Content;
-using mLocalization;
 using System.Runtime.CompilerServices;
 using Android.Text.Format;
 using Android.Locations;

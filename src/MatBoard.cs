@@ -9,8 +9,6 @@ using Android.App;
 using Android.Graphics;
 using Android.Media;
 using mUtils;
-using mUtils.Sample;
-using Card;
 
 namespace fenmevan
 {

@@ -10,11 +10,9 @@ using Android.Opengl;
 using System.Linq;
 using System.IO;
 
-using mtg.layoutCards;
 using Java.Util.Concurrent;
 using mUtils;
 
-using Dominos;
 
 namespace fenmevan
 {

@@ -10,7 +10,6 @@ using Android.Opengl;
 using System.Linq;
 using System.IO;
 
-using mtg.layoutCards;
 using Java.Util.Concurrent;
 using mUtils;
 

@@ -9,7 +9,6 @@ using Android.Graphics;
 using mUtils;
 using System.IO;
 using Android.OS;
-using CCard;
 
 namespace fenmevan
 {

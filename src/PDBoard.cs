@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Android.Widget;
-using mdn;
 using Java.Lang;
 
 namespace fenmevan

@@ -4,7 +4,6 @@ using System.Linq;
 using Android.Widget;
 
 using System.Timers;
-using mCards;
 
 using Android.Runtime;
 using Android.App;
@@ -12,7 +11,6 @@ using System.Drawing;
 using System.IO;
 using Android.Graphics;
 using Android.Graphics.Drawables;
-using mButtons;
 using System.Xml.Schema;
 using Android.Views;
 using Android.Content;

@@ -9,7 +9,6 @@ using Android.OS;
 using Android.Views;
 using Android.Views.Animations;
 
-using mOS;
 using mUtils;
 
 namespace fenmevan

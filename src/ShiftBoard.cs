@@ -5,7 +5,6 @@ using System.Linq;
 using Android.Widget;
 
 using System.Timers;
-using mCards;
 using fenmevan;
 
 using Android.Runtime;
@@ -14,7 +13,6 @@ using System.Drawing;
 using System.IO;
 using Android.Graphics;
 using Android.Graphics.Drawables;
-using mButtons;
 using System.Xml.Schema;
 using Android.Views;
 using Android.Content;

@@ -10,7 +10,6 @@ using Android.Graphics.Drawables;
 using Android.Content;
 using Android.Graphics;
 using Java.Util;
-using mPasjans;
 using mUtils;
 
 namespace fenmevan

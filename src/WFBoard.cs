@@ -7,8 +7,6 @@ using Android.Widget;
 using Android.Views;
 using Android.Graphics;
 using Android.Runtime;
-using Cards;
-using mBoard;
 using mUtils;
 
 namespace fenmevan

@@ -10,7 +10,6 @@ using Android;
 using Android.App;
 using Android.Graphics;
 using mUtils;
-using fenmevanW.xx;
 using Android.Util;
 
 namespace fenmevan

@@ -5,7 +5,6 @@ using Android.Hardware;
 using Android;
 using Android.App;
 using Android.Graphics;
-using fenmevanW.xx;
 using mUtils;
 
 namespace fenmevan

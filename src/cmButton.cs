@@ -13,16 +13,6 @@ using Action = System.Action;
 using Math = Java.Lang.Math;
 
 using mUtils;
-using mUtils.Crypto;
-using mUtils.VM;
-using mUtils.Network;
-using mUtils.Notification;
-using mUtils.UI;
-using mUtils.UI.Fragment;
-using mUtils.UI.Bluetooth;
-using mUtils.UI.App;
-using mUtils.UI.Settings;
-using RadialMenu;
 
 using Byte = System.Byte;
 
