@@ -1,0 +1,10 @@
+// Stand-in for Android.Runtime.JniHandleOwnership (parameter of the Java peer constructors; nothing calls them here).
+namespace Android.Runtime
+{
+	public enum JniHandleOwnership
+	{
+		DoNotTransfer = 0,
+		TransferLocalRef = 1,
+		TransferGlobalRef = 2
+	}
+}
