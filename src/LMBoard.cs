@@ -3,6 +3,7 @@ using Android.Views;
 using System;
 using System.IO;
 using System.Linq;
+using mUtils;
 
 namespace fenmevan
 {

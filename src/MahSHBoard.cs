@@ -10,6 +10,7 @@ using System.Runtime.CompilerServices;
 using Android.Text.Format;
 using Android.Locations;
 using Java.Lang;
+using mUtils;
 
 
 namespace fenmevan

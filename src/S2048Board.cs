@@ -7,6 +7,7 @@ using Android.Graphics;
 using Android.Views;
 using Android.Widget;
 using Object = Java.Lang.Object;
+using mUtils;
 
 namespace fenmevan
 {
