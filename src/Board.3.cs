@@ -714,7 +714,7 @@ namespace fenmevan {
 		}
 
 		public override bool SaveStateToStream(Stream stream, bool isundo) {
-			if (Data.state != BoardState.Select) return false;
+			if (Data.state != (int)BoardState.Select) return false;
 			Data.ToStream(stream);
 			byte[] s;
 			for (int i = 0; i < Data.ggd.ca && i < deck.Count(); i++) {

@@ -40,23 +40,23 @@ namespace fenmevan
                         }
                     }
                 }
-                reserv.clear(anim: false);
+                reserv.clear(real: false);
                 if (reserve != null)
                 {
                     for (int k = 0; k < reserve.Length; k++)
                     {
-                        reserve[k].clear(anim: false);
+                        reserve[k].clear(real: false);
                     }
                 }
                 for (int l = 0; l < Data.ggd.ca; l++)
                 {
-                    deck[l].clear(anim: false);
+                    deck[l].clear(real: false);
                 }
                 for (int m = 0; m < Data.ggd.ct; m++)
                 {
                     if (target[m].FreeCell != 0)
                     {
-                        target[m].clear(anim: false);
+                        target[m].clear(real: false);
                     }
                 }
                 deal(cColGen);
@@ -86,19 +86,19 @@ namespace fenmevan
                         }
                     }
                 }
-                reserv.clear(anim: false);
+                reserv.clear(real: false);
                 if (reserve != null)
                 {
                     for (int k = 0; k < reserve.Length; k++)
                     {
-                        reserve[k].clear(anim: false);
+                        reserve[k].clear(real: false);
                     }
                 }
                 for (int l = 0; l < Data.ggd.ca; l++)
                 {
                     if (mUtils.EnumExtensions.HasBitFlag(deck[l].Spec, Special.DealNoBuild))
                     {
-                        deck[l].clear(anim: false);
+                        deck[l].clear(real: false);
                         continue;
                     }
                     for (int j = 0; j < deck[l].Count; j++)
@@ -110,7 +110,7 @@ namespace fenmevan
                 {
                     if (target[m].FreeCell != 0)
                     {
-                        target[m].clear(anim: false);
+                        target[m].clear(real: false);
                     }
                 }
                 while (cColGen.Count > 0)
@@ -139,23 +139,23 @@ namespace fenmevan
                         }
                     }
                 }
-                reserv.clear(anim: false);
+                reserv.clear(real: false);
                 if (reserve != null)
                 {
                     for (int k = 0; k < reserve.Length; k++)
                     {
-                        reserve[k].clear(anim: false);
+                        reserve[k].clear(real: false);
                     }
                 }
                 for (int l = 0; l < Data.ggd.ca; l++)
                 {
-                    deck[l].clear(anim: false);
+                    deck[l].clear(real: false);
                 }
                 for (int m = 0; m < Data.ggd.ct; m++)
                 {
                     if (target[m].FreeCell != 0)
                     {
-                        target[m].clear(anim: false);
+                        target[m].clear(real: false);
                     }
                 }
                 deal(cColGen);

@@ -10,6 +10,7 @@ namespace fenmevan
 		DTap,
 		Swip, 
 		LongTap,
+		Drag,
 	}
 
 
@@ -40,6 +41,7 @@ namespace fenmevan
 		TimerStart,
 		TimerStop,
 		UserInfo,
+		Select = None, Normal = None, normal = None, Play = None,
 
 	}
 

@@ -20,7 +20,7 @@ namespace fenmevan {
     public enum Ranges : int {
         Down = 0, Up, UpDown, None, Any, AnyButExist, Same, SameAndDown, SameAndUp,
         Calculation, DownByAny, SameAndSuit, CalculationN, Pairs7x3, SameHanafuda, DownButSameLast,
-        CalculationUpDown, CalculationDown, SameOrBigHanafuda
+        CalculationUpDown, CalculationDown, SameOrBigHanafuda, Alternate
     };
 
     public enum PairsChk : int {

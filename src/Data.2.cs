@@ -602,7 +602,7 @@ namespace fenmevan
             return nr;
         }
 
-        public static int NextRange(int r, int dir, GameDescriptor nggd = null)
+        public static int NextRange(int r, int dir = 1, GameDescriptor nggd = null)
         {
             int ret = -1;
 

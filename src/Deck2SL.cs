@@ -41,17 +41,17 @@ namespace fenmevan
 		{
 			switch (Data.ggd.ca)
 			{
-				case data.GGDialog.Ca.Klondike:
+				case 1:
 					return chkdalee01(out ret);
-				case data.GGDialog.Ca.Cruel:
+				case 2:
 					return chkdalee2(out ret);
-				case data.GGDialog.Ca.Alt:
+				case 3:
 					return chkdalee3(out ret);
-				case data.GGDialog.Ca.Salic:
+				case 4:
 					return chkdalee4(out ret);
-				case data.GGDialog.Ca.Peek:
+				case 5:
 					return chkdalee5(out ret);
-				case data.GGDialog.Ca.Maze:
+				case 6:
 					return chkdalee6(out ret);
 			}
 			return chkdalee01(out ret);

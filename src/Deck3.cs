@@ -46,7 +46,7 @@ namespace fenmevan
 		}
 		public void asort()
 		{
-			if (sort == eSort.None)
+			if (sort == ComparisonType.None)
 				return;
 			Sort();
 			sp.RemoveAllViews();

@@ -55,7 +55,7 @@ namespace fenmevan
 
         public void asort()
         {
-            if (sort != SortType.No)
+            if (sort != ComparisonType.None)
             {
                 Sort();
                 sp.RemoveAllViews();

@@ -53,7 +53,7 @@ namespace fenmevan
 
         public void asort()
         {
-            if (sort != SortType.No)
+            if (sort != ComparisonType.None)
             {
                 Sort();
                 sw.RemoveAllViews();

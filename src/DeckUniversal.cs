@@ -76,7 +76,7 @@ namespace fenmevan
 
         public void asort()
         {
-            if (sort != SortType.No)
+            if (sort != ComparisonType.None)
             {
                 Sort();
                 sp.RemoveAllViews();

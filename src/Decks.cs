@@ -105,7 +105,7 @@ namespace fenmevan
 		}
 		public void asort()
 		{
-			if (sort != Sort._Nosort)
+			if (sort != ComparisonType.None)
 			{
 				Sort();
 				renum();
@@ -534,7 +534,7 @@ namespace fenmevan
 		}
 		public virtual void asort()
 		{
-			if (sort != Sort._Nosort)
+			if (sort != ComparisonType.None)
 			{
 				Sort();
 				sp.RemoveAllViews();

@@ -54,7 +54,7 @@ namespace fenmevan
     /// </summary>
     public class DominoArgs
     {
-        public DominoArgs(DominoAction t, Point p, Object o)
+        public DominoArgs(DominoAction t, Point p, Object o = null)
         {
             Type = t;
             point = p;

@@ -230,7 +230,7 @@ namespace fenmevan
 
         override public bool SaveStateToStream(Stream stream, bool isundo)
         {
-            if (Data.state != BoardState.Normal) return false;
+            if (Data.state != (int)BoardState.Normal) return false;
             Data.ToStream(stream);
             int i = 0;
             for (i = 0; i < Data.ggd.ca; i++)

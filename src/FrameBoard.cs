@@ -99,7 +99,7 @@ namespace fenmevan
         }
 
         public override bool SaveStateToStream(Stream stream, bool isundo) {
-            if (Data.state != BoardState.None) return false;
+            if (Data.state != (int)BoardState.None) return false;
             Data.ToStream(stream);
             byte[] marker;
             for (int i = 0; i < Data.ggd.ca; i++) {
@@ -317,7 +317,7 @@ namespace fenmevan
         public override void newgame(bool regenerate = false) {
             Data.reset = 0;
             allow = false;
-            Data.state = BoardState.None;
+            Data.state = (int)BoardState.None;
             if (Data.score == ScoreRule.Standart) Data.s4et = 0;
             else if(Data.score == ScoreRule.VegasCumulative) Data.s4et = -52;
             else if(Data.score == ScoreRule.VegasStandart) Data.s4et = -52 + Stat.vegas;

@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace fenmevan
 {
-	public class GravBoard : Cards.CGameEngine
+	public class GravBoard : CGameEngine
 	{
 		int shift = 1;
 		public RowLayout main;
@@ -157,8 +157,8 @@ namespace fenmevan
 			Card.DisableMode = 1;
 			undo.Clear();
 			two = null;
-			dm(Cards.CGameEngine.BoardState.ClearMsg);
-			dm(Cards.CGameEngine.BoardState.Undo);
+			dm(BoardState.ClearMsg);
+			dm(BoardState.Undo);
 			StopTimer();
 			if(!regenerate)
 				mUtils.mSound.PlayEffect("/Sound/Shuffle_Cards.mp3");
@@ -186,8 +186,8 @@ namespace fenmevan
 			coloda.State();
 			infoupdate();
 			SpecialButtonState();
-			dm(Cards.CGameEngine.BoardState.SpecialButton);
-			dm(Cards.CGameEngine.BoardState.UnProgress);
+			dm(BoardState.SpecialButton);
+			dm(BoardState.UnProgress);
 			resize();
 			fromcoloda(true);
 		}

@@ -175,7 +175,7 @@ namespace fenmevan
 			Data.reset = 0;
 			Data.bonus = 0;
 			allow = false;
-			Data.state = BoardState.normal;
+			Data.state = (int)BoardState.normal;
 			if (Data.score == 1)
 			{
                 Data.s4et = 0;
@@ -388,7 +388,7 @@ namespace fenmevan
 		}
 		public override bool SaveStateToStream(Stream stream, bool isundo)
 		{
-			if (Data.state != BoardState.normal) return false;
+			if (Data.state != (int)BoardState.normal) return false;
 			Data.ToStream(stream);
 
 			for (int x = 0; x < Data.ggd.ca; x++)

@@ -131,7 +131,7 @@ namespace fenmevan
             {
                 deck[i] = new DeckMT();
                 deck[i].Multiselect = true;
-                deck[i].sort = CGameEngine.ComparisonType.Suit;
+                deck[i].sort = ComparisonType.Suit;
                 main.AddView(deck[i].sp);
                 deck[i].Active = true;
                 deck[i].DropZone = true;
@@ -184,7 +184,7 @@ namespace fenmevan
             Data.stop = 0;
             Data.setggd();
             undo.Clear();
-            dm(CGameEngine.BoardState.Undo);
+            dm(BoardState.Undo);
 
             StopTimer();
             if(!regenerate) mUtils.mSound.PlayEffect("/Sound/Shuffle_Cards.mp3");
@@ -210,7 +210,7 @@ namespace fenmevan
 
             resize();
             infoupdate();
-            dm(CGameEngine.BoardState.UnProgress);
+            dm(BoardState.UnProgress);
         }
 
         void deal(CColGen c)
@@ -577,7 +577,7 @@ namespace fenmevan
                     }
                 }
 
-                if (Card.SAnimation) dm(CGameEngine.BoardState.DealNext);
+                if (Card.SAnimation) dm(BoardState.DealNext);
             }
             else
             {
@@ -591,7 +591,7 @@ namespace fenmevan
             SaveStateToStream(mem, true);
             undo.Add(new UndoItem(mem));
 
-            dm(CGameEngine.BoardState.Undo);
+            dm(BoardState.Undo);
         }
 
         private Cards GetNeighbors(Card to)

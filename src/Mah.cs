@@ -82,8 +82,8 @@ namespace fenmevan
         private long previousClickTime;
         private const int doubletaptime = 250;
 
-        public static mthItem [] ths = {
-            new mthItem (0.79, Color.Black, Color.DarkGray, Color.DarkGray, Color.Argb (255,  64,  64 , 64) , Color.Orange)
+        public static thItem [] ths = {
+            new thItem (0.79, Color.Black, Color.DarkGray, Color.DarkGray, Color.Argb (255,  64,  64 , 64) , Color.Orange)
         };
 
         private int _TextureType;

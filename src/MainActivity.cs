@@ -292,7 +292,7 @@ namespace fenmevan
             mainm.SetWH(sw, sh);
             if (atmp == null)
             {
-                atmp = new Card(0);
+                atmp = new Card(0,0);
                 atmp.typeoverride = CardType.info;
                 atmp.Set((sw > sh ? sh : sw) / 3);
                 mainm.AddView(atmp);
@@ -1034,7 +1034,7 @@ namespace fenmevan
             int rndmode = (int)mUtils.mSettings.LoadInt("rmmode", 1);
             do
             {
-                Data.mode = (Games)rnd.Next(0, (int)Games.LAST);
+                Data.mode = (Games)rnd.Next(0, (int)Games.last);
                 Data.ggd = Data.creategd(Data.mode);
             }
             while (
@@ -1535,7 +1535,7 @@ namespace fenmevan
             string result = "<div><h2>" + mUtils.Res.ByName("STAT") + "</h2></div><br/>";
             uint ats = 0;
             int mm = (int)Data.mode;
-            for (int i = 0; i < (int)Games.LAST + 1; i++)
+            for (int i = 0; i < (int)Games.last + 1; i++)
             {
                 ats += mUtils.Stat.atime[(int)i];
             }

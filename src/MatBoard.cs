@@ -27,9 +27,9 @@ namespace fenmevan
 
 		public MatBoard(RelativeLayout ccc) : base(ccc)
 		{
-			this.panel = new LinearLayout(Card.Card._Activity);
-			cnv=new RelativeLayout(Card.Card._Activity);
-			main2 = new RowLayout(Card.Card._Activity);
+			this.panel = new LinearLayout(Card._Activity);
+			cnv=new RelativeLayout(Card._Activity);
+			main2 = new RowLayout(Card._Activity);
 			this.canva.AddView(panel);
 			PanelState();
 			this.panel.Orientation=Orientation.Vertical;
@@ -68,7 +68,7 @@ namespace fenmevan
 			{
 				mSound.PlayEffect("/Sound/Shuffle_Cards.mp3");
 				makeundo();
-				var g = new TorriLix.Solitaire.CColGen();
+				var g = new CColGen();
 				g.suits = Data.ggd.suits;
 				g.Decs = Data.ggd.numdeck + 1;
 				if (Data.ggd.cards != null)
@@ -121,7 +121,7 @@ namespace fenmevan
 			{
 				mSound.PlayEffect("/Sound/Shuffle_Cards.mp3");
 				makeundo();
-				var g = new TorriLix.Solitaire.CColGen();
+				var g = new CColGen();
 				g.suits = Data.ggd.suits;
 				g.Decs = Data.ggd.numdeck + 1;
 				if (Data.ggd.cards != null)
@@ -817,7 +817,7 @@ namespace fenmevan
 				if (Data.VegasLimit == 1)
 					Data.ggd.redeal = Data.ggd.draw - 1;
 			}
-			var g = new TorriLix.Solitaire.CColGen();
+			var g = new CColGen();
 			g.suits = Data.ggd.suits;
 			g.Decs = Data.ggd.numdeck + 1;
 			g.Back = !(Data.ggd.allopen == 1);
@@ -888,7 +888,7 @@ namespace fenmevan
 			}
 			return -1;
 		}
-		void deal(TorriLix.Solitaire.CColGen c)
+		void deal(CColGen c)
 		{
 			Card c2 = null;
 			List<int> tl = new List<int>();

@@ -38,18 +38,18 @@ namespace fenmevan
 				case GSCat.GSCatSAL:
 					break;
 				case GSCat.GSCatSCLA:
-					if ((gdesk.xaoc > 0) || (gdesk.sequence != Desk.SequenceType.BlackRed) || (gdesk.NoGroupMoves == 1) || (gdesk.NoBuild != null)
-						|| (gdesk.targetorcell != null) || (gdesk.Golf > 0) || (gdesk.Spider > 0) || (gdesk.engine != GameEngine.klon)|| (gdesk.rdeal != null)) 
+					if ((gdesk.xaoc > 0) || (gdesk.sequence != SequenceChk.AlternateColor) || (gdesk.NoGroupMoves == 1) || (gdesk.NoBuild != null)
+						|| (gdesk.targetorcell != null) || (gdesk.Golf > 0) || (gdesk.Spider > 0) || (gdesk.engine != GameEngine.standard)|| (gdesk.rdeal != null)) 
 					{ return false; }
 					break;
 				case GSCat.GSCatSYUK:
 					if ((gdesk.xaoc == 0) || (gdesk.NoGroupMoves == 1) || (gdesk.NoBuild != null)
-						|| (gdesk.targetorcell != null) || (gdesk.Golf > 0) || (gdesk.Spider > 0) || (gdesk.engine != GameEngine.klon))
+						|| (gdesk.targetorcell != null) || (gdesk.Golf > 0) || (gdesk.Spider > 0) || (gdesk.engine != GameEngine.standard))
 					{ return false; }
 					break;
 				case GSCat.GSCatCASTLE:
 					if ((gdesk.NoGroupMoves != 1) || (gdesk.NoBuild != null)
-						|| (gdesk.targetorcell != null) || (gdesk.Golf > 0) || (gdesk.Spider > 0) || (gdesk.engine != GameEngine.klon))
+						|| (gdesk.targetorcell != null) || (gdesk.Golf > 0) || (gdesk.Spider > 0) || (gdesk.engine != GameEngine.standard))
 						{ return false;}
 					break;
 				case GSCat.GSCatSNOWASTE:
@@ -74,7 +74,7 @@ namespace fenmevan
 					if (gdesk.numdeck != 3) return false; break;
 				case GSCat.GSCatFREECELL:
 					if (gdesk.rdeal != null) return true;
-					if ((gdesk.targetorcell == null) || (gdesk.engine != GameEngine.klon)) { return false; }
+					if ((gdesk.targetorcell == null) || (gdesk.engine != GameEngine.standard)) { return false; }
 					break;
 				case GSCat.GSGanjifa:
 					if (!gdesk.Ganjifa) return false;
@@ -85,7 +85,7 @@ namespace fenmevan
 				case GSCat.GSCatCANFIELD:
 					if ((gdesk.FillEmptySpaces != 3 && gdesk.FillEmptySpaces != 4)
 						|| (gdesk.NoBuild == null)
-						|| (gdesk.Golf > 0) || (gdesk.Spider > 0) || (gdesk.engine != GameEngine.klon) || (gdesk.engine == GameEngine.fs)
+						|| (gdesk.Golf > 0) || (gdesk.Spider > 0) || (gdesk.engine != GameEngine.standard) || (gdesk.engine == GameEngine.fs)
 						|| (gdesk.rdeal != null)) {
 						return false;
 					}
@@ -95,7 +95,7 @@ namespace fenmevan
 					break;
 				case GSCat.GSCatSPIDER:
 					if ( gdesk.Spider == 0) return false;
-					if (gdesk.engine != GameEngine.klon)
+					if (gdesk.engine != GameEngine.standard)
 							return false;
 					break;
 				case GSCat.GSCatPAIRS:
@@ -116,15 +116,15 @@ namespace fenmevan
 				case GSCat.GSCatSOTH:
 					if ((gdesk.engine != GameEngine.fs) && (gdesk.engine != GameEngine.un) && (gdesk.engine != GameEngine.cc))
 					{
-						if ((gdesk.targetorcell != null) && (gdesk.engine == GameEngine.klon)) return false;
+						if ((gdesk.targetorcell != null) && (gdesk.engine == GameEngine.standard)) return false;
 						if (gdesk.targetorcell == null)
 						{
 							if (gdesk.FillEmptySpaces == 3 || gdesk.FillEmptySpaces == 4)
 							{
-								if ((gdesk.NoBuild != null) && (gdesk.Golf <= 0) && (gdesk.Spider <= 0) && (gdesk.engine == GameEngine.klon) && (gdesk.engine != GameEngine.fs))
+								if ((gdesk.NoBuild != null) && (gdesk.Golf <= 0) && (gdesk.Spider <= 0) && (gdesk.engine == GameEngine.standard) && (gdesk.engine != GameEngine.fs))
 									return false;
 							}
-							if ((gdesk.xaoc > 0) || (gdesk.sequence == Desk.SequenceType.BlackRed) || (gdesk.Golf > 0) || (gdesk.Spider > 0) || (gdesk.engine != GameEngine.klon))
+							if ((gdesk.xaoc > 0) || (gdesk.sequence == SequenceChk.AlternateColor) || (gdesk.Golf > 0) || (gdesk.Spider > 0) || (gdesk.engine != GameEngine.standard))
 								return false;
 						}
 					}

@@ -302,7 +302,7 @@ namespace fenmevan
 
 		protected override void StartTimer ()
 		{
-			if (Data.state == BoardState.None && Data.timer != 0) {
+			if (Data.state == (int)BoardState.None && Data.timer != 0) {
 				dm (BoardState.TimerStart);
 			}
 		}
@@ -517,7 +517,7 @@ namespace fenmevan
 		#region undo related
 		public override bool SaveStateToStream (Stream stream, bool isundo)
 		{
-			if (Data.state != BoardState.None) {
+			if (Data.state != (int)BoardState.None) {
 				return false;
 			}
 
@@ -750,7 +750,7 @@ namespace fenmevan
 		void my_cHandler (object sender, DeckArgs e)
 		{
 
-			if (Data.stop==1||Data.state!=BoardState.None) {
+			if (Data.stop==1||Data.state!=(int)BoardState.None) {
 				return;
 			}
 

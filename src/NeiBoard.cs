@@ -84,7 +84,7 @@ namespace fenmevan
 
 		public override bool SaveStateToStream (Stream stream, bool isundo)
 		{
-			if (Data.state != BoardState.None) {
+			if (Data.state != (int)BoardState.None) {
 				return false;
 			}
 
@@ -383,7 +383,7 @@ namespace fenmevan
 				return;
 			}
 
-			if (Data.state!=BoardState.None) {
+			if (Data.state!=(int)BoardState.None) {
 				return;
 			}
 

@@ -14,7 +14,7 @@ using Application = Android.App.Application;
 
 namespace fenmevan
 {
-    public class PatternsBoard : mUtils.CGameEngine
+    public class PatternsBoard : CGameEngine
     {
         public LinearLayout panel;
         public RowLayout main, main2;

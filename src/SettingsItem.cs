@@ -98,6 +98,7 @@ namespace fenmevan
             View=3,
             ImageList=4,
             br=5,
+            C1=List, C8=Bool,
             };
 
         public SettingsItems par;

@@ -482,7 +482,7 @@ namespace fenmevan
 						211,
 						(byte)i
 					};
-					deck[i].clear(draw: false);
+					deck[i].clear(real: false);
 					deck[i].FromBytes(pref, array);
 					for (int j = 0; j < Data.ggd.basecard; j++)
 					{

@@ -688,10 +688,10 @@ namespace fenmevan
 		int r=Data.ggd.ca+1;
 		int c=Data.ggd.basecard;
 		int szWeight1=w/c;
-		int cardHeight	= Cards.Card.shfromw((int)(szWeight1*0.8));
+		int cardHeight	= Card.shfromw((int)(szWeight1*0.8));
 		for(;(cardHeight+main.verticalSpacing)*(r+1)>=h;cardHeight--);	
-    		Cards.Cards._cw=  Card.swfromh( cardHeight);
-		Cards.Cards._ch=cardHeight;
+    		Cards._cw=  Card.swfromh( cardHeight);
+		Cards._ch=cardHeight;
 		int curwh=cardHeight;
 		dy=h-curwh;
 		main.SetWH(w,h);

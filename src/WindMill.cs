@@ -244,7 +244,7 @@ namespace fenmevan
             Data.reset = 0;
             Data.bonus = 0;
             allow = false;
-            Data.state = BoardState.Play;
+            Data.state = (int)BoardState.Play;
             if (Data.score == 1)
                 Data.s4et = 0;
             else if (Data.score == 2)
@@ -586,7 +586,7 @@ namespace fenmevan
 
         public override bool SaveStateToStream(Stream stream, bool isundo)
         {
-            if (Data.state != BoardState.Play)
+            if (Data.state != (int)BoardState.Play)
                 return false;
 
             Data.ToStream(stream);

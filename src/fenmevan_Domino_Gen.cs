@@ -145,7 +145,7 @@ namespace fenmevan
 
    public class CardArgs
    {
-      public CardArgs(CardAction t, Android.Graphics.Point p, object o)
+      public CardArgs(CardAction t, Android.Graphics.Point p, object o = null)
       {
          Type = t;
          point = p;
