@@ -51,12 +51,6 @@ namespace fenmevan
 			Stat.Load();
 		}
 
-		static string T(string key, string fb)
-		{
-			string s = Res.ByName(key);
-			return string.IsNullOrEmpty(s) || s == key ? fb : s;
-		}
-
 		int Target
 		{
 			get { return Data.ggd.ca; }
@@ -198,7 +192,7 @@ namespace fenmevan
 			}
 			for (int i = 0; i < 4; i++)
 				op[i].SetBackgroundColor(i == oper ? Color.Argb(90, 255, 255, 255) : Color.Argb(30, 255, 255, 255));
-			info.Text = string.Format("{0} {1}   {2} {3}   {4} {5}", T("G24TARGET", "Target"), Target, T("G24LEFT", "Cards left"), stock == null ? 0 : stock.Count, T("G24SOLVED", "Solved"), solved);
+			info.Text = string.Format("{0} {1}   {2} {3}   {4} {5}", Res.ByName("G24TARGET"), Target, Res.ByName("G24LEFT"), stock == null ? 0 : stock.Count, Res.ByName("G24SOLVED"), solved);
 			infoupdate();
 		}
 
@@ -244,7 +238,7 @@ namespace fenmevan
 		{
 			Data.show = 0;
 			Data.spbuttoni = new string[] { "Ђ" };
-			Data.spbuttont = new string[] { T("G24SKIP", Res.ByName("DEAL")) };
+			Data.spbuttont = new string[] { Res.ByName("DEAL") };
 			return true;
 		}
 
@@ -269,7 +263,7 @@ namespace fenmevan
 			}
 			makeundo();
 			mSound.PlayEffect("/Sound/Dealing_Cards.mp3");
-			dm(BoardState.None, T("G24NOSOLUTION", "No solution") + ": " + string.Join(" ", Ranks()));
+			dm(BoardState.None, Res.ByName("G24NOSOLUTION") + ": " + string.Join(" ", Ranks()));
 			Next();
 		}
 

@@ -44,12 +44,6 @@ namespace fenmevan
 			Stat.Load();
 		}
 
-		static string T(string key, string fb)
-		{
-			string s = Res.ByName(key);
-			return string.IsNullOrEmpty(s) || s == key ? fb : s;
-		}
-
 		public override void OnLayoutChange(View.LayoutChangeEventArgs e)
 		{
 			size(e.Right - e.Left, e.Bottom - e.Top);
@@ -119,7 +113,7 @@ namespace fenmevan
 			string s = "";
 			for (int l = 0; l < 5; l++)
 				s += Sum(l) + (l < 4 ? " · " : "");
-			info.Text = string.Format("{0} {1}   ({2})", T("PENTNEED", "Each line"), Need(), s);
+			info.Text = string.Format("{0} {1}   ({2})", Res.ByName("PENTNEED"), Need(), s);
 			for (int i = 0; i < N; i++)
 			{
 				if (i == first)

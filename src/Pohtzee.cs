@@ -32,8 +32,6 @@ namespace fenmevan
 		int[] faces;
 
 		static readonly PohtzeeItems[] upper = { PohtzeeItems.PH_NINES, PohtzeeItems.PH_TENS, PohtzeeItems.PH_JACKS, PohtzeeItems.PH_QUEENS, PohtzeeItems.PH_KINGS, PohtzeeItems.PH_ACES };
-		static readonly string[] fallback = { "Nines", "Tens", "Jacks", "Queens", "Kings", "Aces", "Subtotal", "Bonus (63+)",
-			"Two of a kind", "Three of a kind", "Short run", "Long run", "Full house", "Pohtzee", "Chance", "Subtotal", "Total" };
 
 		public Pohtzee(RelativeLayout cnv) : base(cnv)
 		{
@@ -60,12 +58,6 @@ namespace fenmevan
 			info.Gravity = GravityFlags.Center;
 			canva.AddView(info);
 			Stat.Load();
-		}
-
-		static string T(string key, string fb)
-		{
-			string s = Res.ByName(key);
-			return string.IsNullOrEmpty(s) || s == key ? fb : s;
 		}
 
 		static bool Scoring(int i)
@@ -226,7 +218,7 @@ namespace fenmevan
 			string[] names = Res.ByName("CARDSNAMES").Split(',');
 			for (int i = 0; i < Lines; i++)
 			{
-				string n = T(((PohtzeeItems)i).ToString(), fallback[i]);
+				string n = Res.ByName(((PohtzeeItems)i).ToString());
 				string v;
 				if (!Scoring(i))
 					v = sc[i].ToString();
@@ -238,7 +230,7 @@ namespace fenmevan
 				line[i].SetTextColor(Scoring(i) && sc[i] < 0 ? Color.Gray : Color.White);
 				line[i].SetBackgroundColor(Scoring(i) && sc[i] < 0 ? Color.Argb(60, 255, 255, 255) : Color.Transparent);
 			}
-			info.Text = string.Format("{0} {1}/13   {2} {3}   {4} {5}", T("PHTURN", "Turn"), Math.Min(turn, 13), T("PHDRAWS", "Draws"), rollsleft, T("PHTARGET", "Target"), Target());
+			info.Text = string.Format("{0} {1}/13   {2} {3}   {4} {5}", Res.ByName("PHTURN"), Math.Min(turn, 13), Res.ByName("PHDRAWS"), rollsleft, Res.ByName("PHTARGET"), Target());
 			infoupdate();
 		}
 
@@ -376,7 +368,7 @@ namespace fenmevan
 			makeundo();
 			sc[i] = Value(i);
 			mSound.PlayEffect(sc[i] > 0 ? "/Sound/pick.mp3" : "/Sound/Error.mp3");
-			dm(BoardState.None, "{0} +{1}", T(((PohtzeeItems)i).ToString(), fallback[i]), sc[i]);
+			dm(BoardState.None, "{0} +{1}", Res.ByName(((PohtzeeItems)i).ToString()), sc[i]);
 			if (!Over())
 				NewTurn();
 			ShowLines();
