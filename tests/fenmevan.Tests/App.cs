@@ -1,0 +1,83 @@
+// Starts the app in the Android stand-in the way the example does, each test with its own data folder.
+using System;
+using System.IO;
+using System.Linq;
+using Android.Views;
+using StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace fenmevan.Tests
+{
+	static class App
+	{
+		public static MainActivity Activity => (MainActivity)Host.Activity;
+
+		/// <summary>A first start on a fresh data folder; then, unless it is the default game, the game chosen as GameSelect chooses it.</summary>
+		public static MainActivity Start(Games game = Games.ONECARD)
+		{
+			if (Host.Activity != null && !Host.Finished)
+				Host.Quit();
+			Storage.DataFolder = Path.Combine(Path.GetTempPath(), "fenmevan-tests", Guid.NewGuid().ToString("N"));
+			Data._mode = Games.ONECARD;
+			Data.ggd = Data.creategd(Games.ONECARD);
+			Host.Start<MainActivity>();
+			if (game != Games.ONECARD)
+			{
+				Activity.NewAfterSelection(game);
+				Host.Settle();
+			}
+			return Activity;
+		}
+
+		/// <summary>Quits and starts the app again on the same data folder.</summary>
+		public static MainActivity Restart()
+		{
+			Host.Quit();
+			Host.Start<MainActivity>();
+			return Activity;
+		}
+
+		public static void Tap(View v)
+		{
+			var r = Host.ScreenBounds(v);
+			Host.Tap(r.CenterX(), r.CenterY());
+		}
+
+		public static void Drag(View from, View to)
+		{
+			var a = Host.ScreenBounds(from);
+			var b = Host.ScreenBounds(to);
+			Host.Drag(a.CenterX(), a.CenterY(), b.CenterX(), b.CenterY());
+		}
+
+		/// <summary>Taps the topmost visible view that drew the text.</summary>
+		public static void Tap(string text)
+		{
+			var v = Host.FindByText(text);
+			Assert.True(v != null, "nothing on screen drew \"" + text + "\"\n" + Host.Dump());
+			Tap(v);
+		}
+
+		/// <summary>Starts the app, then puts a board on the activity's board layout the way Data.MakeBoard joins it, for the
+		/// descriptor the test gives, and deals.</summary>
+		public static CGameEngine StartBoard(Games game, GameEngine engine, System.Action<GameDescriptor> rules = null)
+		{
+			Start();
+			var gd = Data.creategd(game);
+			gd.engine = engine;
+			rules?.Invoke(gd);
+			Data._mode = game;
+			Data.ggd = gd;
+			var work = Activity.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.mainl);
+			var board = Data.MakeBoard(work);
+			board.newgame(false);
+			board.OnLayoutChange(new View.LayoutChangeEventArgs(0, 0, work.Width, work.Height, 0, 0, 0, 0));
+			Host.Settle();
+			return board;
+		}
+
+		public static string Toast => Host.Dump().Split('\n').Last(l => l.StartsWith("toast: "));
+	}
+}
