@@ -341,7 +341,7 @@ namespace fenmevan
 										coloda3Remove (e.Card);
 										e.Card.Deselect ();
 										d.Insert (e.Card, 0);
-										Score (10);
+										Score (10); chk ();
 									}
 
 		
@@ -360,7 +360,7 @@ namespace fenmevan
 									coloda3Remove (cd);
 									cd.Deselect ();
 									d.Add (cd);
-									Score (10);
+									Score (10); chk ();
 								}
 							}
 						}

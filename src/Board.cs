@@ -410,7 +410,7 @@ namespace fenmevan
 
         private void Coloda_cHandler(object sender, DeckArgs e)
         {
-            if (e.Action == CardAction.Tap)
+            if (e.Action == CardAction.Tap || e.Card == null)
             {
                 coloda_PointerPressed(sender);
                 return;

@@ -1,0 +1,274 @@
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Android.Views;
+using StandIn;
+using Xunit;
+
+namespace fenmevan.Tests
+{
+	// The standard engine (Board) as the app joins it, played on screen.
+	public class BoardTests
+	{
+		static T Pile<T>(string name) => (T)Data.board.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Data.board);
+		static Deck2[] Tableau => Pile<Deck2[]>("deck");
+		static Deck[] Foundations => Pile<Deck[]>("target");
+		static Deck Stock => Pile<Deck>("coloda");
+		static Deck3 Waste => Pile<Deck3>("coloda3");
+		static bool Red(Card c) => c.Suit > 1;
+
+		// a card half covered by the next one is grabbed by its visible top strip
+		static void Drag(Card c, View to)
+		{
+			var a = Host.ScreenBounds(c);
+			var b = Host.ScreenBounds(to);
+			Host.Drag(a.CenterX(), a.Top + 8, b.CenterX(), b.CenterY());
+		}
+
+		static void Tap(Card c)
+		{
+			var r = Host.ScreenBounds(c);
+			Host.Tap(r.CenterX(), r.Top + 8);
+		}
+
+		static void DoubleTap(Card c)
+		{
+			Tap(c);
+			Tap(c);
+		}
+
+		static void TapUndo() => App.Tap("@");
+
+		static string Layout() => string.Join("|", Tableau.Select(d => string.Join(",", d.Select(c => c.Suit + ":" + c.Range + (c.Back ? "b" : ""))))) + "|" + Stock.Count + "|" + Waste.Count + "|" + Foundations.Sum(f => f.Count);
+
+		[Fact]
+		public void KlondikeDealsAndTheStockTurnsToTheWasteAndIsRedealt()
+		{
+			App.Start();
+			Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7 }, Tableau.Select(d => d.Count));
+			Assert.All(Tableau, d => Assert.True(!d.Last().Back && d.Take(d.Count - 1).All(c => c.Back)));
+			Assert.Equal(24, Stock.Count);
+			Assert.Equal(52, Tableau.SelectMany(d => d).Concat(Stock).Select(c => c.Suit * 16 + c.Range).Distinct().Count());
+
+			App.Tap(Stock.view);
+			Assert.Equal(23, Stock.Count);
+			Assert.Single(Waste);
+			Assert.False(Waste[0].Back);
+			for (int i = 0; i < 23; i++)
+				App.Tap(Stock.view);
+			Assert.Empty(Stock);
+
+			App.Tap(Stock.view);
+			Assert.Equal(24, Stock.Count);
+			Assert.Empty(Waste);
+		}
+
+		[Fact]
+		public void KlondikeCardMovesOnScreenTurnsTheCardBelowAndUndoPutsItBack()
+		{
+			App.Start();
+			string before = Layout();
+			var move = Tableau.SelectMany(s => Tableau.Where(t => t.Count > 0 && t != s).Select(t => (c: s.Last(), t)))
+				.First(m => m.t.Last().Range == m.c.Range + 1 && Red(m.t.Last()) != Red(m.c) && m.c.pd.Count > 1);
+			var from = (Deck2)move.c.pd;
+			int n = from.Count;
+
+			Drag(move.c, move.t.view);
+			Assert.Same(move.t, move.c.pd);
+			Assert.Equal(n - 1, from.Count);
+			Assert.False(from.Last().Back);
+
+			TapUndo();
+			Assert.Equal(before, Layout());
+		}
+
+		// loads a position written in the board's own save format (Data.ToStream, then the piles the test names)
+		static void Load(params (byte tag, int i, (int s, int r)[] cards)[] piles)
+		{
+			var ms = new MemoryStream();
+			Data.ToStream(ms);
+			foreach (var pile in piles)
+			{
+				var p = new Cards();
+				foreach (var c in pile.cards)
+					p.Add(new Card(c.s, c.r));
+				p.SaveToStream(new byte[] { pile.tag, pile.tag, pile.tag, (byte)pile.i }, ms);
+			}
+			Assert.True(Data.board.LoadState(ms.ToArray()));
+			Host.Settle();
+		}
+
+		const byte Col = 211, Found = 212, WastePile = 214;
+		static (int, int)[] Run(int suit, int from, int to) => Enumerable.Range(to, from - to + 1).Reverse().Select(r => (suit, r)).ToArray();
+
+		[Fact]
+		public void KlondikeAutoFinishesWhenAllIsOpenAndEndsInAWin()
+		{
+			App.Start();
+			var states = new System.Collections.Generic.List<BoardState>();
+			Data.board.statechanged += (s, e) => states.Add(e.Type);
+			// foundations A..J, the kings and queens left, the stock empty
+			Load((Col, 0, new[] { (2, 13), (1, 12) }), (Col, 1, new[] { (0, 13), (3, 12) }), (Col, 2, new[] { (1, 13), (2, 12) }), (Col, 3, new[] { (3, 13) }),
+				(Found, 0, Run(0, 11, 1)), (Found, 1, Run(1, 11, 1)), (Found, 2, Run(2, 11, 1)), (Found, 3, Run(3, 11, 1)), (WastePile, 1, new[] { (0, 12) }));
+			Assert.Equal(1, Waste.Count);
+
+			Drag(Waste.Last(), Foundations[0].view);
+
+			Assert.Contains(BoardState.AutoFinish, states);
+			Assert.Equal(BoardState.Win, states.Last());
+			Assert.All(Foundations, f => Assert.Equal(13, f.Count));
+			Assert.Empty(Tableau.SelectMany(d => d));
+			Assert.NotNull(Host.FindByText("You won!"));
+			Assert.Equal(1, mUtils.Stat.w[(int)Games.ONECARD]);
+		}
+
+		[Fact]
+		public void YukonMovesAnOpenCardWithAllCardsOnItOffTheClosedOnes()
+		{
+			App.Start(Games.YUKON);
+			Assert.Equal(new[] { 1, 6, 7, 8, 9, 10, 11 }, Tableau.Select(d => d.Count));
+			Assert.Empty(Stock);
+			var move = Tableau.SelectMany(s => s.Where(c => !c.Back && c.posY > 0 && s[c.posY - 1].Back && c.posY < s.Count - 1))
+				.SelectMany(c => Tableau.Where(t => t != c.pd && t.Last().Range == c.Range + 1 && Red(t.Last()) != Red(c)).Select(t => (c, t)))
+				.First();
+			var from = (Deck2)move.c.pd;
+			var group = from.Skip(move.c.posY).ToList();
+
+			Tap(move.c);
+			Tap(move.t.Last());
+
+			Assert.Equal(group, move.t.Skip(move.t.Count - group.Count));
+			Assert.False(from.Last().Back);
+		}
+
+		[Fact]
+		public void FreeCellTakesOneCardAndLimitsGroupMovesToTheFreeCells()
+		{
+			App.Start(Games.FREECELL);
+			Assert.Equal(new[] { 7, 7, 7, 7, 6, 6, 6, 6 }, Tableau.Select(d => d.Count));
+			var top = Tableau[0].Last();
+			Drag(top, Foundations[0].view);
+			Assert.Same(Foundations[0], top.pd);
+			Drag(Tableau[1].Last(), Foundations[0].view);
+			Assert.Single(Foundations[0]);
+
+			// with the rule on in the settings, three cells taken: two cards may move together, not three
+			mUtils.mSettings.SaveInt("fcr", 1);
+			App.Restart();
+			Assert.Equal(Games.FREECELL, Data.mode);
+			Load((Found, 0, new[] { (0, 1) }), (Found, 1, new[] { (1, 1) }), (Found, 2, new[] { (2, 1) }),
+				(Col, 0, new[] { (0, 9), (2, 8), (1, 7) }), (Col, 1, new[] { (3, 10) }), (Col, 2, new[] { (0, 13) }), (Col, 3, new[] { (1, 13) }),
+				(Col, 4, new[] { (2, 13) }), (Col, 5, new[] { (3, 13) }), (Col, 6, new[] { (0, 12) }), (Col, 7, new[] { (1, 12) }));
+			Drag(Tableau[0][0], Tableau[1].view);
+			Assert.Equal(3, Tableau[0].Count);
+			Drag(Foundations[0][0], Foundations[4].view);
+			Assert.Single(Foundations[4]);
+			Drag(Tableau[0][0], Tableau[1].view);
+			Assert.Empty(Tableau[0]);
+			Assert.Equal(4, Tableau[1].Count);
+		}
+
+		[Fact]
+		public void GolfPlaysARankNextToTheFoundationAndTurnsTheStock()
+		{
+			App.Start(Games.GOLF);
+			Assert.All(Tableau, d => Assert.Equal(5, d.Count));
+			Assert.All(Tableau.SelectMany(d => d), c => Assert.False(c.Back));
+			int stock = Stock.Count;
+			if (Foundations[0].Count == 0)
+				App.Tap(Stock.view);
+			Card play;
+			while ((play = Tableau.Where(d => d.Count > 0).Select(d => d.Last()).FirstOrDefault(c => System.Math.Abs(c.Range - Foundations[0][0].Range) == 1)) == null && Stock.Count > 0)
+				App.Tap(Stock.view);
+			Assert.True(Stock.Count < stock);
+			Assert.NotNull(play);
+			int n = Foundations[0].Count;
+
+			Drag(play, Foundations[0].view);
+
+			Assert.Same(Foundations[0][0], play);
+			Assert.Equal(n + 1, Foundations[0].Count);
+		}
+
+		[Fact]
+		public void SpiderRemovesAFullSuitRunToAFoundation()
+		{
+			App.Start(Games.SPIDER);
+			Assert.Equal(104, Tableau.Sum(d => d.Count) + Stock.Count);
+			Load((Col, 0, Run(0, 13, 2)), (Col, 1, new[] { (1, 5), (0, 1) }), (Col, 2, new[] { (2, 4) }));
+			Drag(Tableau[1].Last(), Tableau[0].view);
+			Assert.Equal(13, Tableau[0].Count);
+
+			DoubleTap(Tableau[0][0]);
+
+			Assert.Empty(Tableau[0]);
+			Assert.Equal(13, Foundations.Single(f => f.Count > 0).Count);
+		}
+
+		[Fact]
+		public void PyramidRemovesFreeCardsThatMakeThirteen()
+		{
+			App.Start(Games.PYRAMID);
+			var work = Pile<DeckH>("work");
+			var found = Pile<Deck[]>("target")[0];
+			var isFree = Data.board.GetType().GetMethod("IsCardFree", BindingFlags.NonPublic | BindingFlags.Instance);
+			Assert.Equal(28, work.Count);
+			(Card a, Card b) pair = default;
+			for (int i = 0; i < 30 && found.Count == 0; i++)
+			{
+				var open = work.Where(c => !c.Disabled && (bool)isFree.Invoke(Data.board, new object[] { c, true })).ToList();
+				var waste = Pile<Deck3[]>("coloda3").Where(w => w.Count > 0).Select(w => w.Last());
+				pair = open.SelectMany(a => open.Concat(waste).Where(b => b != a && a.Range + b.Range == 13 || b == a && a.Range == 13).Select(b => (a, b))).FirstOrDefault();
+				if (pair.a == null)
+				{
+					App.Tap(Pile<DeckC>("coloda").view);
+					continue;
+				}
+				var wrong = pair.a.Range == 13 ? null : open.FirstOrDefault(c => c != pair.a && c.Range != 13 && c.Range + pair.a.Range != 13);
+				if (wrong != null)
+				{
+					App.Tap(wrong);
+					App.Tap(pair.a);
+					Assert.Empty(found);
+					App.Tap(pair.a);
+					Host.Wait(1);
+				}
+				if (pair.b != pair.a)
+					App.Tap(pair.b);
+				App.Tap(pair.a);
+			}
+			Assert.NotNull(pair.a);
+			Assert.True(pair.a.Disabled);
+			Assert.Equal(13, found.Sum(c => c.Range));
+		}
+
+		[Fact]
+		public void LogicPlacesTheDrawnCardOnlyBesideARankOneApart()
+		{
+			App.Start(Games.LOGIC);
+			var grid = Pile<DeckMT[]>("deck");
+			var hand = Foundations[0];
+			Assert.Single(grid.SelectMany(r => r), c => c.Range != 0);
+			Assert.Equal(51, Stock.Count);
+			bool next(Card a, Card b) => b.Range != 0 && (Data.NextRange(a.Range, 1) == b.Range || Data.NextRange(a.Range, -1) == b.Range);
+			bool fits(Card slot, Card c) => slot.Range == 0 && new[] { (slot.row - 1, slot.col), (slot.row + 1, slot.col), (slot.row, slot.col - 1), (slot.row, slot.col + 1) }
+				.Any(p => p.Item1 >= 0 && p.Item1 < grid.Length && p.Item2 >= 0 && p.Item2 < grid[p.Item1].Count && next(c, grid[p.Item1][p.Item2]));
+			Card good = null;
+			while (good == null && Stock.Count > 0)
+			{
+				App.Tap(Stock.view);
+				good = grid.SelectMany(r => r).FirstOrDefault(s => fits(s, hand[0]));
+			}
+			var card = hand[0];
+			var bad = grid.SelectMany(r => r).First(s => s.Range == 0 && !fits(s, card));
+
+			App.Tap(bad);
+			Assert.Equal(0, bad.Range);
+			Assert.Same(card, hand[0]);
+
+			App.Tap(good);
+			Assert.Equal((card.Suit, card.Range), (good.Suit, good.Range));
+			Assert.DoesNotContain(card, hand);
+		}
+	}
+}
