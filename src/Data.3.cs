@@ -664,7 +664,7 @@ namespace fenmevan {
                 }
             }
             philo = gData.FillEmptySpaces==1?mUtils.Res.ByName("EMPTYFILLED"):"";
-            philo = gData.TdF>0?mUtils.Res.ByName("TDF"):"";
+            philo += gData.TdF>0?mUtils.Res.ByName("TDF"):"";
 
             if (gData.TargetSync != null) {
                 if (gData.TargetSync[0]>1) {

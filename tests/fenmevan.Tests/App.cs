@@ -15,10 +15,20 @@ namespace fenmevan.Tests
 		public static MainActivity Activity => (MainActivity)Host.Activity;
 
 		/// <summary>A first start on a fresh data folder; then, unless it is the default game, the game chosen as GameSelect chooses it.</summary>
+		// what a new process starts with, for the settings whose defaults are the statics' current values
+		static readonly int af = Data.af, fromfund = Data.fromfund, vegaslimit = Data.VegasLimit, baktype = Card.baktype;
+		static readonly CardType cardtype = Card.type;
+
 		public static MainActivity Start(Games game = Games.ONECARD)
 		{
 			if (Host.Activity != null && !Host.Finished)
 				Host.Quit();
+			Data.af = af;
+			Data.fromfund = fromfund;
+			Data.VegasLimit = vegaslimit;
+			Card.baktype = baktype;
+			Card.type = cardtype;
+			Data.Last = null;
 			Storage.DataFolder = Path.Combine(Path.GetTempPath(), "fenmevan-tests", Guid.NewGuid().ToString("N"));
 			Data._mode = Games.ONECARD;
 			Data.ggd = Data.creategd(Games.ONECARD);
