@@ -1,0 +1,533 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Android.Views;
+using Android.Widget;
+using StandIn;
+using Xunit;
+
+namespace fenmevan.Tests
+{
+	public class CardEngineBoardTests
+	{
+		readonly List<BoardEventArgs> events = new List<BoardEventArgs>();
+
+		// App.StartBoard, then the board joined to the activity as MainActivity's own "board = Data.MakeBoard(work)" does,
+		// so the states it raises (DealNext, DealGolf, Win) reach the activity
+		CGameEngine Start(Games game, GameEngine engine, Action<GameDescriptor> rules = null)
+		{
+			var b = App.StartBoard(game, engine, rules);
+			typeof(MainActivity).GetProperty("board", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(App.Activity, b);
+			typeof(MainActivity).GetMethod("SpecialButton", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(App.Activity, null);
+			b.statechanged += (s, e) => events.Add(e);
+			return b;
+		}
+
+		bool Won => events.Any(e => e.Type == BoardState.Win);
+		bool Lost => events.Any(e => e.Type == BoardState.None && e.Msg != null && e.Msg.Contains(Res("YOULOST")));
+
+		// a tap at a player's pace: two taps on one card within 250 ms of the clock are a double tap
+		static void Tap(View v)
+		{
+			Host.Wait(0.3);
+			App.Tap(v);
+		}
+
+		static T Pile<T>(string name) => (T)typeof(Board).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Data.board);
+
+		static void Drag(Card c, View to)
+		{
+			var a = Host.ScreenBounds(c);
+			var b = Host.ScreenBounds(to);
+			Host.Wait(0.3);
+			Host.Drag(a.CenterX(), a.Top + 8, b.CenterX(), b.CenterY());
+		}
+
+		static bool Fits(Card c, Card on) => on.Range == c.Range + 1 && (on.Suit > 1) != (c.Suit > 1);
+
+		static string Res(string name) => mUtils.Res.ByName(name);
+
+		static IEnumerable<View> Views(View v)
+		{
+			if (v.Visibility != ViewStates.Visible)
+				yield break;
+			yield return v;
+			if (v is ViewGroup g)
+				for (int i = 0; i < g.ChildCount; i++)
+					foreach (var c in Views(g.GetChildAt(i)))
+						yield return c;
+		}
+
+		static List<View> Board => Views(App.Activity.FindViewById<RelativeLayout>(Resource.Id.mainl)).ToList();
+		static List<Card> Cards => Board.OfType<Card>().ToList();
+
+		// what the board shows: its cards, tiles and texts in view order
+		static string Position() => string.Join(" ", Board.Select(v => v switch
+		{
+			Card c => $"{c.Suit}.{c.Range}{(c.Back ? "b" : "")}@{Host.ScreenBounds(c).Left},{Host.ScreenBounds(c).Top}",
+			Domino d => $"{d.TOP}:{d.BOTTOM}",
+			TextView t => t.Text,
+			_ => null
+		}).Where(s => !string.IsNullOrEmpty(s)));
+
+		// saves the position, plays a move, loads the save and finds the saved position again
+		static void RoundTrip(CGameEngine b, Action move)
+		{
+			string before = Position();
+			var ms = new MemoryStream();
+			Assert.True(b.SaveStateToStream(ms, false));
+			move();
+			Assert.NotEqual(before, Position());
+			Assert.True(b.LoadState(ms.ToArray()));
+			Host.Settle();
+			Assert.Equal(before, Position());
+		}
+
+		[Fact]
+		public void AccordionMovesACardOntoItsLeftNeighbourOrThreeLeftOfTheSameSuitOrRank()
+		{
+			var b = Start(Games.ACCORDION, GameEngine.sl, g => { g.ca = 1; g.allcards = 52; });
+			var row = Cards;
+			Assert.Equal(52, row.Count);
+			var screen = Host.ScreenBounds(App.Activity.FindViewById<RelativeLayout>(Resource.Id.mainl));
+			bool match(Card x, Card y) => x.Suit == y.Suit || x.Range == y.Range;
+			int i = Enumerable.Range(3, 49).First(k => Host.ScreenBounds(row[k]).Bottom < screen.Bottom && (match(row[k], row[k - 1]) || match(row[k], row[k - 3])));
+			int j = match(row[i], row[i - 1]) ? i - 1 : i - 3;
+			int no = Enumerable.Range(2, 40).First(k => match(row[k], row[k - 2]));
+			Tap(row[no]);
+			Tap(row[no - 2]);
+			Assert.Equal(52, Cards.Count);
+			Tap(row[no - 2]);
+			RoundTrip(b, () =>
+			{
+				int s = row[i].Suit, r = row[i].Range;
+				Tap(row[i]);
+				Tap(row[j]);
+				Assert.Equal(51, Cards.Count);
+				Assert.Equal((s, r), (Cards[j].Suit, Cards[j].Range));
+			});
+		}
+
+		[Fact]
+		public void PairRemovesTwoFreeCardsThatMakeThirteen()
+		{
+			var b = Start(Games.TOTALPAIR, GameEngine.pair, g => { g.Pairs = PairsChk.Pairs13; g.Build = Ranges.None; });
+			List<Card> free() => Cards.Where(c => !c.Back && c.pd != null && c.pd[c.pd.Count - 1] == c).ToList();
+			(Card, Card) pair = default;
+			for (int t = 0; t < 24 && pair.Item1 == null; t++)
+			{
+				var f = free();
+				pair = (from x in f from y in f where x.Range + y.Range == 13 select (x, y)).FirstOrDefault();
+				if (pair.Item1 == null)
+					Tap(Cards.First(c => c.Back && c.pd.Count > 0 && Host.ScreenBounds(c).Top < 100));
+			}
+			Assert.NotNull(pair.Item1);
+			var odd = free().Where(c => c.Range < 13).ToList();
+			var (a, z) = (from x in odd from y in odd where x != y && x.Range + y.Range != 13 select (x, y)).First();
+			int n = Cards.Count;
+			Tap(a);
+			Tap(z);
+			Assert.Equal(n, Cards.Count);
+			Tap(z);
+			RoundTrip(b, () =>
+			{
+				Tap(pair.Item1);
+				Tap(pair.Item2);
+				Assert.DoesNotContain(pair.Item1, free());
+				Assert.DoesNotContain(pair.Item2, free());
+			});
+		}
+
+		[Fact]
+		public void CardMahjongRemovesTwoFreeCardsOfOneRankAndColour()
+		{
+			var b = Start(Games.MAHJONG, GameEngine.mahjong, g => { g.ca = 0; g.numdeck = 1; });
+			Assert.Equal(104, Cards.Count);
+			List<Card> free() => Cards.Where(c => c.pd is DeckCP && c.pd[0] == c && !c.Gray).ToList();
+			bool same(Card x, Card y) => x != y && x.Range == y.Range && (x.Suit < 2) == (y.Suit < 2);
+			var f = free();
+			var (a, z) = (from x in f from y in f where same(x, y) select (x, y)).First();
+			var (c1, c2) = (from x in f from y in f where x != y && x.Range != y.Range select (x, y)).First();
+			var locked = Cards.First(c => c.pd is DeckCP && c.pd[0] == c && c.Gray);
+			Tap(locked);
+			Tap(c1);
+			Tap(c2);
+			Assert.Equal(104, Cards.Count);
+			Tap(c2);
+			RoundTrip(b, () =>
+			{
+				Tap(a);
+				Tap(z);
+				Assert.Equal(102, Cards.Count);
+				Assert.DoesNotContain(a, Cards);
+				Assert.DoesNotContain(z, Cards);
+			});
+		}
+
+		[Fact]
+		public void DominoMahjongRemovesTwoFreeTilesOfTwelvePips()
+		{
+			var b = Start(Games.DOMINOP, GameEngine.cdomino);
+			List<Domino> tiles() => Board.OfType<Domino>().ToList();
+			Assert.Equal(28, tiles().Count);
+			// a top tile is free at the end of its row or beside a lower pile
+			List<Domino> free()
+			{
+				var count = tiles().GroupBy(d => (d.pd as DominoDeckH).cnv).ToDictionary(p => (View)p.Key, p => p.Count());
+				int n(ViewGroup row, int k) => k < 0 || k >= row.ChildCount ? -1 : count.GetValueOrDefault(row.GetChildAt(k));
+				return tiles().Where(d =>
+				{
+					var p = d.pd as DominoDeckH;
+					var row = (ViewGroup)p.cnv.Parent;
+					int k = row.IndexOfChild(p.cnv);
+					return p[0] == d && (k == 0 || k == row.ChildCount - 1 || n(row, k - 1) < p.Count || n(row, k + 1) < p.Count);
+				}).ToList();
+			}
+			int pips(Domino d) => d.TOP + d.BOTTOM;
+			var f = free();
+			var (a, z) = (from x in f from y in f where x != y && pips(x) + pips(y) == 12 select (x, y)).First();
+			var (c1, c2) = (from x in f from y in f where x != y && pips(x) + pips(y) != 12 select (x, y)).First();
+			Tap(c1);
+			Tap(c2);
+			Assert.Equal(28, tiles().Count);
+			Tap(c2);
+			RoundTrip(b, () =>
+			{
+				Tap(a);
+				Tap(z);
+				Assert.Equal(26, tiles().Count);
+				Assert.DoesNotContain(a, tiles());
+			});
+		}
+
+		[Fact]
+		public void AcesUpDiscardsALowerCardOfASuitAndIsPlayedToItsEnd()
+		{
+			Start(Games.ACESUP, GameEngine.la, g => g.ca = 4);
+			List<Card> tops() => Cards.Where(c => c.pd is Deck2 && c.pd[c.pd.Count - 1] == c).ToList();
+			int value(Card c) => c.Range == 1 ? 14 : c.Range;
+			Card lower() => tops().FirstOrDefault(c => tops().Any(t => t.Suit == c.Suit && value(t) > value(c)));
+			int tableau() => Cards.Count(x => x.pd is Deck2);
+			Assert.Equal(4, tops().Count);
+			bool refused = false;
+			for (int step = 0; step < 200 && !Won && !Lost; step++)
+			{
+				var c = lower();
+				int n = tableau();
+				if (c != null)
+				{
+					Tap(c);
+					Assert.Equal(n - 1, tableau());
+					continue;
+				}
+				if (!refused && tops().Count == 4)
+				{
+					Tap(tops()[0]);
+					Assert.Equal(n, tableau());
+					refused = true;
+				}
+				var stock = Cards.FirstOrDefault(x => x.Back);
+				Tap(stock ?? tops().First(t => t.pd.Count > 1));
+			}
+			Assert.True(refused);
+			Assert.True(Won || Lost);
+			Assert.Equal(Won, tops().All(c => c.Range == 1 && c.pd.Count == 1));
+		}
+
+		[Fact]
+		public void KpLayoutColumnsGiveTheirUncoveredCardToTheTableauAndTakeNone()
+		{
+			Start(Games.IMPERIUM, GameEngine.kp, g => g.ZIndex = new[] { 3, 7, 0 });
+			var layout = Pile<DeckUniversal[]>("reserve");
+			var tableau = Pile<Deck2[]>("deck");
+			Assert.Equal(7, layout.Length);
+			Assert.All(layout, r => Assert.Equal(3, r.Count));
+			var (c, to) = (from r in layout from d in tableau where d.Count > 0 && Fits(r[0], d.Last()) select (r[0], d)).First();
+			var from = (DeckUniversal)c.pd;
+			var t = tableau.First(d => d.Count > 0 && d != to).Last();
+			Drag(t, layout.First(r => r != from).view);
+			Assert.All(layout, r => Assert.Equal(3, r.Count));
+			Assert.IsType<Deck2>(t.pd);
+			Drag(c, to.view);
+			Assert.Same(to, c.pd);
+			Assert.Equal(2, from.Count);
+		}
+
+		[Fact]
+		public void PkrnFoundationsStartWithATwo()
+		{
+			var b = Start(Games.CLASSIC, GameEngine.pkrn, g => g.firsttofoundation = 21);
+			var found = Pile<Deck[]>("target");
+			var stock = Pile<Deck>("coloda");
+			List<Card> free() => Pile<Deck2[]>("deck").Where(d => d.Count > 0).Select(d => d.Last()).Concat(Pile<Deck3>("coloda3").TakeLast(1)).ToList();
+			for (int i = 0; i < 30 && !free().Any(c => c.Range == 2); i++)
+				Tap(stock.view);
+			var two = free().First(c => c.Range == 2);
+			var other = free().OrderBy(c => c.Range != 1).First(c => c.Range != 2);
+			Drag(other, found[0].view);
+			Assert.Empty(found[0]);
+			RoundTrip(b, () =>
+			{
+				Drag(two, found[0].view);
+				Assert.Same(found[0], two.pd);
+			});
+		}
+
+		[Fact]
+		public void CircuitaireDealsTheWholeTableauIntoOnePile()
+		{
+			Start(Games.CIRCUITAIRE, GameEngine.ci, g => g.TdF = 1);
+			var pile = Assert.Single(Pile<Deck2[]>("deck"));
+			Assert.Equal(28, pile.Count);
+			Assert.Equal(7, pile.Count(c => !c.Back));
+			var waste = Pile<Deck3>("coloda3");
+			for (int i = 0; i < 30 && !(waste.Count > 0 && Fits(waste.Last(), pile.Last())); i++)
+			{
+				if (waste.Count > 0 && waste.Last().Range != 1)
+				{
+					var w = waste.Last();
+					Drag(w, pile.view);
+					Assert.NotSame(pile, w.pd);
+				}
+				Tap(Pile<Deck>("coloda").view);
+			}
+			var card = waste.Last();
+			Drag(card, pile.view);
+			Assert.Same(pile, card.pd);
+			Assert.Equal(29, pile.Count);
+		}
+
+		[Fact]
+		public void PohtzeeHoldsAndRedrawsThenFillsEachLineOnce()
+		{
+			var b = Start(Games.POHTZEE, GameEngine.pohtzee, g => g.numdeck = 1);
+			var hand = Cards;
+			Assert.Equal(5, hand.Count(c => c.Range != 0 && !c.Back));
+			TextView line(PohtzeeItems i) => Board.OfType<TextView>().First(t => t.Text.StartsWith(Res(i.ToString()) + ":"));
+			RoundTrip(b, () =>
+			{
+				var held = (hand[0].Suit, hand[0].Range);
+				Tap(hand[0]);
+				App.Tap("Ђ");
+				Assert.Equal(held, (hand[0].Suit, hand[0].Range));
+			});
+			Tap(line(PohtzeeItems.PH_CHANCE));
+			Assert.Matches(":\\s\\d+$", line(PohtzeeItems.PH_CHANCE).Text);
+			string pos = Position();
+			Tap(line(PohtzeeItems.PH_CHANCE));
+			Assert.Equal(pos, Position());
+			foreach (PohtzeeItems i in Enum.GetValues(typeof(PohtzeeItems)))
+				if (line(i).Text.EndsWith(")") || line(i).Text.EndsWith(": "))
+					Tap(line(i));
+			int total = int.Parse(line(PohtzeeItems.PH_GRANDTOTAL).Text.Split(' ').Last());
+			int target = int.Parse(Board.OfType<TextView>().First(t => t.Text.Contains(Res("PHTARGET"))).Text.Split(' ').Last());
+			Assert.True(Won != Lost);
+			Assert.Equal(total >= target, Won);
+		}
+
+		[Fact]
+		public void Game24CombinesTwoCardsByTheChosenOperationAndGivingUpASolvableHandLoses()
+		{
+			var b = Start(Games.GAME24, GameEngine.g24, g => g.ca = 24);
+			var hand = Cards;
+			Assert.Equal(4, hand.Count(c => c.Range > 0));
+			var labels = Board.OfType<TextView>().Skip(5).ToList();
+			string pos = Position();
+			App.Tap("+");
+			Assert.Equal(pos, Position());
+			RoundTrip(b, () =>
+			{
+				int sum = hand[0].Range + hand[1].Range;
+				Tap(hand[0]);
+				App.Tap("+");
+				Tap(hand[1]);
+				Assert.NotEqual(ViewStates.Visible, hand[0].Visibility);
+				Assert.Equal(sum.ToString(), labels[1].Text);
+			});
+			hand = Cards;
+			gsolver.SetNeed(new[] { Data.ggd.ca });
+			bool solvable = gsolver.solve(hand.Select(c => c.Range.ToString()).ToArray()).Length > 0;
+			App.Tap("Ђ");
+			Assert.Equal(solvable, Lost);
+		}
+
+		[Fact]
+		public void MaskMarksAGuessAndIsWonWhenTheCodeIsRead()
+		{
+			var b = Start(Games.MASK, GameEngine.mask);
+			var cards = Cards;
+			var code = cards.TakeWhile(c => c.Back).Select(c => c.Range).ToList();
+			Assert.Equal(4, code.Count);
+			var guess = code.Skip(1).Append(code[0]).ToList();
+			int exact = guess.Where((r, i) => r == code[i]).Count();
+			int near = guess.Distinct().Sum(r => Math.Min(guess.Count(x => x == r), code.Count(x => x == r))) - exact;
+			RoundTrip(b, () => Tap(Cards.Where(c => c.Range != 0).Skip(code.Count).First(c => c.Range == guess[0])));
+			cards = Cards;
+			var palette = cards.Where(c => c.Range != 0).Skip(code.Count).ToList();
+			Card pick(int range) => palette.First(c => c.Range == range);
+			Tap(pick(guess[0]));
+			Assert.Equal(guess[0], cards[code.Count].Range);
+			Tap(cards[code.Count]);
+			Assert.Equal(0, cards[code.Count].Range);
+			foreach (int r in guess)
+				Tap(pick(r));
+			Assert.Contains("● " + exact + "  ○ " + near, Board.OfType<TextView>().Select(t => t.Text));
+			foreach (int r in code)
+				Tap(pick(r));
+			Assert.True(Won);
+			Assert.All(cards.Take(code.Count), c => Assert.False(c.Back));
+		}
+
+		[Fact]
+		public void ParadeBuildsAFoundationUpByThreesInSuit()
+		{
+			var b = Start(Games.PARADE, GameEngine.parade, g => g.numdeck = 0);
+			var cards = Cards;
+			int cols = (cards.Count - 1) / 4;
+			var cells = cards.Take(cols * 3).ToList();
+			Assert.All(cells, c => Assert.NotEqual(0, c.Range));
+			var sources = cards.Skip(cols * 3).Take(cols).Concat(cells).ToList();
+			(Card from, Card to) move() => (from f in sources from t in cells where f.Range != 0 && t.Range == cells.IndexOf(t) / cols + 2 && f.Suit == t.Suit && f.Range == t.Range + 3 select (f, t)).FirstOrDefault();
+			for (int i = 0; i < 12 && move().from == null; i++)
+				Tap(cards.Last());
+			var (f, t) = move();
+			Assert.NotNull(f);
+			var other = cells.First(c => c != t && c != f);
+			string pos = Position();
+			Tap(f);
+			Tap(other);
+			Assert.Equal(pos, Position());
+			RoundTrip(b, () =>
+			{
+				int r = f.Range;
+				Tap(f);
+				Tap(t);
+				Assert.Equal(r, t.Range);
+			});
+		}
+
+		[Fact]
+		public void PentagonSwapsTwoCardsAndIsWonWhenEveryLineHasTheSameSum()
+		{
+			var b = Start(Games.PENTAGON, GameEngine.pent);
+			var cell = Cards;
+			Assert.Equal(10, cell.Count);
+			RoundTrip(b, () =>
+			{
+				int r0 = cell[0].Range, r1 = cell[1].Range;
+				Tap(cell[0]);
+				Tap(cell[1]);
+				Assert.Equal((r1, r0), (cell[0].Range, cell[1].Range));
+			});
+			int[][] lines = { new[] { 0, 5, 6, 2 }, new[] { 1, 6, 7, 3 }, new[] { 2, 7, 8, 4 }, new[] { 3, 8, 9, 0 }, new[] { 4, 9, 5, 1 } };
+			var vals = cell.Select(c => c.Range).ToList();
+			int need = vals.Sum() * 2 / 5;
+			var v = new int[10];
+			bool place(int k, List<int> left)
+			{
+				if (lines.Any(l => l.All(p => p < k) && l.Sum(p => v[p]) != need))
+					return false;
+				if (k == 10)
+					return true;
+				foreach (int x in left.ToList())
+				{
+					v[k] = x;
+					left.Remove(x);
+					if (place(k + 1, left))
+						return true;
+					left.Add(x);
+				}
+				return false;
+			}
+			Assert.True(place(0, vals.ToList()));
+			for (int k = 0; k < 10 && !Won; k++)
+				if (cell[k].Range != v[k])
+				{
+					Tap(cell[k]);
+					Tap(cell.First(c => c.Range == v[k]));
+				}
+			Assert.True(Won);
+		}
+
+		[Fact]
+		public void SlidingPuzzleSlidesTheCardsBetweenATappedCardAndTheGap()
+		{
+			var b = Start(Games.PU1, GameEngine.pu, g => { g.ca = 4; g.ct = 4; });
+			var m = App.Activity.FindViewById<RelativeLayout>(Resource.Id.mainl);
+			var grid = Enumerable.Range(0, m.ChildCount).Select(m.GetChildAt).OfType<Card>().ToList();
+			Assert.Equal(15, Cards.Count);
+			int gap = grid.FindIndex(c => c.Visibility != ViewStates.Visible);
+			int off = Enumerable.Range(0, 16).First(k => k / 4 != gap / 4 && k % 4 != gap % 4);
+			string pos = Position();
+			Tap(grid[off]);
+			Assert.Equal(pos, Position());
+			int k2 = gap / 4 * 4 + (gap % 4 == 0 ? 3 : 0);
+			var moved = (grid[k2].Suit, grid[k2].Range);
+			RoundTrip(b, () =>
+			{
+				Tap(grid[k2]);
+				Assert.NotEqual(ViewStates.Visible, grid[k2].Visibility);
+				int step = k2 > gap ? 1 : -1;
+				Assert.Equal(moved, (grid[k2 - step].Suit, grid[k2 - step].Range));
+			});
+		}
+
+		[Fact]
+		public void PairRulesMatchByTheirSumsAndACardNeverPairsWithItself()
+		{
+			App.Start();
+			Card c(int suit, int range) => new Card(suit, range);
+			var k = c(0, 13);
+			Data.ggd.Pairs = PairsChk.Pairs13;
+			Assert.True(Data.IsPair(k));
+			Assert.True(Data.IsPair(c(0, 6), c(1, 7)));
+			Assert.False(Data.IsPair(c(0, 6), c(1, 6)));
+			Assert.False(Data.IsPair(k, k));
+			Data.ggd.Pairs = PairsChk.Pairs13SameSuit;
+			Assert.False(Data.IsPair(c(0, 6), c(1, 7)));
+			Assert.True(Data.IsPair(c(2, 6), c(2, 7)));
+			Data.ggd.Pairs = PairsChk.Pairs10;
+			Assert.True(Data.IsPair(c(0, 12), c(3, 12)));
+			Assert.False(Data.IsPair(c(0, 12), c(3, 11)));
+			Assert.True(Data.IsPair(c(0, 3), c(3, 7)));
+			Assert.False(Data.IsPair(c(0, 10)));
+			Assert.True(Data.IsPair(c(0, Card.Joker), c(1, 2)));
+		}
+
+		[Fact]
+		public void AccordionSeesAMoveOnlyOntoTheNeighbourOrThreeToTheLeft()
+		{
+			Start(Games.ACCORDION, GameEngine.sl, g => { g.ca = 1; g.allcards = 52; });
+			Deck2SL.RET r;
+			bool moves(params (int s, int r)[] row)
+			{
+				var d = new Deck2SL();
+				foreach (var (su, ra) in row)
+					d.Add(new Card(su, ra));
+				return d.chkdalee(out r);
+			}
+			Assert.False(moves((0, 1), (1, 5)));
+			Assert.True(moves((0, 1), (1, 5), (2, 9), (3, 1)));
+			Assert.True(moves((0, 1), (1, 5), (2, 9), (2, 4)));
+			Assert.False(moves((0, 1), (1, 5), (3, 1)));
+			Assert.False(moves((0, 1), (1, 5), (2, 9), (3, 12), (0, 7)));
+		}
+
+		[Fact]
+		public void TheSolverFindsAnExactExpressionWithFractionsAndRefusesAHandWithout()
+		{
+			App.Start();
+			gsolver.SetNeed(new[] { 24 });
+			foreach (var hand in new[] { new[] { "3", "3", "8", "8" }, new[] { "1", "5", "5", "5" }, new[] { "4", "7", "8", "8" } })
+			{
+				string s = gsolver.solve(hand);
+				Assert.Equal(24, Convert.ToDouble(new System.Data.DataTable().Compute(s, null)), 6);
+				Assert.Equal(hand.OrderBy(x => x), System.Text.RegularExpressions.Regex.Matches(s, "\\d+").Select(m => m.Value).OrderBy(x => x));
+				Assert.Equal(24, gsolver.Current);
+			}
+			Assert.Equal("", gsolver.solve(new[] { "1", "1", "1", "1" }));
+		}
+	}
+}
