@@ -159,15 +159,11 @@ namespace fenmevan
 			dm(BoardState.Undo);
 			StopTimer();
 
-			int rp = mSettings.LoadInt("rpos", 0);
 			if (!regenerate)
-			{
 				mSound.PlayEffect("/Sound/Shuffle_Cards.mp3");
-				rp = (int)(DateTime.Now.Ticks & 0x7fffffff);
-				mSettings.SaveInt("rpos", rp);
-			}
-			Data.curgen = rp;
-			Random rnd = new Random(rp);
+			CColGen gen = new CColGen();
+			gen.rr(regenerate);
+			Random rnd = gen.r;
 
 			List<int> d = new List<int>();
 			for (int s = 0; s < 4; s++)

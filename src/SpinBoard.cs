@@ -134,17 +134,13 @@ namespace fenmevan
 			dm(BoardState.Undo);
 			StopTimer();
 
-			int rp = mSettings.LoadInt("rpos", 0);
 			if (!regenerate)
-			{
 				mSound.PlayEffect("/Sound/Shuffle_Cards.mp3");
-				rp = (int)(DateTime.Now.Ticks & 0x7fffffff);
-				mSettings.SaveInt("rpos", rp);
-			}
-			Data.curgen = rp;
+			CColGen gen = new CColGen();
+			gen.rr(regenerate);
 
 			makecolumns();
-			deal(new Random(rp));
+			deal(gen.r);
 			resize();
 			infoupdate();
 			dm(BoardState.SpecialButton);
