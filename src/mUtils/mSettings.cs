@@ -7,6 +7,7 @@ namespace mUtils
 {
 	// App-wide typed settings. Numbers live in the shared preferences "mSettings" as text with their
 	// type letter in front ('I' int, 'U' uint, 'D' double); byte entries are files named by their key.
+	// A number loaded before it was ever saved keeps the default it was loaded with, so later readers see it.
 	public static class mSettings
 	{
 		private const string PrefsName = "mSettings";
@@ -84,7 +85,10 @@ namespace mUtils
 		public static int LoadInt(string key, int def)
 		{
 			double d;
-			return TryNumber(key, out d) ? (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, d)) : def;
+			if (TryNumber(key, out d))
+				return (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, d));
+			SaveInt(key, def);
+			return def;
 		}
 
 		public static void SaveInt(string key, int value)
@@ -95,7 +99,10 @@ namespace mUtils
 		public static uint LoadUInt(string key, uint def)
 		{
 			double d;
-			return TryNumber(key, out d) ? (uint)Math.Max(0, Math.Min(uint.MaxValue, d)) : def;
+			if (TryNumber(key, out d))
+				return (uint)Math.Max(0, Math.Min(uint.MaxValue, d));
+			SaveUInt(key, def);
+			return def;
 		}
 
 		public static void SaveUInt(string key, uint value)
@@ -106,7 +113,10 @@ namespace mUtils
 		public static double LoadDouble(string key, double def)
 		{
 			double d;
-			return TryNumber(key, out d) ? d : def;
+			if (TryNumber(key, out d))
+				return d;
+			SaveDouble(key, def);
+			return def;
 		}
 
 		public static void SaveDouble(string key, double value)

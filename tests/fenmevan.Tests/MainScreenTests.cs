@@ -1,0 +1,154 @@
+using System.Linq;
+using System.Reflection;
+using Android.Views;
+using Android.Widget;
+using mUtils;
+using StandIn;
+using Xunit;
+
+namespace fenmevan.Tests
+{
+	// The main screen as a person uses it: the default Klondike, the "E", "@" and "?" buttons, the saved game and the trial.
+	public class MainScreenTests
+	{
+		static T Pile<T>(string name) => (T)Data.board.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Data.board);
+		internal static Deck2[] Tableau => Pile<Deck2[]>("deck");
+		internal static Deck Stock => Pile<Deck>("coloda");
+		static bool Red(Card c) => c.Suit > 1;
+		internal static string Layout() => string.Join("|", Tableau.Select(d => string.Join(",", d.Select(c => c.Suit + ":" + c.Range + (c.Back ? "b" : ""))))) + "|" + string.Join(",", Stock.Select(c => c.Suit + ":" + c.Range));
+		internal static string Status => App.Activity.FindViewById<TextView>(Resource.Id.statusTextView).Text;
+		static View UndoButton => Host.FindByText("@");
+
+		static void Drag(Card c, View to)
+		{
+			var a = Host.ScreenBounds(c);
+			var b = Host.ScreenBounds(to);
+			Host.Drag(a.CenterX(), a.Top + 8, b.CenterX(), b.CenterY());
+		}
+
+		[Fact]
+		public void KlondikeTakesALegalMoveByDoubleTapAndRefusesAnIllegalDrag()
+		{
+			App.Start();
+			var c = Tableau.Select(d => d.Last()).First(t => Tableau.Any(d => d.Last().Range == t.Range + 1 && Red(d.Last()) != Red(t)));
+			var from = (Deck2)c.pd;
+			(int s, int r) card = (c.Suit, c.Range);
+
+			App.Tap(c);
+			App.Tap(c);
+			var to = Tableau.Single(d => d.Count > 1 && d.Last().Suit == card.s && d.Last().Range == card.r);
+			Assert.True(to[to.Count - 2].Range == card.r + 1 && Red(to[to.Count - 2]) != Red(to.Last()));
+			Assert.True(from.Count == 0 || !from.Last().Back);
+			Assert.Contains("x    1", Status);
+
+			string before = Layout();
+			var bad = Tableau.Where(d => d.Count > 0).SelectMany(s => Tableau.Where(t => t != s && t.Count > 0 && (t.Last().Range != s.Last().Range + 1 || Red(t.Last()) == Red(s.Last()))).Select(t => (c: s.Last(), t))).First();
+			Drag(bad.c, bad.t.Last());
+			Assert.Equal(before, Layout());
+			Assert.Contains("x    1", Status);
+		}
+
+		[Fact]
+		public void NewGameAsksFirstThenCountsALossAndDealsAgain()
+		{
+			App.Start();
+			string first = Layout();
+			App.Tap("E");
+			Assert.IsType<Android.App.AlertDialog>(Host.TopDialog);
+			App.Tap("Continue");
+			Assert.Null(Host.TopDialog);
+			Assert.Equal(first, Layout());
+			Assert.Equal(0, Stat.l[(int)Games.ONECARD]);
+
+			App.Tap("E");
+			App.Tap("New game");
+			Assert.NotEqual(first, Layout());
+			Assert.Equal(24, Stock.Count);
+			Assert.Equal(1, Stat.l[(int)Games.ONECARD]);
+			App.Restart();
+			Assert.Equal(1, Stat.l[(int)Games.ONECARD]);
+		}
+
+		[Fact]
+		public void UndoIsRefusedWithNothingToUndoAndOtherwiseStepsBack()
+		{
+			App.Start();
+			string dealt = Layout();
+			Assert.False(UndoButton.Enabled);
+			App.Tap("@");
+			Assert.Equal(dealt, Layout());
+
+			App.Tap(Stock.view);
+			string one = Layout();
+			App.Tap(Stock.view);
+			Assert.True(UndoButton.Enabled);
+			App.Tap("@");
+			Assert.Equal(one, Layout());
+			App.Tap("@");
+			Assert.Equal(dealt, Layout());
+			Assert.False(UndoButton.Enabled);
+		}
+
+		[Fact]
+		public void QuestionShowsTheRulesAndTheStatistics()
+		{
+			App.Start();
+			App.Tap("E");
+			App.Tap("New game");
+			App.Tap("?");
+			string text = ((TextView)Host.FindByText("Klondike")).Text;
+			Assert.Contains("One deck of 52 cards", text);
+			Assert.Contains("Statistics", text);
+			Assert.Contains("Wins : 0. Losses : 1.", text);
+			Host.Back();
+			Assert.Null(Host.TopDialog);
+		}
+
+		[Fact]
+		public void TheRunningGameAndItsUndoHistoryComeBackAfterARestart()
+		{
+			App.Start();
+			App.Tap(Stock.view);
+			string one = Layout();
+			App.Tap(Stock.view);
+			string two = Layout();
+
+			App.Restart();
+			Assert.Equal(two, Layout());
+			Assert.Contains("x    2", Status);
+			App.Tap("@");
+			Assert.Equal(one, Layout());
+		}
+
+		[Fact]
+		public void AGameOfAnotherEngineComesBackOnItsOwnBoard()
+		{
+			App.Start(Games.PYRAMID);
+			Assert.IsType<PBoard>(Data.board);
+			App.Restart();
+			Assert.Equal(Games.PYRAMID, Data.mode);
+			Assert.IsType<PBoard>(Data.board);
+		}
+
+		[Fact]
+		public void TheRefusedLicenceLeavesTheTrialWithFiveDealsThatComeRound()
+		{
+			App.Start();
+			Assert.True(mVersion.IsTrial);
+			Assert.Equal(8, mSettings.LoadInt("goodie", 0));
+			Assert.Contains("game 1 of 5", App.Toast);
+			string first = Layout();
+
+			App.Restart();
+			Assert.Equal(8, mSettings.LoadInt("goodie", 0));
+			for (int i = 2; i <= 6; i++)
+			{
+				App.Tap("E");
+				App.Tap("New game");
+				Assert.Contains("game " + (i > 5 ? 1 : i) + " of 5", App.Toast);
+			}
+			Assert.Equal(first, Layout());
+			Assert.True(mVersion.IsTrial);
+		}
+	}
+}
