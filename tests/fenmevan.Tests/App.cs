@@ -29,6 +29,7 @@ namespace fenmevan.Tests
 			Card.baktype = baktype;
 			Card.type = cardtype;
 			Data.Last = null;
+			Data.RandomMode = Data.RandomModeCurrent = Data.RandomModeWin = Data.RandomModeLost = 0;
 			Storage.DataFolder = Path.Combine(Path.GetTempPath(), "fenmevan-tests", Guid.NewGuid().ToString("N"));
 			Data._mode = Games.ONECARD;
 			Data.ggd = Data.creategd(Games.ONECARD);
