@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Android.Views;
 using StandIn;
 using Xunit;
@@ -83,10 +84,25 @@ namespace fenmevan.Tests
 			Data.ggd = gd;
 			var work = Activity.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.mainl);
 			var board = Data.MakeBoard(work);
+			// joined as MainActivity's own "board = Data.MakeBoard(work); SpecialButton();" joins it
+			typeof(MainActivity).GetProperty("board", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Activity, board);
+			typeof(MainActivity).GetMethod("SpecialButton", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Activity, null);
 			board.newgame(false);
 			board.OnLayoutChange(new View.LayoutChangeEventArgs(0, 0, work.Width, work.Height, 0, 0, 0, 0));
 			Host.Settle();
 			return board;
+		}
+
+		/// <summary>A pile (or other private field) of the running board, looked up through its engine's classes.</summary>
+		public static T Pile<T>(string name)
+		{
+			for (var t = Data.board.GetType(); t != null; t = t.BaseType)
+			{
+				var f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+				if (f != null)
+					return (T)f.GetValue(Data.board);
+			}
+			throw new System.MissingFieldException(Data.board.GetType().Name, name);
 		}
 
 		public static string Toast => Host.Dump().Split('\n').Last(l => l.StartsWith("toast: "));

@@ -10,11 +10,10 @@ namespace fenmevan.Tests
 	// The standard engine (Board) as the app joins it, played on screen.
 	public class BoardTests
 	{
-		static T Pile<T>(string name) => (T)Data.board.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Data.board);
-		static Deck2[] Tableau => Pile<Deck2[]>("deck");
-		static Deck[] Foundations => Pile<Deck[]>("target");
-		static Deck Stock => Pile<Deck>("coloda");
-		static Deck3 Waste => Pile<Deck3>("coloda3");
+		static Deck2[] Tableau => App.Pile<Deck2[]>("deck");
+		static Deck[] Foundations => App.Pile<Deck[]>("target");
+		static Deck Stock => App.Pile<Deck>("coloda");
+		static Deck3 Waste => App.Pile<Deck3>("coloda3");
 		static bool Red(Card c) => c.Suit > 1;
 
 		// a card half covered by the next one is grabbed by its visible top strip
@@ -209,19 +208,19 @@ namespace fenmevan.Tests
 		public void PyramidRemovesFreeCardsThatMakeThirteen()
 		{
 			App.Start(Games.PYRAMID);
-			var work = Pile<DeckH>("work");
-			var found = Pile<Deck[]>("target")[0];
+			var work = App.Pile<DeckH>("work");
+			var found = App.Pile<Deck[]>("target")[0];
 			var isFree = Data.board.GetType().GetMethod("IsCardFree", BindingFlags.NonPublic | BindingFlags.Instance);
 			Assert.Equal(28, work.Count);
 			(Card a, Card b) pair = default;
 			for (int i = 0; i < 30 && found.Count == 0; i++)
 			{
 				var open = work.Where(c => !c.Disabled && (bool)isFree.Invoke(Data.board, new object[] { c, true })).ToList();
-				var waste = Pile<Deck3[]>("coloda3").Where(w => w.Count > 0).Select(w => w.Last());
+				var waste = App.Pile<Deck3[]>("coloda3").Where(w => w.Count > 0).Select(w => w.Last());
 				pair = open.SelectMany(a => open.Concat(waste).Where(b => b != a && a.Range + b.Range == 13 || b == a && a.Range == 13).Select(b => (a, b))).FirstOrDefault();
 				if (pair.a == null)
 				{
-					App.Tap(Pile<DeckC>("coloda").view);
+					App.Tap(App.Pile<DeckC>("coloda").view);
 					continue;
 				}
 				var wrong = pair.a.Range == 13 ? null : open.FirstOrDefault(c => c != pair.a && c.Range != 13 && c.Range + pair.a.Range != 13);
@@ -246,7 +245,7 @@ namespace fenmevan.Tests
 		public void LogicPlacesTheDrawnCardOnlyBesideARankOneApart()
 		{
 			App.Start(Games.LOGIC);
-			var grid = Pile<DeckMT[]>("deck");
+			var grid = App.Pile<DeckMT[]>("deck");
 			var hand = Foundations[0];
 			Assert.Single(grid.SelectMany(r => r), c => c.Range != 0);
 			Assert.Equal(51, Stock.Count);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Android.Views;
 using Android.Widget;
 using StandIn;
@@ -14,13 +13,10 @@ namespace fenmevan.Tests
 	{
 		readonly List<BoardEventArgs> events = new List<BoardEventArgs>();
 
-		// App.StartBoard, then the board joined to the activity as MainActivity's own "board = Data.MakeBoard(work)" does,
-		// so the states it raises (DealNext, DealGolf, Win) reach the activity
+		// App.StartBoard, with the states the board raises recorded
 		CGameEngine Start(Games game, GameEngine engine, Action<GameDescriptor> rules = null)
 		{
 			var b = App.StartBoard(game, engine, rules);
-			typeof(MainActivity).GetProperty("board", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(App.Activity, b);
-			typeof(MainActivity).GetMethod("SpecialButton", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(App.Activity, null);
 			b.statechanged += (s, e) => events.Add(e);
 			return b;
 		}
@@ -34,8 +30,6 @@ namespace fenmevan.Tests
 			Host.Wait(0.3);
 			App.Tap(v);
 		}
-
-		static T Pile<T>(string name) => (T)typeof(Board).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Data.board);
 
 		static void Drag(Card c, View to)
 		{
@@ -240,8 +234,8 @@ namespace fenmevan.Tests
 		public void KpLayoutColumnsGiveTheirUncoveredCardToTheTableauAndTakeNone()
 		{
 			Start(Games.IMPERIUM, GameEngine.kp, g => g.ZIndex = new[] { 3, 7, 0 });
-			var layout = Pile<DeckUniversal[]>("reserve");
-			var tableau = Pile<Deck2[]>("deck");
+			var layout = App.Pile<DeckUniversal[]>("reserve");
+			var tableau = App.Pile<Deck2[]>("deck");
 			Assert.Equal(7, layout.Length);
 			Assert.All(layout, r => Assert.Equal(3, r.Count));
 			var (c, to) = (from r in layout from d in tableau where d.Count > 0 && Fits(r[0], d.Last()) select (r[0], d)).First();
@@ -259,9 +253,9 @@ namespace fenmevan.Tests
 		public void PkrnFoundationsStartWithATwo()
 		{
 			var b = Start(Games.CLASSIC, GameEngine.pkrn, g => g.firsttofoundation = 21);
-			var found = Pile<Deck[]>("target");
-			var stock = Pile<Deck>("coloda");
-			List<Card> free() => Pile<Deck2[]>("deck").Where(d => d.Count > 0).Select(d => d.Last()).Concat(Pile<Deck3>("coloda3").TakeLast(1)).ToList();
+			var found = App.Pile<Deck[]>("target");
+			var stock = App.Pile<Deck>("coloda");
+			List<Card> free() => App.Pile<Deck2[]>("deck").Where(d => d.Count > 0).Select(d => d.Last()).Concat(App.Pile<Deck3>("coloda3").TakeLast(1)).ToList();
 			for (int i = 0; i < 30 && !free().Any(c => c.Range == 2); i++)
 				Tap(stock.view);
 			var two = free().First(c => c.Range == 2);
@@ -279,10 +273,10 @@ namespace fenmevan.Tests
 		public void CircuitaireDealsTheWholeTableauIntoOnePile()
 		{
 			Start(Games.CIRCUITAIRE, GameEngine.ci, g => g.TdF = 1);
-			var pile = Assert.Single(Pile<Deck2[]>("deck"));
+			var pile = Assert.Single(App.Pile<Deck2[]>("deck"));
 			Assert.Equal(28, pile.Count);
 			Assert.Equal(7, pile.Count(c => !c.Back));
-			var waste = Pile<Deck3>("coloda3");
+			var waste = App.Pile<Deck3>("coloda3");
 			for (int i = 0; i < 30 && !(waste.Count > 0 && Fits(waste.Last(), pile.Last())); i++)
 			{
 				if (waste.Count > 0 && waste.Last().Range != 1)
@@ -291,7 +285,7 @@ namespace fenmevan.Tests
 					Drag(w, pile.view);
 					Assert.NotSame(pile, w.pd);
 				}
-				Tap(Pile<Deck>("coloda").view);
+				Tap(App.Pile<Deck>("coloda").view);
 			}
 			var card = waste.Last();
 			Drag(card, pile.view);

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using StandIn;
 using Xunit;
 
@@ -8,11 +7,10 @@ namespace fenmevan.Tests
 	// The card layer and the mUtils rules the jobs rest on.
 	public class LayerTests
 	{
-		static T Pile<T>(string name) => (T)Data.board.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Data.board);
-		static Deck2[] Tableau => Pile<Deck2[]>("deck");
+		static Deck2[] Tableau => App.Pile<Deck2[]>("deck");
 
 		static string Layout() => string.Join("|", Tableau.Select(d => string.Join(",", d.Select(c => c.Suit + ":" + c.Range + (c.Back ? "b" : "")))))
-			+ "|" + string.Join(",", Pile<Deck>("coloda").Select(c => c.Suit + ":" + c.Range)) + "|" + string.Join(",", Pile<Cards>("list").Concat(Pile<Deck3>("coloda3")).Select(c => c.Suit + ":" + c.Range));
+			+ "|" + string.Join(",", App.Pile<Deck>("coloda").Select(c => c.Suit + ":" + c.Range)) + "|" + string.Join(",", App.Pile<Cards>("list").Concat(App.Pile<Deck3>("coloda3")).Select(c => c.Suit + ":" + c.Range));
 
 		static void NewGame()
 		{
@@ -68,10 +66,10 @@ namespace fenmevan.Tests
 		public void AGameInPlayIsSavedAndDealtBackAfterARestart()
 		{
 			App.Start();
-			App.Tap(Pile<Deck>("coloda").view);
-			App.Tap(Pile<Deck>("coloda").view);
+			App.Tap(App.Pile<Deck>("coloda").view);
+			App.Tap(App.Pile<Deck>("coloda").view);
 			string before = Layout();
-			Assert.Equal(22, Pile<Deck>("coloda").Count);
+			Assert.Equal(22, App.Pile<Deck>("coloda").Count);
 
 			App.Restart();
 

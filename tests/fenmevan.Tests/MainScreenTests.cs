@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Android.Views;
 using Android.Widget;
 using mUtils;
@@ -11,9 +10,8 @@ namespace fenmevan.Tests
 	// The main screen as a person uses it: the default Klondike, the "E", "@" and "?" buttons, the saved game and the trial.
 	public class MainScreenTests
 	{
-		static T Pile<T>(string name) => (T)Data.board.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Data.board);
-		internal static Deck2[] Tableau => Pile<Deck2[]>("deck");
-		internal static Deck Stock => Pile<Deck>("coloda");
+		internal static Deck2[] Tableau => App.Pile<Deck2[]>("deck");
+		internal static Deck Stock => App.Pile<Deck>("coloda");
 		static bool Red(Card c) => c.Suit > 1;
 		internal static string Layout() => string.Join("|", Tableau.Select(d => string.Join(",", d.Select(c => c.Suit + ":" + c.Range + (c.Back ? "b" : ""))))) + "|" + string.Join(",", Stock.Select(c => c.Suit + ":" + c.Range));
 		internal static string Status => App.Activity.FindViewById<TextView>(Resource.Id.statusTextView).Text;
