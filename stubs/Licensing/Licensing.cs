@@ -3,28 +3,16 @@ namespace Google.Android.Vending.Licensing
 {
 	public enum PolicyResponse
 	{
-		Licensed = 256,
-		NotLicensed = 561,
-		Retry = 291
+		NotLicensed = 561
 	}
 
 	public enum LicenseCheckerErrorCode
 	{
-		InvalidPackageName = 1,
-		NonMatchingUid = 2,
-		NotMarketManaged = 3,
-		CheckInProgress = 4,
-		InvalidPublicKey = 5,
-		MissingPermission = 6
 	}
 
 	public partial interface ILicenseCheckerCallback
 	{
-		void Allow(PolicyResponse reason);
-
 		void DontAllow(PolicyResponse reason);
-
-		void ApplicationError(LicenseCheckerErrorCode errorCode);
 	}
 
 	public partial interface IPolicy

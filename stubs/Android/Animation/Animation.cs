@@ -231,8 +231,6 @@ namespace Android.Views.Animations
 			this.shareInterpolator = shareInterpolator;
 		}
 
-		internal IList<Animation> Animations => animations;
-
 		public void AddAnimation(Animation a)
 		{
 			animations.Add(a);

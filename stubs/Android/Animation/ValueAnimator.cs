@@ -6,9 +6,6 @@ namespace Android.Animation
 {
 	public abstract partial class Animator : Java.Lang.Object
 	{
-		public abstract void Start();
-
-		public abstract void Cancel();
 	}
 
 	public partial class ValueAnimator : Animator
@@ -52,18 +49,12 @@ namespace Android.Animation
 			public ValueAnimator Animation { get; }
 		}
 
-		public override void Start()
+		public void Start()
 		{
 			int gen = ++generation;
 			running = true;
 			startTime = StandIn.Looper.Now;
 			StandIn.Looper.Post(() => Frame(gen, 0), 0);
-		}
-
-		public override void Cancel()
-		{
-			generation++;
-			running = false;
 		}
 
 		private int ValueAt(float f)

@@ -76,20 +76,6 @@ namespace Android.App
 			LayoutInflater.Inflate(layoutResID, decor, true);
 		}
 
-		public virtual void SetContentView(View view)
-		{
-			var decor = Window.Decor;
-			decor.RemoveAllViews();
-			if (view.Parent is ViewGroup p)
-				p.RemoveView(view);
-			decor.AddView(view, new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent));
-		}
-
-		internal View FindViewById(int id)
-		{
-			return Window.DecorView.FindViewById(id);
-		}
-
 		public T FindViewById<T>(int id) where T : View
 		{
 			return Window.DecorView.FindViewById<T>(id);

@@ -110,11 +110,6 @@ namespace Android.App
 				return this;
 			}
 
-			public AlertDialog Create()
-			{
-				return dialog;
-			}
-
 			public AlertDialog Show()
 			{
 				dialog.Show();

@@ -18,10 +18,6 @@ namespace Android.App
 		internal bool cancelable = true;
 		internal bool canceledOnTouchOutside;
 
-		public Dialog(Context context) : this(context, 0)
-		{
-		}
-
 		public Dialog(Context context, int themeResId)
 		{
 			this.context = context;
@@ -99,17 +95,10 @@ namespace Android.App
 			frame.AddView(view, new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent));
 		}
 
-		internal View FindViewById(int id)
-		{
-			return frame.FindViewById(id);
-		}
-
 		public T FindViewById<T>(int id) where T : View
 		{
 			return frame.FindViewById<T>(id);
 		}
-
-		internal bool IsShowing => isShowing;
 
 		public virtual void Show()
 		{
@@ -163,8 +152,6 @@ namespace Android.App
 		{
 			this.dialog = dialog;
 		}
-
-		internal Dialog Dialog => dialog;
 
 		static int ChildSpec(int lpSize, int avail)
 		{

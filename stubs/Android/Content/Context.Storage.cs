@@ -16,24 +16,12 @@ namespace Android.Content
 	{
 		IDictionary<string, object> All { get; }
 
-		bool Contains(string key);
-
-		int GetInt(string key, int defValue);
-
-		string GetString(string key, string defValue);
-
 		ISharedPreferencesEditor Edit();
 	}
 
 	public partial interface ISharedPreferencesEditor
 	{
-		ISharedPreferencesEditor PutInt(string key, int value);
-
 		ISharedPreferencesEditor PutString(string key, string value);
-
-		ISharedPreferencesEditor Remove(string key);
-
-		ISharedPreferencesEditor Clear();
 
 		bool Commit();
 
@@ -59,17 +47,6 @@ namespace Android.Content
 			return File.Create(path);
 		}
 
-		public virtual bool DeleteFile(string name)
-		{
-			string path = FilePath(name);
-			if (!File.Exists(path))
-			{
-				return false;
-			}
-			File.Delete(path);
-			return true;
-		}
-
 		private static string FilePath(string name)
 		{
 			if (string.IsNullOrEmpty(name) || name.IndexOf('/') >= 0 || name.IndexOf('\\') >= 0)
@@ -93,20 +70,6 @@ namespace Android.Content
 		}
 
 		public IDictionary<string, object> All => Read();
-
-		public bool Contains(string key) => Read().ContainsKey(key);
-
-		public int GetInt(string key, int defValue)
-		{
-			object v;
-			return Read().TryGetValue(key, out v) && v is int i ? i : defValue;
-		}
-
-		public string GetString(string key, string defValue)
-		{
-			object v;
-			return Read().TryGetValue(key, out v) && v is string s ? s : defValue;
-		}
 
 		public ISharedPreferencesEditor Edit() => new Editor(this);
 
@@ -184,12 +147,6 @@ namespace Android.Content
 				this.prefs = prefs;
 			}
 
-			public ISharedPreferencesEditor PutInt(string key, int value)
-			{
-				edits.Add(m => m[key] = value);
-				return this;
-			}
-
 			public ISharedPreferencesEditor PutString(string key, string value)
 			{
 				edits.Add(m =>
@@ -203,18 +160,6 @@ namespace Android.Content
 						m[key] = value;
 					}
 				});
-				return this;
-			}
-
-			public ISharedPreferencesEditor Remove(string key)
-			{
-				edits.Add(m => m.Remove(key));
-				return this;
-			}
-
-			public ISharedPreferencesEditor Clear()
-			{
-				edits.Insert(0, m => m.Clear());
 				return this;
 			}
 

@@ -24,10 +24,6 @@ namespace Android.Content
 		{
 			throw new ActivityNotFoundException("No Activity found to handle " + intent);
 		}
-
-		public string GetString(int resId) => Resources.GetString(resId);
-
-		public Android.Graphics.Drawables.Drawable GetDrawable(int id) => Resources.GetDrawable(id);
 	}
 
 	public partial class ActivityNotFoundException : System.Exception

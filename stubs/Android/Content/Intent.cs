@@ -20,10 +20,6 @@ namespace Android.Content
 
 		private readonly Dictionary<string, string> extras = new Dictionary<string, string>();
 
-		public Intent()
-		{
-		}
-
 		public Intent(string action)
 		{
 			Action = action;
@@ -68,15 +64,6 @@ namespace Android.Content
 
 	public sealed partial class ComponentName : Java.Lang.Object
 	{
-		public ComponentName(string pkg, string cls)
-		{
-			PackageName = pkg;
-			ClassName = cls;
-		}
-
-		public string PackageName { get; }
-
-		public string ClassName { get; }
 	}
 
 	public partial class ClipData : Java.Lang.Object

@@ -37,24 +37,12 @@ namespace Android.Graphics
 
 		public int Height { get; private set; }
 
-		public bool IsRecycled { get; private set; }
-
-		public void Recycle()
-		{
-			IsRecycled = true;
-		}
-
 		/// <summary>Name of a bitmap made by CreateBitmap before anything is drawn into it.</summary>
 		internal const string BlankName = "bitmap";
 
 		public static Bitmap CreateBitmap(int width, int height, Config config)
 		{
 			return new Bitmap(BlankName, width, height);
-		}
-
-		public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter)
-		{
-			return new Bitmap(src?.Name, dstWidth, dstHeight);
 		}
 
 		/// <summary>Reads the pixel size from a PNG, JPEG or GIF header; 64 x 64 when it can't be read.</summary>
@@ -166,11 +154,6 @@ namespace Android.Graphics
 		{
 			string name = res?.GetName(id) != null ? "@" + res.GetTypeName(id) + "/" + res.GetName(id) : "0x" + id.ToString("x8");
 			return Bitmap.FromFile(name, res?.GetDrawableFile(id), opts);
-		}
-
-		public static Bitmap DecodeStream(Stream stream)
-		{
-			return DecodeStream(stream, null, null);
 		}
 
 		public static Bitmap DecodeStream(Stream stream, Rect outPadding, Options opts)

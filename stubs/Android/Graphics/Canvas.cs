@@ -7,10 +7,6 @@ namespace Android.Graphics
 	{
 		private int saveCount;
 
-		public Canvas()
-		{
-		}
-
 		public Canvas(Bitmap bitmap)
 		{
 			Target = bitmap;
@@ -42,13 +38,6 @@ namespace Android.Graphics
 		public int Width { get; internal set; }
 
 		public int Height { get; internal set; }
-
-		internal void Clear()
-		{
-			Texts.Clear();
-			Bitmaps.Clear();
-			Drawn.Clear();
-		}
 
 		internal void RecordText(string text)
 		{
@@ -98,15 +87,6 @@ namespace Android.Graphics
 		{
 		}
 
-		public void Scale(float sx, float sy)
-		{
-		}
-
-		public bool ClipRect(Rect rect)
-		{
-			return true;
-		}
-
 		public bool ClipPath(Path path)
 		{
 			return true;
@@ -127,36 +107,11 @@ namespace Android.Graphics
 			RecordBitmap(bitmap?.Name);
 		}
 
-		public void DrawBitmap(Bitmap bitmap, Rect src, RectF dst, Paint paint)
-		{
-			RecordBitmap(bitmap?.Name);
-		}
-
 		public void DrawRoundRect(RectF rect, float rx, float ry, Paint paint)
 		{
 		}
 
-		public void DrawRect(RectF rect, Paint paint)
-		{
-		}
-
-		public void DrawRect(Rect rect, Paint paint)
-		{
-		}
-
 		public void DrawRect(float left, float top, float right, float bottom, Paint paint)
-		{
-		}
-
-		public void DrawCircle(float cx, float cy, float radius, Paint paint)
-		{
-		}
-
-		public void DrawOval(RectF oval, Paint paint)
-		{
-		}
-
-		public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint)
 		{
 		}
 
@@ -173,8 +128,7 @@ namespace Android.Graphics
 	{
 		public enum Direction
 		{
-			Cw = 0,
-			Ccw = 1
+			Cw = 0
 		}
 
 		public Path()
@@ -190,10 +144,6 @@ namespace Android.Graphics
 		}
 
 		public void Close()
-		{
-		}
-
-		public void Reset()
 		{
 		}
 

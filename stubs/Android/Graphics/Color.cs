@@ -31,21 +31,7 @@ namespace Android.Graphics
 
 		public static Color Argb(int alpha, int red, int green, int blue) => new Color(red, green, blue, alpha);
 
-		public static Color Rgb(int red, int green, int blue) => new Color(red, green, blue, 255);
-
-		public static int GetAlphaComponent(int color) => (color >> 24) & 0xff;
-
-		public static int GetRedComponent(int color) => (color >> 16) & 0xff;
-
-		public static int GetGreenComponent(int color) => (color >> 8) & 0xff;
-
-		public static int GetBlueComponent(int color) => color & 0xff;
-
 		public static implicit operator int(Color color) => color.argb;
-
-		public static bool operator ==(Color a, Color b) => a.argb == b.argb;
-
-		public static bool operator !=(Color a, Color b) => a.argb != b.argb;
 
 		public bool Equals(Color other) => argb == other.argb;
 
@@ -65,31 +51,22 @@ namespace Android.Graphics
 		public static Color BlueViolet => Named(0xFF8A2BE2);
 		public static Color Brown => Named(0xFFA52A2A);
 		public static Color BurlyWood => Named(0xFFDEB887);
-		public static Color Cyan => Named(0xFF00FFFF);
-		public static Color DarkBlue => Named(0xFF00008B);
 		public static Color DarkGray => Named(0xFFA9A9A9);
 		public static Color DarkGreen => Named(0xFF006400);
-		public static Color DarkRed => Named(0xFF8B0000);
 		public static Color DarkViolet => Named(0xFF9400D3);
 		public static Color Firebrick => Named(0xFFB22222);
-		public static Color Gold => Named(0xFFFFD700);
 		public static Color Gray => Named(0xFF808080);
 		public static Color Green => Named(0xFF008000);
-		public static Color LightBlue => Named(0xFFADD8E6);
 		public static Color LightCoral => Named(0xFFF08080);
 		public static Color LightGray => Named(0xFFD3D3D3);
-		public static Color LightGreen => Named(0xFF90EE90);
 		public static Color Magenta => Named(0xFFFF00FF);
 		public static Color MediumSlateBlue => Named(0xFF7B68EE);
 		public static Color MediumVioletRed => Named(0xFFC71585);
-		public static Color Navy => Named(0xFF000080);
 		public static Color Olive => Named(0xFF808000);
 		public static Color Orange => Named(0xFFFFA500);
-		public static Color Pink => Named(0xFFFFC0CB);
 		public static Color Purple => Named(0xFF800080);
 		public static Color Red => Named(0xFFFF0000);
 		public static Color SaddleBrown => Named(0xFF8B4513);
-		public static Color Silver => Named(0xFFC0C0C0);
 		public static Color SpringGreen => Named(0xFF00FF7F);
 		public static Color Teal => Named(0xFF008080);
 		public static Color Violet => Named(0xFFEE82EE);

@@ -6,9 +6,7 @@ namespace Android.Graphics
 	[Flags]
 	public enum PaintFlags
 	{
-		AntiAlias = 1,
-		FilterBitmap = 2,
-		Dither = 4
+		AntiAlias = 1
 	}
 
 	public partial class Paint : Java.Lang.Object
@@ -16,19 +14,16 @@ namespace Android.Graphics
 		public enum Style
 		{
 			Fill = 0,
-			Stroke = 1,
-			FillAndStroke = 2
+			Stroke = 1
 		}
 
 		public enum Align
 		{
 			Left = 0,
-			Center = 1,
-			Right = 2
+			Center = 1
 		}
 
 		private Color color = Color.Black;
-		private Shader shader;
 
 		public Paint()
 		{
@@ -47,12 +42,6 @@ namespace Android.Graphics
 			set => color = value;
 		}
 
-		public int Alpha
-		{
-			get => color.A;
-			set => color = new Color(color.R, color.G, color.B, Math.Clamp(value, 0, 255));
-		}
-
 		public float TextSize { get; set; } = 12f;
 
 		public Align TextAlign { get; set; } = Align.Left;
@@ -65,15 +54,11 @@ namespace Android.Graphics
 
 		public float StrokeWidth { get; set; }
 
-		public bool FakeBoldText { get; set; }
-
 		public int[] DrawableState { get; set; }
 
 		public Typeface Typeface { get; set; }
 
 		internal Style CurrentStyle { get; private set; } = Style.Fill;
-
-		internal Shader CurrentShader => shader;
 
 		public void SetStyle(Style style)
 		{
@@ -88,7 +73,6 @@ namespace Android.Graphics
 
 		public Shader SetShader(Shader shader)
 		{
-			this.shader = shader;
 			return shader;
 		}
 

@@ -13,19 +13,9 @@ namespace Android.Graphics
 			Y = y;
 		}
 
-		public Point(Point src) : this(src.X, src.Y)
-		{
-		}
-
 		public int X { get; set; }
 
 		public int Y { get; set; }
-
-		public void Set(int x, int y)
-		{
-			X = x;
-			Y = y;
-		}
 
 		public override bool Equals(object obj) => obj is Point p && p.X == X && p.Y == Y;
 
@@ -45,10 +35,6 @@ namespace Android.Graphics
 			Set(left, top, right, bottom);
 		}
 
-		public Rect(Rect r) : this(r.Left, r.Top, r.Right, r.Bottom)
-		{
-		}
-
 		public int Left { get; set; }
 
 		public int Top { get; set; }
@@ -65,8 +51,6 @@ namespace Android.Graphics
 
 		public int CenterY() => (Top + Bottom) >> 1;
 
-		public bool IsEmpty => Left >= Right || Top >= Bottom;
-
 		public void Set(int left, int top, int right, int bottom)
 		{
 			Left = left;
@@ -74,18 +58,6 @@ namespace Android.Graphics
 			Right = right;
 			Bottom = bottom;
 		}
-
-		public void Offset(int dx, int dy)
-		{
-			Left += dx;
-			Right += dx;
-			Top += dy;
-			Bottom += dy;
-		}
-
-		public bool Contains(int x, int y) => Left < Right && Top < Bottom && x >= Left && x < Right && y >= Top && y < Bottom;
-
-		public static bool Intersects(Rect a, Rect b) => a.Left < b.Right && b.Left < a.Right && a.Top < b.Bottom && b.Top < a.Bottom;
 
 		public override bool Equals(object obj) => obj is Rect r && r.Left == Left && r.Top == Top && r.Right == Right && r.Bottom == Bottom;
 
@@ -96,17 +68,9 @@ namespace Android.Graphics
 
 	public partial class RectF : Java.Lang.Object
 	{
-		public RectF()
-		{
-		}
-
 		public RectF(float left, float top, float right, float bottom)
 		{
 			Set(left, top, right, bottom);
-		}
-
-		public RectF(Rect r) : this(r.Left, r.Top, r.Right, r.Bottom)
-		{
 		}
 
 		public float Left { get; set; }
@@ -117,14 +81,6 @@ namespace Android.Graphics
 
 		public float Bottom { get; set; }
 
-		public float Width() => Right - Left;
-
-		public float Height() => Bottom - Top;
-
-		public float CenterX() => (Left + Right) * 0.5f;
-
-		public float CenterY() => (Top + Bottom) * 0.5f;
-
 		public void Set(float left, float top, float right, float bottom)
 		{
 			Left = left;
@@ -132,24 +88,6 @@ namespace Android.Graphics
 			Right = right;
 			Bottom = bottom;
 		}
-
-		public void Offset(float dx, float dy)
-		{
-			Left += dx;
-			Right += dx;
-			Top += dy;
-			Bottom += dy;
-		}
-
-		public void Inset(float dx, float dy)
-		{
-			Left += dx;
-			Right -= dx;
-			Top += dy;
-			Bottom -= dy;
-		}
-
-		public bool Contains(float x, float y) => Left < Right && Top < Bottom && x >= Left && x < Right && y >= Top && y < Bottom;
 
 		public override string ToString() => "RectF(" + Left + ", " + Top + ", " + Right + ", " + Bottom + ")";
 	}

@@ -1,4 +1,4 @@
-// Stand-in for Android.Graphics.Shader, LinearGradient, Matrix, Camera, ColorFilter and PorterDuff (kept, never rendered).
+// Stand-in for Android.Graphics.Shader, LinearGradient, Matrix, Camera and PorterDuff (kept, never rendered).
 namespace Android.Graphics
 {
 	public partial class Shader : Java.Lang.Object
@@ -6,8 +6,7 @@ namespace Android.Graphics
 		public enum TileMode
 		{
 			Clamp = 0,
-			Repeat = 1,
-			Mirror = 2
+			Repeat = 1
 		}
 	}
 
@@ -43,8 +42,6 @@ namespace Android.Graphics
 		{
 			v = (float[])values.Clone();
 		}
-
-		internal float[] Values => (float[])v.Clone();
 
 		private static float[] Mul(float[] a, float[] b)
 		{
@@ -109,10 +106,6 @@ namespace Android.Graphics
 			float s = (float)System.Math.Sin(a);
 			matrix.SetValues(new float[] { c, 0, 0, 0, 1, 0, -s / Distance, 0, 1 });
 		}
-	}
-
-	public partial class ColorFilter : Java.Lang.Object
-	{
 	}
 
 	public partial class PorterDuff : Java.Lang.Object

@@ -3,10 +3,7 @@ namespace Android.Graphics
 {
 	public enum TypefaceStyle
 	{
-		Normal = 0,
-		Bold = 1,
-		Italic = 2,
-		BoldItalic = 3
+		Normal = 0
 	}
 
 	public partial class Typeface : Java.Lang.Object
@@ -27,16 +24,6 @@ namespace Android.Graphics
 		public static Typeface CreateFromAsset(Android.Content.Res.AssetManager mgr, string path)
 		{
 			return new Typeface(path, TypefaceStyle.Normal);
-		}
-
-		public static Typeface Create(Typeface family, TypefaceStyle style)
-		{
-			return new Typeface(family?.Name ?? Default.Name, style);
-		}
-
-		public static Typeface Create(string familyName, TypefaceStyle style)
-		{
-			return new Typeface(familyName ?? Default.Name, style);
 		}
 
 		public override string ToString() => Name;

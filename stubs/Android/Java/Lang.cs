@@ -9,10 +9,6 @@ namespace Java.Lang
 		{
 		}
 
-		public Object(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
-		{
-		}
-
 		public void Dispose()
 		{
 			Dispose(true);
@@ -57,9 +53,6 @@ namespace Java.Lang
 
 	public partial interface ICharSequence
 	{
-		int Length();
-
-		char CharAt(int index);
 	}
 
 	public static partial class JavaSystem
@@ -84,10 +77,6 @@ namespace Java.Lang
 		{
 			this.value = value ?? "";
 		}
-
-		public int Length() => value.Length;
-
-		public char CharAt(int index) => value[index];
 
 		public override string ToString() => value;
 	}

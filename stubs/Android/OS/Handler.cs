@@ -9,12 +9,6 @@ namespace Android.OS
 		{
 		}
 
-		public bool Post(Action action)
-		{
-			StandIn.Looper.Post(action, 0);
-			return true;
-		}
-
 		public bool PostDelayed(Action action, long delayMillis)
 		{
 			StandIn.Looper.Post(action, delayMillis);

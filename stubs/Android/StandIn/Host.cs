@@ -30,14 +30,6 @@ namespace StandIn
 			return a;
 		}
 
-		/// <summary>Starts an activity made by the caller (after the data folder and application context exist).</summary>
-		public static Activity Start(Activity a)
-		{
-			Prepare();
-			Launch(a);
-			return a;
-		}
-
 		static void Prepare()
 		{
 			Looper.Reset();

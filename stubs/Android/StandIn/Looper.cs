@@ -36,18 +36,6 @@ namespace StandIn
 			}
 		}
 
-		/// <summary>Number of queued items (background ones included).</summary>
-		public static int Pending
-		{
-			get
-			{
-				lock (gate)
-				{
-					return queue.Count;
-				}
-			}
-		}
-
 		/// <summary>Number of queued items that keep RunUntilIdle running (endless animations excluded).</summary>
 		public static int PendingForeground
 		{

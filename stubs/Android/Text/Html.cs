@@ -5,8 +5,7 @@ namespace Android.Text
 {
 	public enum FromHtmlOptions
 	{
-		ModeLegacy = 0,
-		ModeCompact = 63
+		ModeLegacy = 0
 	}
 
 	public partial interface ISpanned : Java.Lang.ICharSequence
@@ -21,10 +20,6 @@ namespace Android.Text
 		{
 			this.text = text ?? "";
 		}
-
-		public int Length() => text.Length;
-
-		public char CharAt(int index) => text[index];
 
 		public override string ToString() => text;
 	}

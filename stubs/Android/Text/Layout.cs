@@ -25,9 +25,5 @@ namespace Android.Text
 		public TextPaint()
 		{
 		}
-
-		public TextPaint(Android.Graphics.PaintFlags flags) : base(flags)
-		{
-		}
 	}
 }

@@ -9,28 +9,19 @@ namespace Android.Util
 
 		public float Density { get; set; }
 
-		public float ScaledDensity { get; set; }
-
 		public int WidthPixels { get; set; }
 
 		public int HeightPixels { get; set; }
 
 		public float Xdpi { get; set; }
 
-		public float Ydpi { get; set; }
-
-		public int DensityDpi { get; set; }
-
 		/// <summary>Sets every field from StandIn.Screen (used by Resources and Display).</summary>
 		internal DisplayMetrics LoadFromScreen()
 		{
 			Density = StandIn.Screen.Density;
-			ScaledDensity = StandIn.Screen.Density;
 			WidthPixels = StandIn.Screen.Width;
 			HeightPixels = StandIn.Screen.Height;
 			Xdpi = StandIn.Screen.Dpi;
-			Ydpi = StandIn.Screen.Dpi;
-			DensityDpi = (int)StandIn.Screen.Dpi;
 			return this;
 		}
 	}

@@ -1,4 +1,4 @@
-// Stand-in for Android.Util.ComplexUnitType and TypedValue (text size units).
+// Stand-in for Android.Util.ComplexUnitType (text size units).
 namespace Android.Util
 {
 	public enum ComplexUnitType
@@ -9,28 +9,6 @@ namespace Android.Util
 		Pt = 3,
 		In = 4,
 		Mm = 5
-	}
-
-	public partial class TypedValue : Java.Lang.Object
-	{
-		public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics metrics)
-		{
-			switch (unit)
-			{
-				case ComplexUnitType.Dip:
-					return value * metrics.Density;
-				case ComplexUnitType.Sp:
-					return value * metrics.ScaledDensity;
-				case ComplexUnitType.Pt:
-					return value * metrics.Xdpi / 72f;
-				case ComplexUnitType.In:
-					return value * metrics.Xdpi;
-				case ComplexUnitType.Mm:
-					return value * metrics.Xdpi / 25.4f;
-				default:
-					return value;
-			}
-		}
 	}
 
 	public partial interface IAttributeSet

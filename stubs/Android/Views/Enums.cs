@@ -13,7 +13,6 @@ namespace Android.Views
 	[Flags]
 	public enum GravityFlags
 	{
-		NoGravity = 0,
 		CenterHorizontal = 1,
 		Left = 3,
 		Right = 5,
@@ -21,8 +20,6 @@ namespace Android.Views
 		Center = 17,
 		Top = 48,
 		Bottom = 80,
-		FillHorizontal = 7,
-		FillVertical = 112,
 		HorizontalGravityMask = 7,
 		VerticalGravityMask = 112
 	}
@@ -53,22 +50,17 @@ namespace Android.Views
 	[Flags]
 	public enum SystemUiFlags
 	{
-		Visible = 0,
-		LowProfile = 1,
 		HideNavigation = 2,
 		Fullscreen = 4,
 		LayoutStable = 256,
 		LayoutHideNavigation = 512,
 		LayoutFullscreen = 1024,
-		Immersive = 2048,
 		ImmersiveSticky = 4096
 	}
 
 	[Flags]
 	public enum StatusBarVisibility
 	{
-		Visible = 0,
-		Hidden = 1
 	}
 
 	public enum FocusSearchDirection
@@ -78,12 +70,9 @@ namespace Android.Views
 
 	public enum TextAlignment
 	{
-		Inherit = 0,
 		Gravity = 1,
-		TextStart = 2,
 		TextEnd = 3,
 		Center = 4,
-		ViewStart = 5,
 		ViewEnd = 6
 	}
 

@@ -5,7 +5,6 @@ namespace Android.Views
 {
 	public partial class GestureDetector : Java.Lang.Object
 	{
-		const long TapTimeout = 100;
 		const long DoubleTapTimeout = 300;
 		const int DoubleTapSlop = 100;
 		const int MinFlingVelocity = 50;
@@ -202,7 +201,6 @@ namespace Android.Views
 			bool OnFling(MotionEvent e1, MotionEvent e2, float velocityX, float velocityY);
 			void OnLongPress(MotionEvent e);
 			bool OnScroll(MotionEvent e1, MotionEvent e2, float distanceX, float distanceY);
-			void OnShowPress(MotionEvent e);
 			bool OnSingleTapUp(MotionEvent e);
 		}
 
@@ -212,7 +210,6 @@ namespace Android.Views
 			public virtual bool OnFling(MotionEvent e1, MotionEvent e2, float velocityX, float velocityY) => false;
 			public virtual void OnLongPress(MotionEvent e) { }
 			public virtual bool OnScroll(MotionEvent e1, MotionEvent e2, float distanceX, float distanceY) => false;
-			public virtual void OnShowPress(MotionEvent e) { }
 			public virtual bool OnSingleTapUp(MotionEvent e) => false;
 			public virtual bool OnDoubleTap(MotionEvent e) => false;
 			public virtual bool OnDoubleTapEvent(MotionEvent e) => false;

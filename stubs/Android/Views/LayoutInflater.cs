@@ -27,8 +27,6 @@ namespace Android.Views
 			return new LayoutInflater(context);
 		}
 
-		public Context Context => context;
-
 		public View Inflate(int resource, ViewGroup root, bool attachToRoot)
 		{
 			var res = context?.Resources ?? Resources.Instance;

@@ -32,7 +32,7 @@ namespace Android.Views
 		Drawable background;
 		StatusBarVisibility systemUiVisibility;
 		Android.Views.Animations.Animation animation;
-		float elevation, translationZ;
+		float translationZ;
 
 		public View(Context context)
 		{
@@ -124,26 +124,14 @@ namespace Android.Views
 			Y = y;
 		}
 
-		public float Z => elevation + translationZ;
+		public float Z => translationZ;
 
 		public virtual void SetZ(float z)
 		{
 			if (Z == z)
 				return;
-			translationZ = z - elevation;
+			translationZ = z;
 			ViewTree.Touched();
-		}
-
-		public virtual float Elevation
-		{
-			get => elevation;
-			set
-			{
-				if (elevation == value)
-					return;
-				elevation = value;
-				ViewTree.Touched();
-			}
 		}
 
 		public int Left
@@ -177,10 +165,6 @@ namespace Android.Views
 		public int MeasuredWidth => measuredWidth;
 
 		public int MeasuredHeight => measuredHeight;
-
-		public int MinimumWidth => minWidth;
-
-		public int MinimumHeight => minHeight;
 
 		public virtual void SetMinimumWidth(int minWidth)
 		{
@@ -233,11 +217,6 @@ namespace Android.Views
 			Invalidate();
 		}
 
-		public virtual void SetBackgroundDrawable(Drawable d)
-		{
-			Background = d;
-		}
-
 		internal int backgroundResource;
 
 		public virtual void SetBackgroundResource(int resid)
@@ -278,13 +257,6 @@ namespace Android.Views
 			animation.StartOn(this);
 		}
 
-		public void ClearAnimation()
-		{
-			var a = animation;
-			animation = null;
-			a?.Cancel();
-		}
-
 		public ViewPropertyAnimator Animate()
 		{
 			return propertyAnimator ??= new ViewPropertyAnimator(this);
@@ -305,18 +277,6 @@ namespace Android.Views
 		}
 
 		internal bool layoutRequested = true;
-
-		public bool Post(Action action)
-		{
-			ViewTree.PostDelayed(action, 0);
-			return true;
-		}
-
-		public bool PostDelayed(Action action, long delayMillis)
-		{
-			ViewTree.PostDelayed(action, delayMillis);
-			return true;
-		}
 
 		public View FindViewById(int id)
 		{
@@ -369,21 +329,6 @@ namespace Android.Views
 
 		internal virtual IEnumerable<View> DrawChildren => Array.Empty<View>();
 
-		internal bool IsShown
-		{
-			get
-			{
-				View v = this;
-				while (v != null)
-				{
-					if (v.visibility != ViewStates.Visible)
-						return false;
-					v = v.parent as View;
-				}
-				return true;
-			}
-		}
-
 		internal int ScrollOffsetX, ScrollOffsetY;
 
 		internal float ScreenLeft
@@ -407,19 +352,6 @@ namespace Android.Views
 				return y;
 			}
 		}
-
-		internal View RootView
-		{
-			get
-			{
-				var v = this;
-				while (v.parent is View p)
-					v = p;
-				return v;
-			}
-		}
-
-		internal bool IsAttachedToWindow => attached;
 
 		internal void DispatchAttachedToWindow()
 		{

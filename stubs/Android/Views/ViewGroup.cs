@@ -20,10 +20,6 @@ namespace Android.Views
 		{
 		}
 
-		public ViewGroup(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
-		{
-		}
-
 		public int ChildCount => children.Count;
 
 		public View GetChildAt(int index)
@@ -293,7 +289,6 @@ namespace Android.Views
 		public partial class LayoutParams : Java.Lang.Object
 		{
 			public const int MatchParent = -1;
-			public const int FillParent = -1;
 			public const int WrapContent = -2;
 
 			int width, height;

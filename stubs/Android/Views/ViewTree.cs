@@ -115,12 +115,6 @@ namespace Android.Views
 			}
 		}
 
-		/// <summary>True when a view asked for layout (or changed its layout parameters) since root's last pass.</summary>
-		internal static bool NeedsLayout(View root)
-		{
-			return !roots.TryGetValue(root, out var st) || st.Generation != generation;
-		}
-
 		// Hit testing
 
 		internal static bool CanReceivePointerEvents(View v)
@@ -132,33 +126,6 @@ namespace Android.Views
 		{
 			cx = x + parent.ScrollOffsetX - child.left - child.TranslationX;
 			cy = y + parent.ScrollOffsetY - child.top - child.TranslationY;
-		}
-
-		/// <summary>The deepest visible view of root's tree under the screen point (x, y), or null.</summary>
-		internal static View HitTest(View root, float x, float y)
-		{
-			if (root == null || !CanReceivePointerEvents(root))
-				return null;
-			float lx = x - root.ScreenLeft, ly = y - root.ScreenTop;
-			return root.PointInView(lx, ly, 0) ? HitTestLocal(root, lx, ly) : null;
-		}
-
-		static View HitTestLocal(View v, float x, float y)
-		{
-			if (v is ViewGroup g)
-			{
-				var order = g.DrawingOrder();
-				for (var i = order.Count - 1; i >= 0; i--)
-				{
-					var c = order[i];
-					if (!CanReceivePointerEvents(c))
-						continue;
-					ToChild(g, c, x, y, out var cx, out var cy);
-					if (c.PointInView(cx, cy, 0))
-						return HitTestLocal(c, cx, cy);
-				}
-			}
-			return v;
 		}
 
 		// Touch
@@ -209,12 +176,6 @@ namespace Android.Views
 			}
 			return handled;
 		}
-
-		/// <summary>True while a finger is down.</summary>
-		internal static bool PointerDown => pointerDown;
-
-		/// <summary>True while a drag and drop session runs.</summary>
-		internal static bool Dragging => drag != null;
 
 		// Drag and drop
 

@@ -19,8 +19,6 @@ namespace Android.Views
 		public View DecorView => decor;
 
 		internal FrameLayout Decor => decor;
-
-		internal Context Context => decor.Context;
 	}
 
 	public partial interface IWindowManager

@@ -23,10 +23,6 @@ namespace Android.Widget
 
 		internal int Count => RawAdapter?.Count ?? 0;
 
-		public virtual int SelectedItemPosition => InvalidPosition;
-
-		public abstract void SetSelection(int position);
-
 		internal bool HasItemLongClick => ItemLongClick != null;
 
 		internal bool PerformItemClick(View view, int position, long id)

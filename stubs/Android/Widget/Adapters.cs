@@ -10,8 +10,6 @@ namespace Android.Widget
 	{
 		int Count { get; }
 
-		Java.Lang.Object GetItem(int position);
-
 		long GetItemId(int position);
 
 		View GetView(int position, View convertView, ViewGroup parent);
@@ -36,8 +34,6 @@ namespace Android.Widget
 
 		public abstract int Count { get; }
 
-		public abstract Java.Lang.Object GetItem(int position);
-
 		public abstract long GetItemId(int position);
 
 		public abstract View GetView(int position, View convertView, ViewGroup parent);
@@ -47,14 +43,7 @@ namespace Android.Widget
 			return GetView(position, convertView, parent);
 		}
 
-		public virtual bool IsEmpty => Count == 0;
-
 		public virtual void NotifyDataSetChanged()
-		{
-			DataSetChanged?.Invoke();
-		}
-
-		public virtual void NotifyDataSetInvalidated()
 		{
 			DataSetChanged?.Invoke();
 		}
@@ -67,11 +56,6 @@ namespace Android.Widget
 		}
 
 		public abstract T this[int position] { get; }
-
-		public override Java.Lang.Object GetItem(int position)
-		{
-			return this[position] as Java.Lang.Object;
-		}
 	}
 
 	public partial class ArrayAdapter<T> : BaseAdapter
@@ -80,10 +64,6 @@ namespace Android.Widget
 		readonly int resource;
 		int dropDownResource;
 		readonly List<T> objects;
-
-		public ArrayAdapter(Context context, int textViewResourceId) : this(context, textViewResourceId, new List<T>())
-		{
-		}
 
 		public ArrayAdapter(Context context, int textViewResourceId, T[] objects) : this(context, textViewResourceId, new List<T>(objects))
 		{
@@ -100,11 +80,6 @@ namespace Android.Widget
 		public Context Context => context;
 
 		public override int Count => objects.Count;
-
-		public override Java.Lang.Object GetItem(int position)
-		{
-			return objects[position] as Java.Lang.Object;
-		}
 
 		public override long GetItemId(int position)
 		{

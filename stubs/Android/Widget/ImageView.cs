@@ -25,8 +25,6 @@ namespace Android.Widget
 			Invalidate();
 		}
 
-		internal Bitmap ImageBitmap => bitmap;
-
 		protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
 		{
 			int w = (bitmap?.Width ?? 0) + PaddingLeft + PaddingRight;

@@ -18,7 +18,6 @@ namespace Android.Widget
 		IListAdapter adapter;
 		int firstPosition;
 		int scrollOffset;
-		int selectedPosition = InvalidPosition;
 		bool rowsDirty = true;
 		int rowHeight = -1;
 		int builtWidth = -1, builtHeight = -1;
@@ -47,7 +46,6 @@ namespace Android.Widget
 					nw.DataSetChanged += OnDataSetChanged;
 				firstPosition = 0;
 				scrollOffset = 0;
-				selectedPosition = InvalidPosition;
 				RemoveAllViews();
 				scrap.Clear();
 				rowHeight = -1;
@@ -68,15 +66,12 @@ namespace Android.Widget
 			Invalidate();
 		}
 
-		public override int SelectedItemPosition => selectedPosition;
-
-		public override void SetSelection(int position)
+		public void SetSelection(int position)
 		{
 			if (adapter == null || position < 0)
 				return;
 			if (position >= adapter.Count)
 				position = adapter.Count - 1;
-			selectedPosition = position;
 			firstPosition = Math.Max(0, position);
 			scrollOffset = 0;
 			MarkDirty();
@@ -204,14 +199,6 @@ namespace Android.Widget
 				v.Layout(PaddingLeft, y, PaddingLeft + v.MeasuredWidth, y + v.MeasuredHeight);
 				y += v.MeasuredHeight;
 			}
-		}
-
-		internal int PositionForChild(View child)
-		{
-			for (int i = 0; i < ChildCount; i++)
-				if (GetChildAt(i) == child)
-					return firstPosition + i;
-			return InvalidPosition;
 		}
 
 		int ChildIndexAtY(float y)

@@ -70,8 +70,6 @@ namespace Android.Widget
 			Invalidate();
 		}
 
-		internal Drawable Thumb => thumb;
-
 		internal int TrackLeft => PaddingLeft + WidgetUtil.Dp(16);
 
 		internal int TrackRight => Math.Max(TrackLeft, Width - PaddingRight - WidgetUtil.Dp(16));
@@ -115,10 +113,6 @@ namespace Android.Widget
 	public partial class SeekBar : AbsSeekBar
 	{
 		public SeekBar(Context context) : base(context)
-		{
-		}
-
-		internal SeekBar(Context context, Android.Util.IAttributeSet attrs) : this(context)
 		{
 		}
 

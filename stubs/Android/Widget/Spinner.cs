@@ -43,11 +43,9 @@ namespace Android.Widget
 			Rebuild();
 		}
 
-		public override int SelectedItemPosition => selected;
+		public int SelectedItemPosition => selected;
 
-		internal View SelectedView => shown;
-
-		public override void SetSelection(int position)
+		public void SetSelection(int position)
 		{
 			if (adapter == null || position < 0 || position >= adapter.Count)
 				return;
@@ -120,10 +118,6 @@ namespace Android.Widget
 		bool pressed;
 
 		public Spinner(Context context) : base(context)
-		{
-		}
-
-		internal Spinner(Context context, Android.Util.IAttributeSet attrs) : this(context)
 		{
 		}
 

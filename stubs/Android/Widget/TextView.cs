@@ -14,8 +14,6 @@ namespace Android.Widget
 		public enum BufferType
 		{
 			Normal = 0,
-			Spannable = 1,
-			Editable = 2,
 		}
 
 		string text = "";
@@ -182,8 +180,6 @@ namespace Android.Widget
 		}
 
 		internal int Ascent => (int)Math.Ceiling(textSize * 0.93f);
-
-		internal int Descent => (int)Math.Ceiling(textSize * 0.245f);
 
 		internal int FontPadTop => includeFontPadding ? (int)Math.Ceiling(textSize * 0.13f) : 0;
 

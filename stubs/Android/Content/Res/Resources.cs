@@ -68,16 +68,6 @@ namespace Android.Content.Res
 			throw new NotFoundException("String resource ID #0x" + id.ToString("x"));
 		}
 
-		public string[] GetStringArray(int id)
-		{
-			(string type, string name) = Entry(id);
-			if (type == "array" && Lookup(name) is string[] a)
-			{
-				return (string[])a.Clone();
-			}
-			throw new NotFoundException("String array resource ID #0x" + id.ToString("x"));
-		}
-
 		public int GetIdentifier(string name, string defType, string defPackage)
 		{
 			if (string.IsNullOrEmpty(name))

@@ -19,25 +19,12 @@ namespace Android.Graphics.Drawables
 
 		public virtual int IntrinsicHeight => -1;
 
-		public virtual int Opacity => 0;
-
-		public virtual int Alpha { get; set; } = 255;
-
 		public void SetBounds(int left, int top, int right, int bottom)
 		{
 			bounds = new Rect(left, top, right, bottom);
 		}
 
 		public virtual void SetDither(bool dither)
-		{
-		}
-
-		public virtual void SetAlpha(int alpha)
-		{
-			Alpha = alpha;
-		}
-
-		public virtual void SetColorFilter(ColorFilter colorFilter)
 		{
 		}
 
@@ -59,10 +46,6 @@ namespace Android.Graphics.Drawables
 
 		public Shader.TileMode TileModeY { get; set; }
 
-		public override int IntrinsicWidth => Bitmap?.Width ?? -1;
-
-		public override int IntrinsicHeight => Bitmap?.Height ?? -1;
-
 		public override void Draw(Canvas canvas)
 		{
 			canvas?.RecordBitmap(Bitmap?.Name);
@@ -73,18 +56,7 @@ namespace Android.Graphics.Drawables
 	{
 		public enum Orientation
 		{
-			TopBottom = 0,
-			TrBl = 1,
-			RightLeft = 2,
-			BrTl = 3,
-			BottomTop = 4,
-			BlTr = 5,
-			LeftRight = 6,
-			TlBr = 7
-		}
-
-		public GradientDrawable()
-		{
+			BottomTop = 4
 		}
 
 		public GradientDrawable(Orientation orientation, int[] colors)
@@ -107,10 +79,6 @@ namespace Android.Graphics.Drawables
 
 	public partial class ShapeDrawable : Drawable
 	{
-		public ShapeDrawable()
-		{
-		}
-
 		public ShapeDrawable(Shapes.Shape shape)
 		{
 			Shape = shape;
@@ -119,16 +87,6 @@ namespace Android.Graphics.Drawables
 		public Shapes.Shape Shape { get; set; }
 
 		public Paint Paint { get; } = new Paint();
-	}
-
-	public partial class ColorDrawable : Drawable
-	{
-		public ColorDrawable(Color color)
-		{
-			Color = color;
-		}
-
-		public Color Color { get; set; }
 	}
 }
 

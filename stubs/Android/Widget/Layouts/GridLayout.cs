@@ -18,10 +18,6 @@ namespace Android.Widget
 		{
 		}
 
-		public GridLayout(Context context, IAttributeSet attrs) : base(context, attrs)
-		{
-		}
-
 		public virtual int ColumnCount
 		{
 			get => columnCount;

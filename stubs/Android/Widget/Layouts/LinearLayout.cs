@@ -258,11 +258,6 @@ namespace Android.Widget
 			{
 			}
 
-			public LayoutParams(int width, int height, float weight) : base(width, height)
-			{
-				this.weight = weight;
-			}
-
 			public LayoutParams(ViewGroup.LayoutParams source) : base(source)
 			{
 				if (source is LayoutParams p)
