@@ -67,11 +67,6 @@ namespace Android.Widget
 			}
 			RequestLayout();
 			Invalidate();
-			if (selected != notified && !notifyPosted)
-			{
-				notifyPosted = true;
-				StandIn.Looper.Post(NotifySelection);
-			}
 		}
 
 		void NotifySelection()
@@ -103,8 +98,14 @@ namespace Android.Widget
 			SetMeasuredDimension(w, h);
 		}
 
+		// as on Android, a new selection is reported once the spinner is laid out (not while it is gone)
 		protected override void OnLayout(bool changed, int l, int t, int r, int b)
 		{
+			if (selected != notified && !notifyPosted)
+			{
+				notifyPosted = true;
+				StandIn.Looper.Post(NotifySelection);
+			}
 			if (shown == null)
 				return;
 			int inner = b - t - PaddingTop - PaddingBottom;
