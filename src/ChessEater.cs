@@ -1,116 +1,42 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Android.Views;
 using Android.Widget;
 using mUtils;
 
 namespace fenmevan
 {
 	// Annihilation: every move captures a piece (pawns too) until one piece is left; a level may limit the captures of each piece.
-	public class ChessEater : CGameEngine
+	public class ChessEater : ChessCellBoard<AnnihilationCell>
 	{
-		static readonly int[][] around = { new[] { -1, -1 }, new[] { -1, 0 }, new[] { -1, 1 }, new[] { 0, -1 }, new[] { 0, 1 }, new[] { 1, -1 }, new[] { 1, 0 }, new[] { 1, 1 } };
-		static readonly int[][] jumps = { new[] { -2, -1 }, new[] { -2, 1 }, new[] { -1, -2 }, new[] { -1, 2 }, new[] { 1, -2 }, new[] { 1, 2 }, new[] { 2, -1 }, new[] { 2, 1 } };
-		static readonly int[][] diag = { new[] { -1, -1 }, new[] { -1, 1 }, new[] { 1, -1 }, new[] { 1, 1 } };
-		static readonly int[][] line = { new[] { -1, 0 }, new[] { 1, 0 }, new[] { 0, -1 }, new[] { 0, 1 } };
 		static readonly int[][] up = { new[] { -1, -1 }, new[] { -1, 1 } };
 		static readonly int[][] down = { new[] { 1, -1 }, new[] { 1, 1 } };
-		static readonly byte[] pref = { 0xD3, 0xD3, 0xD3, 0x01 };
 
-		AnnihilationCell[,] cells;
-		int rows, cols;
 		int limit = -1;
-		AnnihilationCell sel;
-		List<ITEM> variants = new List<ITEM>();
-
-		int mainWidth;
-		int mainHeight;
 
 		public ChessEater(RelativeLayout cnv) : base(cnv)
 		{
-			Stat.Load();
 		}
 
-		public override void OnLayoutChange(View.LayoutChangeEventArgs e)
+		protected override AnnihilationCell newcell(int r, int c)
 		{
-			Size(e.Right - e.Left, e.Bottom - e.Top);
+			AnnihilationCell m = new AnnihilationCell(r, c, 0);
+			m.che = (r + c) % 2 == 0 ? 1 : 0;
+			m.SetGround();
+			return m;
 		}
 
-		public override void Dispose()
+		protected override void place(AnnihilationCell m, int sz, int x, int y)
 		{
+			m.Set(sz, sz, x, y);
 		}
 
-		public override void autofinishStart()
+		protected override bool deal(Random rnd)
 		{
-		}
-
-		public override void DealNext()
-		{
-			Data.stop = 0;
-		}
-
-		public override void DealGolf()
-		{
-		}
-
-		public override void TimerProc()
-		{
-			Data.time++;
-			infoupdate();
-		}
-
-		public override void Update()
-		{
-			if (cells != null)
-				foreach (AnnihilationCell c in cells)
-					c.Show();
-		}
-
-		static Random seeded(bool regenerate)
-		{
-			int rp = mSettings.LoadInt("rpos", 0);
-			if (!regenerate)
-			{
-				if (mVersion.IsTrial)
-				{
-					rp++;
-					if (rp > 10 || rp < 1)
-						rp = 1;
-				}
-				else
-					rp = (int)DateTime.Now.Ticks;
-				mSettings.SaveInt("rpos", rp);
-			}
-			Data.curgen = rp;
-			return new Random(rp);
-		}
-
-		public override void newgame(bool regenerate = false)
-		{
-			Data.reset = 0;
-			Data.bonus = 0;
-			Data.state = 0;
-			Data.time = 0;
-			Data.stop = 0;
-			Data.s4et = 0;
-			Data.User1 = 0;
-			Data.User2 = 0;
-			Data.setggd();
-
-			undo.Clear();
-			dm(BoardState.Undo);
-			StopTimer();
-			if (!regenerate)
-				mSound.PlayEffect("/Sound/Shuffle_Cards.mp3");
-
-			Random rnd = seeded(regenerate);
 			CESetList.MakeList();
-			AnnihilationSet set = null;
-			for (int n = 0; set == null && n < CESetList.names.Count * 2; n++)
-				set = CESetList.Load(CESetList.names[rnd.Next(CESetList.names.Count)]);
+			AnnihilationSet set = pick(rnd, CESetList.names, CESetList.Load);
 			if (set == null)
-				return;
+				return false;
 
 			rows = set.Rows();
 			cols = set.Cols();
@@ -137,29 +63,7 @@ namespace fenmevan
 				generate(rnd, set.shift, types);
 			}
 			Data.User2 = pieces();
-
-			resize();
-			infoupdate();
-			dm(BoardState.SpecialButton);
-			dm(BoardState.UnProgress);
-		}
-
-		void makecells()
-		{
-			canva.RemoveAllViews();
-			sel = null;
-			variants.Clear();
-			cells = new AnnihilationCell[rows, cols];
-			for (int r = 0; r < rows; r++)
-				for (int c = 0; c < cols; c++)
-				{
-					AnnihilationCell m = new AnnihilationCell(r, c, 0);
-					m.che = (r + c) % 2 == 0 ? 1 : 0;
-					m.SetGround();
-					m.Click += cell_Click;
-					canva.AddView(m);
-					cells[r, c] = m;
-				}
+			return true;
 		}
 
 		bool square(int r, int c)
@@ -288,15 +192,7 @@ namespace fenmevan
 			sel = null;
 		}
 
-		void makeundo()
-		{
-			MemoryStream ss = new MemoryStream();
-			SaveStateToStream(ss, true);
-			undo.Add(new UndoItem(ss));
-			dm(BoardState.Undo);
-		}
-
-		void cell_Click(object sender, EventArgs e)
+		protected override void cell_Click(object sender, EventArgs e)
 		{
 			if (Data.stop > 0 || Data.state != 0)
 				return;
@@ -328,11 +224,8 @@ namespace fenmevan
 
 		void move(AnnihilationCell from, AnnihilationCell to)
 		{
-			if (Data.time == 0)
-				StartTimer();
 			Deselect();
-			makeundo();
-			mSound.PlayEffect("/Sound/Dealing_Cards.mp3");
+			beginmove();
 			to.SetTile(from.tile);
 			to.Steps = to.Steps + 1;
 			to.Show();
@@ -346,52 +239,23 @@ namespace fenmevan
 		void chk()
 		{
 			if (pieces() <= 1)
-			{
-				Data.stop = 0;
-				int i = 100 * Data.User2 - Data.time;
-				Data.s4et += i > 0 ? i : 1;
-				infoupdate();
-				StopTimer();
-				dm(BoardState.Win);
-			}
+				win(100 * Data.User2 - Data.time);
 			else if (!anymove())
-			{
-				StopTimer();
-				dm(BoardState.None, Res.ByName("YOULOST"));
-			}
+				lost();
 		}
 
-		public override bool SaveStateToStream(Stream stream, bool isundo)
+		protected override void savecells(Stream stream)
 		{
-			if (Data.state != 0 || cells == null)
-				return false;
-			Data.ToStream(stream);
-			stream.Write(pref, 0, pref.Length);
-			stream.WriteByte((byte)rows);
-			stream.WriteByte((byte)cols);
 			stream.WriteByte((byte)(limit + 1));
 			foreach (AnnihilationCell c in cells)
 			{
 				stream.WriteByte((byte)(c.bg + 1));
 				stream.WriteByte((byte)c.tile);
 			}
-			if (!isundo)
-				undo.Save();
-			return true;
 		}
 
-		public override bool LoadState(byte[] array, bool isundo = false)
+		protected override void loadcells(byte[] array, int off)
 		{
-			if (array == null)
-				return false;
-			if (!Data.FromBytes(array))
-				return false;
-			int off = mBA.BOff(array, pref);
-			if (off < 0)
-				return false;
-			off += pref.Length;
-			rows = array[off++];
-			cols = array[off++];
 			limit = array[off++] - 1;
 			makecells();
 			for (int r = 0; r < rows; r++)
@@ -405,34 +269,6 @@ namespace fenmevan
 						cells[r, c].SetTile(t);
 					}
 				}
-			if (!isundo)
-				undo.Load();
-			Data.stop = 0;
-			dm(BoardState.Undo);
-			dm(BoardState.SpecialButton);
-			StartTimer();
-			resize();
-			infoupdate();
-			return true;
-		}
-
-		public void Size(int w, int h)
-		{
-			mainWidth = w;
-			mainHeight = h;
-			resize();
-		}
-
-		void resize()
-		{
-			if (mainWidth <= 0 || mainHeight <= 0 || cells == null)
-				return;
-			int sz = Math.Min(mainWidth / cols, mainHeight / rows);
-			int x0 = (mainWidth - sz * cols) / 2;
-			int y0 = (mainHeight - sz * rows) / 2;
-			for (int r = 0; r < rows; r++)
-				for (int c = 0; c < cols; c++)
-					cells[r, c].Set(sz, sz, x0 + c * sz, y0 + r * sz);
 		}
 	}
 }

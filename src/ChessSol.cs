@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Android.Views;
 using Android.Widget;
 using mUtils;
 
@@ -9,101 +8,29 @@ namespace fenmevan
 {
 	// Chess order: move the pieces (chess moves, no captures) until each stands on a square marked with its kind.
 	// The board has ggd.ca x ggd.ca squares and ggd.ct pieces.
-	public class ChessSol : CGameEngine
+	public class ChessSol : ChessCellBoard<ChessMoveCell>
 	{
-		static readonly int[][] around = { new[] { -1, -1 }, new[] { -1, 0 }, new[] { -1, 1 }, new[] { 0, -1 }, new[] { 0, 1 }, new[] { 1, -1 }, new[] { 1, 0 }, new[] { 1, 1 } };
-		static readonly int[][] jumps = { new[] { -2, -1 }, new[] { -2, 1 }, new[] { -1, -2 }, new[] { -1, 2 }, new[] { 1, -2 }, new[] { 1, 2 }, new[] { 2, -1 }, new[] { 2, 1 } };
-		static readonly int[][] diag = { new[] { -1, -1 }, new[] { -1, 1 }, new[] { 1, -1 }, new[] { 1, 1 } };
-		static readonly int[][] line = { new[] { -1, 0 }, new[] { 1, 0 }, new[] { 0, -1 }, new[] { 0, 1 } };
-		static readonly byte[] pref = { 0xD3, 0xD3, 0xD3, 0x01 };
-
-		ChessMoveCell[,] cells;
-		int rows, cols;
 		int[,] goal;
-		ChessMoveCell sel;
-		List<ITEM> variants = new List<ITEM>();
-
-		int mainWidth;
-		int mainHeight;
 
 		public ChessSol(RelativeLayout cnv) : base(cnv)
 		{
-			Stat.Load();
 		}
 
-		public override void OnLayoutChange(View.LayoutChangeEventArgs e)
+		protected override ChessMoveCell newcell(int r, int c)
 		{
-			Size(e.Right - e.Left, e.Bottom - e.Top);
+			ChessMoveCell m = new ChessMoveCell(r, c, goal[r, c]);
+			m.che = (r + c) % 2 == 0 ? 1 : 0;
+			m.SetBg(0);
+			return m;
 		}
 
-		public override void Dispose()
+		protected override void place(ChessMoveCell m, int sz, int x, int y)
 		{
+			m.Set(sz, sz, x, y);
 		}
 
-		public override void autofinishStart()
+		protected override bool deal(Random rnd)
 		{
-		}
-
-		public override void DealNext()
-		{
-			Data.stop = 0;
-		}
-
-		public override void DealGolf()
-		{
-		}
-
-		public override void TimerProc()
-		{
-			Data.time++;
-			infoupdate();
-		}
-
-		public override void Update()
-		{
-			if (cells != null)
-				foreach (ChessMoveCell c in cells)
-					c.Show();
-		}
-
-		static Random seeded(bool regenerate)
-		{
-			int rp = mSettings.LoadInt("rpos", 0);
-			if (!regenerate)
-			{
-				if (mVersion.IsTrial)
-				{
-					rp++;
-					if (rp > 10 || rp < 1)
-						rp = 1;
-				}
-				else
-					rp = (int)DateTime.Now.Ticks;
-				mSettings.SaveInt("rpos", rp);
-			}
-			Data.curgen = rp;
-			return new Random(rp);
-		}
-
-		public override void newgame(bool regenerate = false)
-		{
-			Data.reset = 0;
-			Data.bonus = 0;
-			Data.state = 0;
-			Data.time = 0;
-			Data.stop = 0;
-			Data.s4et = 0;
-			Data.User1 = 0;
-			Data.User2 = 0;
-			Data.setggd();
-
-			undo.Clear();
-			dm(BoardState.Undo);
-			StopTimer();
-			if (!regenerate)
-				mSound.PlayEffect("/Sound/Shuffle_Cards.mp3");
-
-			Random rnd = seeded(regenerate);
 			rows = cols = Math.Max(3, Math.Min(8, Data.ggd.ca));
 			int count = Math.Max(2, Math.Min(rows * cols / 2, Data.ggd.ct));
 			int[,] tiles = new int[rows, cols];
@@ -140,29 +67,7 @@ namespace fenmevan
 					cells[r, c].SetTile(tiles[r, c]);
 			Data.User2 = count;
 			showgoal();
-
-			resize();
-			infoupdate();
-			dm(BoardState.SpecialButton);
-			dm(BoardState.UnProgress);
-		}
-
-		void makecells()
-		{
-			canva.RemoveAllViews();
-			sel = null;
-			variants.Clear();
-			cells = new ChessMoveCell[rows, cols];
-			for (int r = 0; r < rows; r++)
-				for (int c = 0; c < cols; c++)
-				{
-					ChessMoveCell m = new ChessMoveCell(r, c, goal[r, c]);
-					m.che = (r + c) % 2 == 0 ? 1 : 0;
-					m.SetBg(0);
-					m.Click += cell_Click;
-					canva.AddView(m);
-					cells[r, c] = m;
-				}
+			return true;
 		}
 
 		bool square(int r, int c)
@@ -234,15 +139,7 @@ namespace fenmevan
 			sel = null;
 		}
 
-		void makeundo()
-		{
-			MemoryStream ss = new MemoryStream();
-			SaveStateToStream(ss, true);
-			undo.Add(new UndoItem(ss));
-			dm(BoardState.Undo);
-		}
-
-		void cell_Click(object sender, EventArgs e)
+		protected override void cell_Click(object sender, EventArgs e)
 		{
 			if (Data.stop > 0 || Data.state != 0)
 				return;
@@ -277,11 +174,8 @@ namespace fenmevan
 
 		void move(ChessMoveCell from, ChessMoveCell to)
 		{
-			if (Data.time == 0)
-				StartTimer();
 			Deselect();
-			makeundo();
-			mSound.PlayEffect("/Sound/Dealing_Cards.mp3");
+			beginmove();
 			to.SetTile(from.tile);
 			from.EmptyCell();
 			showgoal();
@@ -293,46 +187,20 @@ namespace fenmevan
 		void chk()
 		{
 			if (solved(position()))
-			{
-				Data.stop = 0;
-				int i = 100 * Data.User2 - 5 * Data.User1 - Data.time;
-				Data.s4et += i > 0 ? i : 1;
-				infoupdate();
-				StopTimer();
-				dm(BoardState.Win);
-			}
+				win(100 * Data.User2 - 5 * Data.User1 - Data.time);
 		}
 
-		public override bool SaveStateToStream(Stream stream, bool isundo)
+		protected override void savecells(Stream stream)
 		{
-			if (Data.state != 0 || cells == null)
-				return false;
-			Data.ToStream(stream);
-			stream.Write(pref, 0, pref.Length);
-			stream.WriteByte((byte)rows);
-			stream.WriteByte((byte)cols);
 			foreach (ChessMoveCell c in cells)
 			{
 				stream.WriteByte((byte)goal[c.row, c.col]);
 				stream.WriteByte((byte)c.tile);
 			}
-			if (!isundo)
-				undo.Save();
-			return true;
 		}
 
-		public override bool LoadState(byte[] array, bool isundo = false)
+		protected override void loadcells(byte[] array, int off)
 		{
-			if (array == null)
-				return false;
-			if (!Data.FromBytes(array))
-				return false;
-			int off = mBA.BOff(array, pref);
-			if (off < 0)
-				return false;
-			off += pref.Length;
-			rows = array[off++];
-			cols = array[off++];
 			goal = new int[rows, cols];
 			int[,] tiles = new int[rows, cols];
 			for (int r = 0; r < rows; r++)
@@ -346,34 +214,6 @@ namespace fenmevan
 				for (int c = 0; c < cols; c++)
 					cells[r, c].SetTile(tiles[r, c]);
 			showgoal();
-			if (!isundo)
-				undo.Load();
-			Data.stop = 0;
-			dm(BoardState.Undo);
-			dm(BoardState.SpecialButton);
-			StartTimer();
-			resize();
-			infoupdate();
-			return true;
-		}
-
-		public void Size(int w, int h)
-		{
-			mainWidth = w;
-			mainHeight = h;
-			resize();
-		}
-
-		void resize()
-		{
-			if (mainWidth <= 0 || mainHeight <= 0 || cells == null)
-				return;
-			int sz = Math.Min(mainWidth / cols, mainHeight / rows);
-			int x0 = (mainWidth - sz * cols) / 2;
-			int y0 = (mainHeight - sz * rows) / 2;
-			for (int r = 0; r < rows; r++)
-				for (int c = 0; c < cols; c++)
-					cells[r, c].Set(sz, sz, x0 + c * sz, y0 + r * sz);
 		}
 	}
 }

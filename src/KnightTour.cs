@@ -1,111 +1,40 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Android.Views;
 using Android.Widget;
 using mUtils;
 
 namespace fenmevan
 {
 	// The knight's tour: the knight visits every square of the board once.
-	public class KnightTour : CGameEngine
+	// sel is the knight's square, null before the first move.
+	public class KnightTour : ChessCellBoard<CSMoveCell>
 	{
-		static readonly int[][] jumps = { new[] { -2, -1 }, new[] { -2, 1 }, new[] { -1, -2 }, new[] { -1, 2 }, new[] { 1, -2 }, new[] { 1, 2 }, new[] { 2, -1 }, new[] { 2, 1 } };
-		static readonly byte[] pref = { 0xD3, 0xD3, 0xD3, 0x01 };
-
-		CSMoveCell[,] cells;
-		int rows, cols;
 		const int knight = 2;
-		CSMoveCell cur;
-		List<ITEM> variants = new List<ITEM>();
-
-		int mainWidth;
-		int mainHeight;
 
 		public KnightTour(RelativeLayout cnv) : base(cnv)
 		{
-			Stat.Load();
 		}
 
-		public override void OnLayoutChange(View.LayoutChangeEventArgs e)
+		protected override CSMoveCell newcell(int r, int c)
 		{
-			Size(e.Right - e.Left, e.Bottom - e.Top);
+			CSMoveCell m = new CSMoveCell(r, c, 0);
+			m.che = (r + c) % 2 == 0 ? 1 : 0;
+			m.SetGround();
+			return m;
 		}
 
-		public override void Dispose()
+		protected override void place(CSMoveCell m, int sz, int x, int y)
 		{
+			m.Set(sz, sz, x, y);
 		}
 
-		public override void autofinishStart()
+		protected override bool deal(Random rnd)
 		{
-		}
-
-		public override void DealNext()
-		{
-			Data.stop = 0;
-		}
-
-		public override void DealGolf()
-		{
-		}
-
-		public override void TimerProc()
-		{
-			Data.time++;
-			infoupdate();
-		}
-
-		public override void Update()
-		{
-			if (cells != null)
-				foreach (CSMoveCell c in cells)
-					c.Show();
-		}
-
-		static Random seeded(bool regenerate)
-		{
-			int rp = mSettings.LoadInt("rpos", 0);
-			if (!regenerate)
-			{
-				if (mVersion.IsTrial)
-				{
-					rp++;
-					if (rp > 10 || rp < 1)
-						rp = 1;
-				}
-				else
-					rp = (int)DateTime.Now.Ticks;
-				mSettings.SaveInt("rpos", rp);
-			}
-			Data.curgen = rp;
-			return new Random(rp);
-		}
-
-		public override void newgame(bool regenerate = false)
-		{
-			Data.reset = 0;
-			Data.bonus = 0;
-			Data.state = 0;
-			Data.time = 0;
-			Data.stop = 0;
-			Data.s4et = 0;
-			Data.User1 = 0;
-			Data.User2 = 0;
-			Data.setggd();
-
-			undo.Clear();
-			dm(BoardState.Undo);
-			StopTimer();
-			if (!regenerate)
-				mSound.PlayEffect("/Sound/Shuffle_Cards.mp3");
-
-			Random rnd = seeded(regenerate);
 			KTSetList.MakeList();
-			KTSet set = null;
-			for (int n = 0; set == null && n < KTSetList.names.Count * 2; n++)
-				set = KTSetList.Load(KTSetList.names[rnd.Next(KTSetList.names.Count)]);
+			KTSet set = pick(rnd, KTSetList.names, KTSetList.Load);
 			if (set == null)
-				return;
+				return false;
 
 			rows = set.Rows();
 			cols = set.Cols();
@@ -116,38 +45,16 @@ namespace fenmevan
 					if (set.Board(r, c) > 0)
 					{
 						cells[r, c].SetBg(0);
-						if (set.Setup(r, c) == knight && cur == null)
+						if (set.Setup(r, c) == knight && sel == null)
 						{
-							cur = cells[r, c];
-							cur.SetTile(knight);
+							sel = cells[r, c];
+							sel.SetTile(knight);
 						}
 					}
 				}
 			Data.User2 = squares();
 			mark();
-
-			resize();
-			infoupdate();
-			dm(BoardState.SpecialButton);
-			dm(BoardState.UnProgress);
-		}
-
-		void makecells()
-		{
-			canva.RemoveAllViews();
-			cur = null;
-			variants.Clear();
-			cells = new CSMoveCell[rows, cols];
-			for (int r = 0; r < rows; r++)
-				for (int c = 0; c < cols; c++)
-				{
-					CSMoveCell m = new CSMoveCell(r, c, 0);
-					m.che = (r + c) % 2 == 0 ? 1 : 0;
-					m.SetGround();
-					m.Click += cell_Click;
-					canva.AddView(m);
-					cells[r, c] = m;
-				}
+			return true;
 		}
 
 		bool square(int r, int c)
@@ -177,7 +84,7 @@ namespace fenmevan
 		List<ITEM> jumpsfrom()
 		{
 			List<ITEM> v = new List<ITEM>();
-			if (cur == null)
+			if (sel == null)
 			{
 				for (int r = 0; r < rows; r++)
 					for (int c = 0; c < cols; c++)
@@ -187,7 +94,7 @@ namespace fenmevan
 			}
 			foreach (int[] s in jumps)
 			{
-				int i = cur.row + s[0], j = cur.col + s[1];
+				int i = sel.row + s[0], j = sel.col + s[1];
 				if (square(i, j) && cells[i, j].dest != knight && cells[i, j].tile != knight)
 					v.Add(new ITEM(i, j));
 			}
@@ -199,20 +106,12 @@ namespace fenmevan
 			foreach (ITEM i in variants)
 				cells[i.r, i.c].Select(false);
 			variants = jumpsfrom();
-			if (cur != null)
+			if (sel != null)
 				foreach (ITEM i in variants)
 					cells[i.r, i.c].Select(true);
 		}
 
-		void makeundo()
-		{
-			MemoryStream ss = new MemoryStream();
-			SaveStateToStream(ss, true);
-			undo.Add(new UndoItem(ss));
-			dm(BoardState.Undo);
-		}
-
-		void cell_Click(object sender, EventArgs e)
+		protected override void cell_Click(object sender, EventArgs e)
 		{
 			if (Data.stop > 0 || Data.state != 0)
 				return;
@@ -230,17 +129,14 @@ namespace fenmevan
 
 		void move(CSMoveCell to)
 		{
-			if (Data.time == 0)
-				StartTimer();
-			makeundo();
-			mSound.PlayEffect("/Sound/Dealing_Cards.mp3");
-			if (cur != null)
+			beginmove();
+			if (sel != null)
 			{
-				cur.EmptyCell();
-				cur.SetDest(knight);
+				sel.EmptyCell();
+				sel.SetDest(knight);
 			}
-			cur = to;
-			cur.SetTile(knight);
+			sel = to;
+			sel.SetTile(knight);
 			mark();
 			Data.User1++;
 			Data.s4et += 10;
@@ -251,52 +147,23 @@ namespace fenmevan
 		void chk()
 		{
 			if (visited() == Data.User2)
-			{
-				Data.stop = 0;
-				int i = 20 * Data.User2 - Data.time;
-				Data.s4et += i > 0 ? i : 1;
-				infoupdate();
-				StopTimer();
-				dm(BoardState.Win);
-			}
+				win(20 * Data.User2 - Data.time);
 			else if (variants.Count == 0)
-			{
-				StopTimer();
-				dm(BoardState.None, Res.ByName("YOULOST"));
-			}
+				lost();
 		}
 
-		public override bool SaveStateToStream(Stream stream, bool isundo)
+		protected override void savecells(Stream stream)
 		{
-			if (Data.state != 0 || cells == null)
-				return false;
-			Data.ToStream(stream);
-			stream.Write(pref, 0, pref.Length);
-			stream.WriteByte((byte)rows);
-			stream.WriteByte((byte)cols);
 			foreach (CSMoveCell c in cells)
 			{
 				stream.WriteByte((byte)(c.bg + 1));
 				stream.WriteByte((byte)c.tile);
 				stream.WriteByte((byte)c.dest);
 			}
-			if (!isundo)
-				undo.Save();
-			return true;
 		}
 
-		public override bool LoadState(byte[] array, bool isundo = false)
+		protected override void loadcells(byte[] array, int off)
 		{
-			if (array == null)
-				return false;
-			if (!Data.FromBytes(array))
-				return false;
-			int off = mBA.BOff(array, pref);
-			if (off < 0)
-				return false;
-			off += pref.Length;
-			rows = array[off++];
-			cols = array[off++];
 			makecells();
 			for (int r = 0; r < rows; r++)
 				for (int c = 0; c < cols; c++)
@@ -310,38 +177,10 @@ namespace fenmevan
 						cells[r, c].SetTile(t);
 						cells[r, c].SetDest(d);
 						if (t == knight)
-							cur = cells[r, c];
+							sel = cells[r, c];
 					}
 				}
 			mark();
-			if (!isundo)
-				undo.Load();
-			Data.stop = 0;
-			dm(BoardState.Undo);
-			dm(BoardState.SpecialButton);
-			StartTimer();
-			resize();
-			infoupdate();
-			return true;
-		}
-
-		public void Size(int w, int h)
-		{
-			mainWidth = w;
-			mainHeight = h;
-			resize();
-		}
-
-		void resize()
-		{
-			if (mainWidth <= 0 || mainHeight <= 0 || cells == null)
-				return;
-			int sz = Math.Min(mainWidth / cols, mainHeight / rows);
-			int x0 = (mainWidth - sz * cols) / 2;
-			int y0 = (mainHeight - sz * rows) / 2;
-			for (int r = 0; r < rows; r++)
-				for (int c = 0; c < cols; c++)
-					cells[r, c].Set(sz, sz, x0 + c * sz, y0 + r * sz);
 		}
 	}
 }
