@@ -113,7 +113,7 @@ namespace fenmevan
             }
 
             int[] h = CPBoard.Heights(list, all.Count - all.Count % 2);
-            if (!DealSolvable(all, h, gen.r))
+            if (!CPBoard.DealSolvable(all, h, gen.r, IsPair, FreeAt, (p, d) => pile[p].Add(d)))
             {
                 int k = 0;
                 for (int i = 0; i < pile.Length; i++)
@@ -139,62 +139,6 @@ namespace fenmevan
             for (int i = 0; i < pile.Length; i++)
                 c[i] = pile[i].Count;
             return c;
-        }
-
-        // plays the layout empty at random pair by pair, then lays matching tiles on each pair of places
-        bool DealSolvable(List<Domino> all, int[] h, Random r)
-        {
-            if (r == null) r = new Random();
-
-            List<Domino> pool = new List<Domino>(all);
-            List<Domino> pairs = new List<Domino>();
-            while (pool.Count > 1)
-            {
-                Domino a = pool[0];
-                pool.RemoveAt(0);
-                int m = pool.FindIndex(b => IsPair(a, b));
-                if (m < 0) return false;
-                pairs.Add(a);
-                pairs.Add(pool[m]);
-                pool.RemoveAt(m);
-            }
-
-            int total = h.Sum();
-            if (total > pairs.Count) return false;
-
-            for (int attempt = 0; attempt < 50; attempt++)
-            {
-                int[] c = (int[])h.Clone();
-                List<int> order = new List<int>();
-                bool ok = true;
-                for (int s = 0; s < total / 2; s++)
-                {
-                    List<int> free = new List<int>();
-                    for (int i = 0; i < c.Length; i++)
-                        if (FreeAt(c, i)) free.Add(i);
-                    if (free.Count < 2)
-                    {
-                        ok = false;
-                        break;
-                    }
-                    int a = free[r.Next(free.Count)];
-                    free.Remove(a);
-                    int b = free[r.Next(free.Count)];
-                    order.Add(a);
-                    order.Add(b);
-                    c[a]--;
-                    c[b]--;
-                }
-
-                if (!ok) continue;
-
-                for (int i = 0; i < order.Count; i++)
-                    pile[order[i]].Add(pairs[i]);
-
-                return true;
-            }
-
-            return false;
         }
 
         static bool IsPair(Domino one, Domino two)

@@ -245,7 +245,7 @@ namespace fenmevan
 
             int[] h = Heights(list, all.Count - all.Count % 2);
 
-            if (!DealSolvable(all, h, cg.r))
+            if (!DealSolvable(all, h, cg.r, Match, FreeAt, (p, c) => deck[p].Add(c)))
             {
                 int k = 0;
                 for (int i = 0; i < deck.Length; i++)
@@ -292,19 +292,19 @@ namespace fenmevan
             return c[p - 1] < c[p] || c[p + 1] < c[p];
         }
 
-        // plays the layout empty at random pair by pair, then lays matching cards on each pair of places, so that
-        // the deal can be cleared
-        private bool DealSolvable(Cards all, int[] h, Random r)
+        // plays the layout empty at random pair by pair (freeAt: is the top of pile p free at the heights c), then lays
+        // matching pieces on each pair of places, so that the deal can be cleared (also used by CDPBoard)
+        internal static bool DealSolvable<T>(IEnumerable<T> all, int[] h, Random r, Func<T, T, bool> match, Func<int[], int, bool> freeAt, Action<int, T> lay)
         {
             if (r == null) r = new Random();
 
-            List<Card> pool = new List<Card>(all);
-            List<Card> pairs = new List<Card>();
+            List<T> pool = new List<T>(all);
+            List<T> pairs = new List<T>();
             while (pool.Count > 1)
             {
-                Card a = pool[0];
+                T a = pool[0];
                 pool.RemoveAt(0);
-                int m = pool.FindIndex(b => Match(a, b));
+                int m = pool.FindIndex(b => match(a, b));
                 if (m < 0) return false;
                 pairs.Add(a);
                 pairs.Add(pool[m]);
@@ -323,7 +323,7 @@ namespace fenmevan
                 {
                     List<int> free = new List<int>();
                     for (int i = 0; i < c.Length; i++)
-                        if (FreeAt(c, i)) free.Add(i);
+                        if (freeAt(c, i)) free.Add(i);
                     if (free.Count < 2)
                     {
                         ok = false;
@@ -341,7 +341,7 @@ namespace fenmevan
                 if (!ok) continue;
 
                 for (int i = 0; i < order.Count; i++)
-                    deck[order[i]].Add(pairs[i]);
+                    lay(order[i], pairs[i]);
 
                 return true;
             }
