@@ -10,7 +10,7 @@ namespace fenmevan
 {
 	// Game 24: the cards of each hand are combined with + - x / into one number, the target ggd.ca;
 	// a hand without a solution (checked with gsolver) is thrown away, giving up a hand that has one loses
-	public class G24Board : CGameEngine
+	public class G24Board : CardPuzzleBoard
 	{
 		Card[] card;
 		TextView[] label;
@@ -24,68 +24,25 @@ namespace fenmevan
 		int first = -1, oper = -1;
 		int handsize = 4;
 		int solved;
-		bool allow;
-
-		int Width, Height;
 
 		static readonly string[] ops = { "+", "−", "×", "÷" };
 
 		public G24Board(RelativeLayout cnv) : base(cnv)
 		{
-			Card.DisableMode = 1;
-			Card.shift = false;
+			deals = true;
 			for (int i = 0; i < 4; i++)
 			{
-				op[i] = new TextView(Card._Activity);
+				op[i] = text(28, GravityFlags.Center);
 				op[i].Text = ops[i];
-				op[i].SetTextSize(Android.Util.ComplexUnitType.Sp, 28);
-				op[i].Gravity = GravityFlags.Center;
 				op[i].Tag = i;
 				op[i].Click += OpClick;
-				canva.AddView(op[i]);
 			}
-			info = new TextView(Card._Activity);
-			info.SetTextSize(Android.Util.ComplexUnitType.Sp, 16);
-			info.Gravity = GravityFlags.Center;
-			canva.AddView(info);
-			Stat.Load();
+			info = text(16, GravityFlags.Center);
 		}
 
 		int Target
 		{
 			get { return Data.ggd.ca; }
-		}
-
-		public override void OnLayoutChange(View.LayoutChangeEventArgs e)
-		{
-			size(e.Right - e.Left, e.Bottom - e.Top);
-		}
-
-		public override void Dispose()
-		{
-		}
-
-		public override void TimerProc()
-		{
-			Data.time++;
-			infoupdate();
-		}
-
-		public override void DealGolf()
-		{
-		}
-
-		public override void DealNext()
-		{
-		}
-
-		public override void autofinishStart()
-		{
-		}
-
-		public override bool ForMove(Card c)
-		{
-			return false;
 		}
 
 		public override void infocolor(Color clr)
@@ -116,15 +73,8 @@ namespace fenmevan
 			alive = new bool[handsize];
 			for (int i = 0; i < handsize; i++)
 			{
-				card[i] = new Card(0, 0);
-				card[i].active = true;
-				card[i].Tag = i;
-				card[i].Click += CardClick;
-				canva.AddView(card[i]);
-				label[i] = new TextView(Card._Activity);
-				label[i].SetTextSize(Android.Util.ComplexUnitType.Sp, 14);
-				label[i].Gravity = GravityFlags.Center;
-				canva.AddView(label[i]);
+				card[i] = tapcard(i, CardClick);
+				label[i] = text(14, GravityFlags.Center);
 			}
 			gsolver.SetNeed(new int[] { Target });
 			allow = true;
@@ -178,7 +128,7 @@ namespace fenmevan
 			return d == 1 ? n.ToString() : n + "/" + d;
 		}
 
-		void Show()
+		protected override void Show()
 		{
 			for (int i = 0; i < handsize; i++)
 			{
@@ -196,50 +146,12 @@ namespace fenmevan
 			infoupdate();
 		}
 
-		public override void newgame(bool regenerate = false)
+		protected override void newdeal(bool regenerate)
 		{
-			Data.reset = 0;
-			Data.bonus = 0;
-			allow = false;
-			Data.state = 0;
-			Data.s4et = 0;
-			Data.User1 = 0;
-			Data.show = 0;
-			Data.time = 0;
-			Data.stop = 0;
-			Data.setggd();
-			undo.Clear();
-			dm(BoardState.Undo);
-			StopTimer();
-			if (!regenerate)
-				mSound.PlayEffect("/Sound/Shuffle_Cards.mp3");
 			makecolumns();
-
-			CColGen gen = new CColGen();
-			gen.suits = Data.ggd.suits;
-			gen.Decs = Data.ggd.numdeck + 1;
-			if (Data.ggd.cards != null)
-				gen.ranges = Data.ggd.cards;
-			gen.Generate(regenerate);
-			stock = new Cards();
-			while (gen.Count > 0)
-				stock.Add(gen.Get());
+			stock = drain(shuffle(regenerate, Data.ggd.cards));
 			solved = 0;
 			Deal();
-			Show();
-			resize();
-			SpecialButtonState();
-			dm(BoardState.SpecialButton);
-			dm(BoardState.UnProgress);
-			dm(BoardState.ClearMsg);
-		}
-
-		public override bool SpecialButtonState()
-		{
-			Data.show = 0;
-			Data.spbuttoni = new string[] { "Ђ" };
-			Data.spbuttont = new string[] { Res.ByName("DEAL") };
-			return true;
 		}
 
 		// gives up the hand: free when it has no solution, otherwise the game is lost
@@ -252,13 +164,8 @@ namespace fenmevan
 			string s = gsolver.solve(Ranks());
 			if (s.Length > 0)
 			{
-				Data.stop = 0;
-				undo.Clear();
-				dm(BoardState.Undo);
-				StopTimer();
-				Data.state = 1;
 				mSound.PlayEffect("/Sound/Error.mp3");
-				dm(BoardState.None, s + " = " + Target + ". " + Res.ByName("YOULOST"));
+				lost(s + " = " + Target + ". " + Res.ByName("YOULOST"));
 				return;
 			}
 			makeundo();
@@ -391,20 +298,8 @@ namespace fenmevan
 
 		void chk()
 		{
-			if (Any())
-				return;
-			Data.stop = 0;
-			undo.Clear();
-			dm(BoardState.Undo);
-			dm(BoardState.Win);
-		}
-
-		void makeundo()
-		{
-			MemoryStream stream = new MemoryStream();
-			SaveStateToStream(stream, true);
-			undo.Add(new UndoItem(stream));
-			dm(BoardState.Undo);
+			if (!Any())
+				win();
 		}
 
 		public override bool SaveStateToStream(Stream stream, bool isundo)
@@ -413,12 +308,8 @@ namespace fenmevan
 				return false;
 			Data.ToStream(stream);
 			stock.SaveToStream(new byte[] { 211, 211, 211, 0 }, stream);
-			Cards h = new Cards();
-			for (int i = 0; i < handsize; i++)
-				h.Add(new Card(card[i].Suit, card[i].Range));
-			h.SaveToStream(new byte[] { 211, 211, 211, 1 }, stream);
-			stream.Write(new byte[] { 217, 217, 217, 2 }, 0, 4);
-			BinaryWriter bw = new BinaryWriter(stream);
+			savecards(stream, 1, card);
+			BinaryWriter bw = block(stream, 2);
 			bw.Write(solved);
 			for (int i = 0; i < handsize; i++)
 			{
@@ -428,9 +319,7 @@ namespace fenmevan
 				bw.Write(expr[i]);
 			}
 			bw.Flush();
-			if (!isundo)
-				undo.Save();
-			return true;
+			return saved(isundo);
 		}
 
 		public override bool LoadState(byte[] array, bool isundo = false)
@@ -438,17 +327,14 @@ namespace fenmevan
 			if (array == null || !Data.FromBytes(array))
 				return false;
 			makecolumns();
-			stock = new Cards();
-			stock.FromBytes(new byte[] { 211, 211, 211, 0 }, array);
-			Cards h = new Cards();
-			h.FromBytes(new byte[] { 211, 211, 211, 1 }, array);
+			stock = loadcards(array, 0);
+			Cards h = loadcards(array, 1);
 			for (int i = 0; i < handsize && i < h.Count; i++)
 				card[i].set(h[i].Suit, h[i].Range);
 			ResetHand();
-			int pos = mBA.BOff(array, new byte[] { 217, 217, 217, 2 });
-			if (pos >= 0)
+			BinaryReader br = block(array, 2);
+			if (br != null)
 			{
-				BinaryReader br = new BinaryReader(new MemoryStream(array, pos + 4, array.Length - pos - 4));
 				solved = br.ReadInt32();
 				for (int i = 0; i < handsize; i++)
 				{
@@ -458,16 +344,7 @@ namespace fenmevan
 					expr[i] = br.ReadString();
 				}
 			}
-			if (!isundo)
-				undo.Load();
-			dm(BoardState.Undo);
-			SpecialButtonState();
-			dm(BoardState.SpecialButton);
-			Show();
-			resize();
-			StartTimer();
-			Data.stop = 0;
-			return true;
+			return loaded(isundo);
 		}
 
 		public override void Update()
@@ -477,24 +354,7 @@ namespace fenmevan
 					card[i].Invalidate();
 		}
 
-		void size(int w, int h)
-		{
-			Width = w;
-			Height = h;
-			resize();
-		}
-
-		static void Place(View v, int x, int y, int w, int h)
-		{
-			RelativeLayout.LayoutParams l = new RelativeLayout.LayoutParams(w, h);
-			l.AddRule(LayoutRules.AlignParentLeft);
-			l.AddRule(LayoutRules.AlignParentTop);
-			l.LeftMargin = x;
-			l.TopMargin = y;
-			v.LayoutParameters = l;
-		}
-
-		void resize()
+		protected override void resize()
 		{
 			int w = Width, h = Height;
 			if (w == 0 || h == 0 || card == null)
@@ -503,12 +363,7 @@ namespace fenmevan
 			int lh = (int)(30 * Data.metrics.Density);
 			int bh = (int)(56 * Data.metrics.Density);
 			int ch = (h - lh * 2 - bh - gap * 5) / 2;
-			int cw = Card.swfromh(ch);
-			while ((cw + gap) * handsize > w)
-				cw--;
-			ch = Card.shfromw(cw);
-			Cards._cw = cw;
-			Cards._ch = ch;
+			int cw = fit(ref ch, handsize, gap, w);
 			int y = gap;
 			Place(info, 0, y, w, lh);
 			y += lh + gap;

@@ -10,7 +10,7 @@ namespace fenmevan
 {
 	// Mask: a row of face-down cards (the mask) hides a code of ranks; each guess row is marked with the number of
 	// cards right in rank and place (●) and right in rank only (○); won when the mask is read within the allowed rows
-	public class MaskBoard : CGameEngine
+	public class MaskBoard : CardPuzzleBoard
 	{
 		Card[] mask;
 		Card[][] row;
@@ -21,47 +21,9 @@ namespace fenmevan
 		int[] kinds;
 		int[] code;
 		List<int[]> guess = new List<int[]>();
-		bool allow;
-
-		int Width, Height;
 
 		public MaskBoard(RelativeLayout cnv) : base(cnv)
 		{
-			Card.DisableMode = 1;
-			Card.shift = false;
-			Stat.Load();
-		}
-
-		public override void OnLayoutChange(View.LayoutChangeEventArgs e)
-		{
-			size(e.Right - e.Left, e.Bottom - e.Top);
-		}
-
-		public override void Dispose()
-		{
-		}
-
-		public override void TimerProc()
-		{
-			Data.time++;
-			infoupdate();
-		}
-
-		public override void DealGolf()
-		{
-		}
-
-		public override void DealNext()
-		{
-		}
-
-		public override void autofinishStart()
-		{
-		}
-
-		public override bool ForMove(Card c)
-		{
-			return false;
 		}
 
 		public override void infocolor(Color clr)
@@ -76,11 +38,7 @@ namespace fenmevan
 			canva.RemoveAllViews();
 			len = Data.ggd.ct >= 3 && Data.ggd.ct <= 6 ? Data.ggd.ct : 4;
 			tries = Data.ggd.redeal >= 1 && Data.ggd.redeal <= 12 ? Data.ggd.redeal : 10;
-			List<int> k = new List<int>();
-			if (Data.ggd.cards != null)
-				for (int r = 1; r < Data.ggd.cards.Length && r < Card.Joker; r++)
-					if (Data.ggd.cards[r] > 0)
-						k.Add(r);
+			List<int> k = ranks();
 			if (k.Count < 2 || k.Count > 10)
 				k = new List<int> { 1, 2, 3, 4, 5, 6 };
 			kinds = k.ToArray();
@@ -99,24 +57,11 @@ namespace fenmevan
 			{
 				row[t] = new Card[len];
 				for (int i = 0; i < len; i++)
-				{
-					row[t][i] = new Card(0, 0);
-					row[t][i].Tag = t * 100 + i;
-					row[t][i].Click += SlotClick;
-					canva.AddView(row[t][i]);
-				}
-				mark[t] = new TextView(Card._Activity);
-				mark[t].SetTextSize(Android.Util.ComplexUnitType.Sp, 14);
-				mark[t].Gravity = GravityFlags.CenterVertical | GravityFlags.Left;
-				canva.AddView(mark[t]);
+					row[t][i] = tapcard(t * 100 + i, SlotClick);
+				mark[t] = text(14, GravityFlags.CenterVertical | GravityFlags.Left);
 			}
 			for (int p = 0; p < kinds.Length; p++)
-			{
-				palette[p] = new Card(p % 4, kinds[p]);
-				palette[p].Tag = p;
-				palette[p].Click += PaletteClick;
-				canva.AddView(palette[p]);
-			}
+				palette[p] = tapcard(p, PaletteClick, p % 4, kinds[p]);
 			allow = true;
 		}
 
@@ -165,7 +110,12 @@ namespace fenmevan
 			return new int[] { exact, near };
 		}
 
-		void Show(bool reveal = false)
+		protected override void Show()
+		{
+			Show(false);
+		}
+
+		void Show(bool reveal)
 		{
 			for (int i = 0; i < len; i++)
 			{
@@ -202,23 +152,8 @@ namespace fenmevan
 			infoupdate();
 		}
 
-		public override void newgame(bool regenerate = false)
+		protected override void newdeal(bool regenerate)
 		{
-			Data.reset = 0;
-			Data.bonus = 0;
-			allow = false;
-			Data.state = 0;
-			Data.s4et = 0;
-			Data.User1 = 0;
-			Data.show = 0;
-			Data.time = 0;
-			Data.stop = 0;
-			Data.setggd();
-			undo.Clear();
-			dm(BoardState.Undo);
-			StopTimer();
-			if (!regenerate)
-				mSound.PlayEffect("/Sound/Shuffle_Cards.mp3");
 			makecolumns();
 			CColGen gen = new CColGen();
 			gen.Generate(regenerate);
@@ -227,12 +162,6 @@ namespace fenmevan
 				code[i] = gen.r.Next(0, kinds.Length);
 			guess.Clear();
 			NextRow();
-			Show();
-			resize();
-			SpecialButtonState();
-			dm(BoardState.SpecialButton);
-			dm(BoardState.UnProgress);
-			dm(BoardState.ClearMsg);
 		}
 
 		void PaletteClick(object sender, EventArgs e)
@@ -280,33 +209,17 @@ namespace fenmevan
 			{
 				Data.s4et = (tries - guess.Count + 1) * 10;
 				Show(true);
-				Data.stop = 0;
-				undo.Clear();
-				dm(BoardState.Undo);
-				dm(BoardState.Win);
+				win();
 				return;
 			}
 			if (guess.Count >= tries)
 			{
 				Show(true);
-				Data.stop = 0;
-				undo.Clear();
-				dm(BoardState.Undo);
-				StopTimer();
-				Data.state = 1;
-				dm(BoardState.None, Res.ByName("YOULOST"));
+				lost(Res.ByName("YOULOST"));
 				return;
 			}
 			NextRow();
 			Show();
-		}
-
-		void makeundo()
-		{
-			MemoryStream stream = new MemoryStream();
-			SaveStateToStream(stream, true);
-			undo.Add(new UndoItem(stream));
-			dm(BoardState.Undo);
 		}
 
 		public override bool SaveStateToStream(Stream stream, bool isundo)
@@ -314,8 +227,7 @@ namespace fenmevan
 			if (Data.state != 0 || code == null)
 				return false;
 			Data.ToStream(stream);
-			stream.Write(new byte[] { 217, 217, 217, 0 }, 0, 4);
-			BinaryWriter bw = new BinaryWriter(stream);
+			BinaryWriter bw = block(stream, 0);
 			bw.Write(len);
 			for (int i = 0; i < len; i++)
 				bw.Write(code[i]);
@@ -324,20 +236,17 @@ namespace fenmevan
 				for (int i = 0; i < len; i++)
 					bw.Write(g[i]);
 			bw.Flush();
-			if (!isundo)
-				undo.Save();
-			return true;
+			return saved(isundo);
 		}
 
 		public override bool LoadState(byte[] array, bool isundo = false)
 		{
 			if (array == null || !Data.FromBytes(array))
 				return false;
-			int pos = mBA.BOff(array, new byte[] { 217, 217, 217, 0 });
-			if (pos < 0)
+			BinaryReader br = block(array, 0);
+			if (br == null)
 				return false;
 			makecolumns();
-			BinaryReader br = new BinaryReader(new MemoryStream(array, pos + 4, array.Length - pos - 4));
 			br.ReadInt32();
 			code = new int[len];
 			for (int i = 0; i < len; i++)
@@ -351,16 +260,7 @@ namespace fenmevan
 					g[i] = br.ReadInt32();
 				guess.Add(g);
 			}
-			if (!isundo)
-				undo.Load();
-			dm(BoardState.Undo);
-			SpecialButtonState();
-			dm(BoardState.SpecialButton);
-			Show();
-			resize();
-			StartTimer();
-			Data.stop = 0;
-			return true;
+			return loaded(isundo);
 		}
 
 		public override void Update()
@@ -370,24 +270,7 @@ namespace fenmevan
 					palette[i].Invalidate();
 		}
 
-		void size(int w, int h)
-		{
-			Width = w;
-			Height = h;
-			resize();
-		}
-
-		static void Place(View v, int x, int y, int w, int h)
-		{
-			RelativeLayout.LayoutParams l = new RelativeLayout.LayoutParams(w, h);
-			l.AddRule(LayoutRules.AlignParentLeft);
-			l.AddRule(LayoutRules.AlignParentTop);
-			l.LeftMargin = x;
-			l.TopMargin = y;
-			v.LayoutParameters = l;
-		}
-
-		void resize()
+		protected override void resize()
 		{
 			int w = Width, h = Height;
 			if (w == 0 || h == 0 || mask == null || !allow)
@@ -395,13 +278,7 @@ namespace fenmevan
 			int gap = (int)(3 * Data.metrics.Density);
 			int lines = tries + 2;
 			int ch = h / lines - gap * 2;
-			int cw = Card.swfromh(ch);
-			int across = Math.Max(len + 3, kinds.Length);
-			while ((cw + gap) * across > w)
-				cw--;
-			ch = Card.shfromw(cw);
-			Cards._cw = cw;
-			Cards._ch = ch;
+			int cw = fit(ref ch, Math.Max(len + 3, kinds.Length), gap, w);
 			int x0 = (w - (cw + gap) * (len + 3)) / 2;
 			int y = gap;
 			for (int i = 0; i < len; i++)

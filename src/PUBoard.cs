@@ -10,54 +10,16 @@ namespace fenmevan
 {
 	// the sliding puzzle with cards ("15 puzzle"): one cell is empty, a tap on a card in the empty cell's row or
 	// column slides the cards between them one place; won when each row holds one suit in order, the gap last
-	public class PUBoard : CGameEngine
+	public class PUBoard : CardPuzzleBoard
 	{
 		Card[] cell;
 		int[] grid;
 		int rows = 4, cols = 4;
-		bool allow;
-
-		int Width, Height;
 
 		public PUBoard(RelativeLayout cnv) : base(cnv)
 		{
-			Card.DisableMode = 1;
-			Card.shift = false;
-			Stat.Load();
-		}
-
-		public override void OnLayoutChange(View.LayoutChangeEventArgs e)
-		{
-			size(e.Right - e.Left, e.Bottom - e.Top);
-		}
-
-		public override void Dispose()
-		{
-		}
-
-		public override void TimerProc()
-		{
-			Data.time++;
-			if (Data.score == 1 && Data.time % 10 == 0 && Data.s4et > 0)
-				Data.s4et--;
-			infoupdate();
-		}
-
-		public override void DealGolf()
-		{
-		}
-
-		public override void DealNext()
-		{
-		}
-
-		public override void autofinishStart()
-		{
-		}
-
-		public override bool ForMove(Card c)
-		{
-			return false;
+			startscore = 500;
+			timecost = 1;
 		}
 
 		int N
@@ -85,17 +47,11 @@ namespace fenmevan
 			cell = new Card[N];
 			grid = new int[N];
 			for (int i = 0; i < N; i++)
-			{
-				cell[i] = new Card(0, 0);
-				cell[i].active = true;
-				cell[i].Tag = i;
-				cell[i].Click += CellClick;
-				canva.AddView(cell[i]);
-			}
+				cell[i] = tapcard(i, CellClick);
 			allow = true;
 		}
 
-		void Show()
+		protected override void Show()
 		{
 			for (int i = 0; i < N; i++)
 			{
@@ -149,23 +105,8 @@ namespace fenmevan
 			return true;
 		}
 
-		public override void newgame(bool regenerate = false)
+		protected override void newdeal(bool regenerate)
 		{
-			Data.reset = 0;
-			Data.bonus = 0;
-			allow = false;
-			Data.state = 0;
-			Data.s4et = Data.score == 1 ? 500 : 0;
-			Data.User1 = 0;
-			Data.show = 0;
-			Data.time = 0;
-			Data.stop = 0;
-			Data.setggd();
-			undo.Clear();
-			dm(BoardState.Undo);
-			StopTimer();
-			if (!regenerate)
-				mSound.PlayEffect("/Sound/Shuffle_Cards.mp3");
 			makecolumns();
 
 			CColGen gen = new CColGen();
@@ -189,12 +130,6 @@ namespace fenmevan
 				Slide(k);
 				last = g;
 			}
-			Show();
-			resize();
-			SpecialButtonState();
-			dm(BoardState.SpecialButton);
-			dm(BoardState.UnProgress);
-			dm(BoardState.ClearMsg);
 		}
 
 		void CellClick(object sender, EventArgs e)
@@ -222,20 +157,8 @@ namespace fenmevan
 
 		void chk()
 		{
-			if (!Solved())
-				return;
-			Data.stop = 0;
-			undo.Clear();
-			dm(BoardState.Undo);
-			dm(BoardState.Win);
-		}
-
-		void makeundo()
-		{
-			MemoryStream stream = new MemoryStream();
-			SaveStateToStream(stream, true);
-			undo.Add(new UndoItem(stream));
-			dm(BoardState.Undo);
+			if (Solved())
+				win();
 		}
 
 		public override bool SaveStateToStream(Stream stream, bool isundo)
@@ -243,41 +166,28 @@ namespace fenmevan
 			if (Data.state != 0 || grid == null)
 				return false;
 			Data.ToStream(stream);
-			stream.Write(new byte[] { 217, 217, 217, 0 }, 0, 4);
-			BinaryWriter bw = new BinaryWriter(stream);
+			BinaryWriter bw = block(stream, 0);
 			bw.Write(rows);
 			bw.Write(cols);
 			for (int i = 0; i < N; i++)
 				bw.Write(grid[i]);
 			bw.Flush();
-			if (!isundo)
-				undo.Save();
-			return true;
+			return saved(isundo);
 		}
 
 		public override bool LoadState(byte[] array, bool isundo = false)
 		{
 			if (array == null || !Data.FromBytes(array))
 				return false;
-			int pos = mBA.BOff(array, new byte[] { 217, 217, 217, 0 });
-			if (pos < 0)
+			BinaryReader br = block(array, 0);
+			if (br == null)
 				return false;
 			makecolumns();
-			BinaryReader br = new BinaryReader(new MemoryStream(array, pos + 4, array.Length - pos - 4));
 			br.ReadInt32();
 			br.ReadInt32();
 			for (int i = 0; i < N; i++)
 				grid[i] = br.ReadInt32();
-			if (!isundo)
-				undo.Load();
-			dm(BoardState.Undo);
-			SpecialButtonState();
-			dm(BoardState.SpecialButton);
-			Show();
-			resize();
-			StartTimer();
-			Data.stop = 0;
-			return true;
+			return loaded(isundo);
 		}
 
 		public override void Update()
@@ -287,26 +197,14 @@ namespace fenmevan
 					cell[i].Invalidate();
 		}
 
-		void size(int w, int h)
-		{
-			Width = w;
-			Height = h;
-			resize();
-		}
-
-		void resize()
+		protected override void resize()
 		{
 			int w = Width, h = Height;
 			if (w == 0 || h == 0 || cell == null || !allow)
 				return;
 			int gap = (int)(3 * Data.metrics.Density);
 			int ch = h / rows - gap;
-			int cw = Card.swfromh(ch);
-			while ((cw + gap) * cols > w)
-				cw--;
-			ch = Card.shfromw(cw);
-			Cards._cw = cw;
-			Cards._ch = ch;
+			int cw = fit(ref ch, cols, gap, w);
 			int x0 = (w - (cw + gap) * cols) / 2;
 			int y0 = (h - (ch + gap) * rows) / 2;
 			for (int i = 0; i < N; i++)

@@ -12,7 +12,7 @@ namespace fenmevan
 	// and a 4 in the bottom row is a foundation, built up by suit in threes to J, Q and K (2-5-8-J, 3-6-9-Q, 4-7-10-K).
 	// A gap in a row takes only that row's base card (any card when ggd.anytoempty is 1); the stock is dealt one card
 	// onto each pile of the parade row below the rows; won when every card is on a finished foundation
-	public class ParadeBoard : CGameEngine
+	public class ParadeBoard : CardPuzzleBoard
 	{
 		Cards[] cell;
 		Cards[] parade;
@@ -23,49 +23,11 @@ namespace fenmevan
 		TextView info;
 		int cols = 8;
 		Card sel;
-		bool allow;
-
-		int Width, Height;
 
 		public ParadeBoard(RelativeLayout cnv) : base(cnv)
 		{
-			Card.DisableMode = 1;
-			Card.shift = false;
-			Stat.Load();
-		}
-
-		public override void OnLayoutChange(View.LayoutChangeEventArgs e)
-		{
-			size(e.Right - e.Left, e.Bottom - e.Top);
-		}
-
-		public override void Dispose()
-		{
-		}
-
-		public override void TimerProc()
-		{
-			Data.time++;
-			if (Data.score == 1 && Data.time % 10 == 0 && Data.s4et >= 2)
-				Data.s4et -= 2;
-			infoupdate();
-		}
-
-		public override void DealGolf()
-		{
-		}
-
-		public override void DealNext()
-		{
-		}
-
-		public override void autofinishStart()
-		{
-		}
-
-		public override bool ForMove(Card c)
-		{
-			return false;
+			timecost = 2;
+			deals = true;
 		}
 
 		public override void infocolor(Color clr)
@@ -97,27 +59,18 @@ namespace fenmevan
 			for (int i = 0; i < cell.Length; i++)
 			{
 				cell[i] = new Cards();
-				cv[i] = new Card(0, 0);
-				cv[i].Tag = i;
-				cv[i].Click += CellClick;
-				canva.AddView(cv[i]);
+				cv[i] = tapcard(i, CellClick);
 			}
 			for (int i = 0; i < cols; i++)
 			{
 				parade[i] = new Cards();
-				pv[i] = new Card(0, 0);
-				pv[i].Tag = 100 + i;
-				pv[i].Click += CellClick;
-				canva.AddView(pv[i]);
+				pv[i] = tapcard(100 + i, CellClick);
 			}
 			sv = new Card(0, 1);
 			sv.Back = true;
 			sv.Click += StockClick;
 			canva.AddView(sv);
-			info = new TextView(Card._Activity);
-			info.SetTextSize(Android.Util.ComplexUnitType.Sp, 14);
-			info.Gravity = GravityFlags.Center;
-			canva.AddView(info);
+			info = text(14, GravityFlags.Center);
 			sel = null;
 			allow = true;
 		}
@@ -145,7 +98,7 @@ namespace fenmevan
 			v.Gray = found && c.Range >= 11;
 		}
 
-		void Show()
+		protected override void Show()
 		{
 			for (int i = 0; i < cell.Length; i++)
 				ShowPile(cv[i], cell[i], IsFoundation(i));
@@ -160,31 +113,10 @@ namespace fenmevan
 			infoupdate();
 		}
 
-		public override void newgame(bool regenerate = false)
+		protected override void newdeal(bool regenerate)
 		{
-			Data.reset = 0;
-			Data.bonus = 0;
-			allow = false;
-			Data.state = 0;
-			Data.s4et = 0;
-			Data.User1 = 0;
-			Data.show = 0;
-			Data.time = 0;
-			Data.stop = 0;
-			Data.setggd();
-			undo.Clear();
-			dm(BoardState.Undo);
-			StopTimer();
-			if (!regenerate)
-				mSound.PlayEffect("/Sound/Shuffle_Cards.mp3");
 			makecolumns();
-
-			CColGen gen = new CColGen();
-			gen.suits = Data.ggd.suits;
-			gen.Decs = Data.ggd.numdeck + 1;
-			gen.ranges = new int[] { 0, 0, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-			gen.Generate(regenerate);
-			stock = new Cards();
+			CColGen gen = shuffle(regenerate, new int[] { 0, 0, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 });
 			if (Data.ggd.gid == Games.VPARADE)
 			{
 				// Virginia Reel: a 2, a 3 and a 4 start the first column
@@ -195,28 +127,13 @@ namespace fenmevan
 						cell[r * cols].Add(b);
 				}
 			}
-			while (gen.Count > 0)
-				stock.Add(gen.Get());
+			stock = drain(gen);
 			for (int i = 0; i < cell.Length; i++)
 				if (cell[i].Count == 0 && stock.Count > 0)
 				{
 					cell[i].Add(stock[0]);
 					stock.RemoveAt(0);
 				}
-			Show();
-			resize();
-			SpecialButtonState();
-			dm(BoardState.SpecialButton);
-			dm(BoardState.UnProgress);
-			dm(BoardState.ClearMsg);
-		}
-
-		public override bool SpecialButtonState()
-		{
-			Data.show = 0;
-			Data.spbuttoni = new string[] { "Ђ" };
-			Data.spbuttont = new string[] { Res.ByName("DEAL") };
-			return true;
 		}
 
 		public override void SpecialButton()
@@ -387,10 +304,7 @@ namespace fenmevan
 					done = false;
 			if (done)
 			{
-				Data.stop = 0;
-				undo.Clear();
-				dm(BoardState.Undo);
-				dm(BoardState.Win);
+				win();
 				return;
 			}
 			if (stock.Count == 0 && !AnyMove())
@@ -398,14 +312,6 @@ namespace fenmevan
 				StopTimer();
 				dm(BoardState.None, Res.ByName("YOULOST"));
 			}
-		}
-
-		void makeundo()
-		{
-			MemoryStream stream = new MemoryStream();
-			SaveStateToStream(stream, true);
-			undo.Add(new UndoItem(stream));
-			dm(BoardState.Undo);
 		}
 
 		public override bool SaveStateToStream(Stream stream, bool isundo)
@@ -418,9 +324,7 @@ namespace fenmevan
 				cell[i].SaveToStream(new byte[] { 211, 211, 211, (byte)i }, stream);
 			for (int i = 0; i < cols; i++)
 				parade[i].SaveToStream(new byte[] { 211, 211, 211, (byte)(100 + i) }, stream);
-			if (!isundo)
-				undo.Save();
-			return true;
+			return saved(isundo);
 		}
 
 		public override bool LoadState(byte[] array, bool isundo = false)
@@ -434,16 +338,7 @@ namespace fenmevan
 				cell[i].FromBytes(new byte[] { 211, 211, 211, (byte)i }, array);
 			for (int i = 0; i < cols; i++)
 				parade[i].FromBytes(new byte[] { 211, 211, 211, (byte)(100 + i) }, array);
-			if (!isundo)
-				undo.Load();
-			dm(BoardState.Undo);
-			SpecialButtonState();
-			dm(BoardState.SpecialButton);
-			Show();
-			resize();
-			StartTimer();
-			Data.stop = 0;
-			return true;
+			return loaded(isundo);
 		}
 
 		public override void Update()
@@ -453,14 +348,7 @@ namespace fenmevan
 					v.Invalidate();
 		}
 
-		void size(int w, int h)
-		{
-			Width = w;
-			Height = h;
-			resize();
-		}
-
-		void resize()
+		protected override void resize()
 		{
 			int w = Width, h = Height;
 			if (w == 0 || h == 0 || cv == null || !allow)
@@ -468,12 +356,7 @@ namespace fenmevan
 			int gap = (int)(3 * Data.metrics.Density);
 			int lh = (int)(24 * Data.metrics.Density);
 			int ch = (h - lh - gap * 8) / 5;
-			int cw = Card.swfromh(ch);
-			while ((cw + gap) * cols > w)
-				cw--;
-			ch = Card.shfromw(cw);
-			Cards._cw = cw;
-			Cards._ch = ch;
+			int cw = fit(ref ch, cols, gap, w);
 			int x0 = (w - (cw + gap) * cols) / 2;
 			for (int i = 0; i < cell.Length; i++)
 				cv[i].Size(cw, ch, x0 + (i % cols) * (cw + gap), gap + (i / cols) * (ch + gap));
@@ -482,11 +365,7 @@ namespace fenmevan
 				pv[i].Size(cw, ch, x0 + i * (cw + gap), y);
 			y += ch + gap * 3;
 			sv.Size(cw, ch, (w - cw) / 2, y);
-			RelativeLayout.LayoutParams l = new RelativeLayout.LayoutParams(w, lh);
-			l.AddRule(LayoutRules.AlignParentLeft);
-			l.AddRule(LayoutRules.AlignParentTop);
-			l.TopMargin = y + ch;
-			info.LayoutParameters = l;
+			Place(info, 0, y + ch, w, lh);
 		}
 	}
 }

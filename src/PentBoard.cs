@@ -10,7 +10,7 @@ namespace fenmevan
 {
 	// Pentagon: ten cards lie on the five points and the five inner corners of a pentagram; swap cards (tap one,
 	// then another) until the four cards on each of the five lines make the same sum
-	public class PentBoard : CGameEngine
+	public class PentBoard : CardPuzzleBoard
 	{
 		const int N = 10;
 		// each line: outer point k, inner corners k and k+1, outer point k+2 (outer points 0..4, inner corners 5..9)
@@ -21,61 +21,14 @@ namespace fenmevan
 		Card[] cell = new Card[N];
 		TextView info;
 		int first = -1;
-		bool allow;
-
-		int Width, Height;
 
 		public PentBoard(RelativeLayout cnv) : base(cnv)
 		{
-			Card.DisableMode = 1;
-			Card.shift = false;
+			startscore = 300;
+			timecost = 1;
 			for (int i = 0; i < N; i++)
-			{
-				cell[i] = new Card(0, 0);
-				cell[i].active = true;
-				cell[i].Tag = i;
-				cell[i].Click += CellClick;
-				canva.AddView(cell[i]);
-			}
-			info = new TextView(Card._Activity);
-			info.SetTextSize(Android.Util.ComplexUnitType.Sp, 16);
-			info.Gravity = GravityFlags.Center;
-			canva.AddView(info);
-			Stat.Load();
-		}
-
-		public override void OnLayoutChange(View.LayoutChangeEventArgs e)
-		{
-			size(e.Right - e.Left, e.Bottom - e.Top);
-		}
-
-		public override void Dispose()
-		{
-		}
-
-		public override void TimerProc()
-		{
-			Data.time++;
-			if (Data.score == 1 && Data.time % 10 == 0 && Data.s4et > 0)
-				Data.s4et--;
-			infoupdate();
-		}
-
-		public override void DealGolf()
-		{
-		}
-
-		public override void DealNext()
-		{
-		}
-
-		public override void autofinishStart()
-		{
-		}
-
-		public override bool ForMove(Card c)
-		{
-			return false;
+				cell[i] = tapcard(i, CellClick);
+			info = text(16, GravityFlags.Center);
 		}
 
 		public override void infocolor(Color clr)
@@ -108,7 +61,7 @@ namespace fenmevan
 			return true;
 		}
 
-		void Show()
+		protected override void Show()
 		{
 			string s = "";
 			for (int l = 0; l < 5; l++)
@@ -187,31 +140,11 @@ namespace fenmevan
 			return false;
 		}
 
-		public override void newgame(bool regenerate = false)
+		protected override void newdeal(bool regenerate)
 		{
-			Data.reset = 0;
-			Data.bonus = 0;
-			allow = false;
-			Data.state = 0;
-			Data.s4et = Data.score == 1 ? 300 : 0;
-			Data.User1 = 0;
-			Data.show = 0;
-			Data.time = 0;
-			Data.stop = 0;
-			Data.setggd();
-			undo.Clear();
-			dm(BoardState.Undo);
-			StopTimer();
-			if (!regenerate)
-				mSound.PlayEffect("/Sound/Shuffle_Cards.mp3");
-
 			CColGen gen = new CColGen();
 			gen.Generate(regenerate);
-			List<int> vals = new List<int>();
-			if (Data.ggd.cards != null)
-				for (int r = 1; r < Data.ggd.cards.Length && r < Card.Joker; r++)
-					if (Data.ggd.cards[r] > 0)
-						vals.Add(r);
+			List<int> vals = ranks();
 			if (vals.Count < N)
 				vals = new List<int> { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13 };
 			int[] v = Find(vals, gen.r) ?? new int[] { 1, 2, 3, 4, 5, 6, 8, 9, 10, 12 };
@@ -233,12 +166,6 @@ namespace fenmevan
 				cell[i].Back = false;
 			first = -1;
 			allow = true;
-			Show();
-			resize();
-			SpecialButtonState();
-			dm(BoardState.SpecialButton);
-			dm(BoardState.UnProgress);
-			dm(BoardState.ClearMsg);
 		}
 
 		void CellClick(object sender, EventArgs e)
@@ -267,20 +194,8 @@ namespace fenmevan
 
 		void chk()
 		{
-			if (!Solved())
-				return;
-			Data.stop = 0;
-			undo.Clear();
-			dm(BoardState.Undo);
-			dm(BoardState.Win);
-		}
-
-		void makeundo()
-		{
-			MemoryStream stream = new MemoryStream();
-			SaveStateToStream(stream, true);
-			undo.Add(new UndoItem(stream));
-			dm(BoardState.Undo);
+			if (Solved())
+				win();
 		}
 
 		public override bool SaveStateToStream(Stream stream, bool isundo)
@@ -288,21 +203,15 @@ namespace fenmevan
 			if (Data.state != 0 || !allow)
 				return false;
 			Data.ToStream(stream);
-			Cards c = new Cards();
-			for (int i = 0; i < N; i++)
-				c.Add(new Card(cell[i].Suit, cell[i].Range));
-			c.SaveToStream(new byte[] { 211, 211, 211, 0 }, stream);
-			if (!isundo)
-				undo.Save();
-			return true;
+			savecards(stream, 0, cell);
+			return saved(isundo);
 		}
 
 		public override bool LoadState(byte[] array, bool isundo = false)
 		{
 			if (array == null || !Data.FromBytes(array))
 				return false;
-			Cards c = new Cards();
-			c.FromBytes(new byte[] { 211, 211, 211, 0 }, array);
+			Cards c = loadcards(array, 0);
 			if (c.Count != N)
 				return false;
 			for (int i = 0; i < N; i++)
@@ -312,16 +221,7 @@ namespace fenmevan
 			}
 			first = -1;
 			allow = true;
-			if (!isundo)
-				undo.Load();
-			dm(BoardState.Undo);
-			SpecialButtonState();
-			dm(BoardState.SpecialButton);
-			Show();
-			resize();
-			StartTimer();
-			Data.stop = 0;
-			return true;
+			return loaded(isundo);
 		}
 
 		public override void Update()
@@ -330,23 +230,13 @@ namespace fenmevan
 				cell[i].Invalidate();
 		}
 
-		void size(int w, int h)
-		{
-			Width = w;
-			Height = h;
-			resize();
-		}
-
-		void resize()
+		protected override void resize()
 		{
 			int w = Width, h = Height;
 			if (w == 0 || h == 0)
 				return;
 			int lh = (int)(30 * Data.metrics.Density);
-			RelativeLayout.LayoutParams l = new RelativeLayout.LayoutParams(w, lh);
-			l.AddRule(LayoutRules.AlignParentLeft);
-			l.AddRule(LayoutRules.AlignParentTop);
-			info.LayoutParameters = l;
+			Place(info, 0, 0, w, lh);
 			int area = Math.Min(w, h - lh);
 			int ch = area / 5;
 			int cw = Card.swfromh(ch);

@@ -10,7 +10,7 @@ using mUtils;
 namespace fenmevan
 {
 	// Yahtzee with cards: five cards a turn, two redraws of the cards not held, then one free score line is filled
-	public class Pohtzee : CGameEngine
+	public class Pohtzee : CardPuzzleBoard
 	{
 		const int HandSize = 5;
 		const int Rolls = 3;
@@ -24,9 +24,6 @@ namespace fenmevan
 		int[] sc = new int[Lines];
 		int rollsleft;
 		int turn;
-		bool allow;
-
-		int Width, Height;
 
 		// the six ranks in score order, as the faces 1..6 of a die
 		int[] faces;
@@ -35,66 +32,21 @@ namespace fenmevan
 
 		public Pohtzee(RelativeLayout cnv) : base(cnv)
 		{
-			Card.DisableMode = 1;
-			Card.shift = false;
+			deals = true;
 			for (int i = 0; i < HandSize; i++)
-			{
-				hand[i] = new Card(0, 0);
-				hand[i].active = true;
-				hand[i].Click += HandClick;
-				canva.AddView(hand[i]);
-			}
+				hand[i] = tapcard(i, HandClick);
 			for (int i = 0; i < Lines; i++)
 			{
-				line[i] = new TextView(Card._Activity);
-				line[i].SetTextSize(Android.Util.ComplexUnitType.Sp, 14);
-				line[i].Gravity = GravityFlags.CenterVertical | GravityFlags.Left;
+				line[i] = text(14, GravityFlags.CenterVertical | GravityFlags.Left);
 				line[i].Tag = i;
 				line[i].Click += LineClick;
-				canva.AddView(line[i]);
 			}
-			info = new TextView(Card._Activity);
-			info.SetTextSize(Android.Util.ComplexUnitType.Sp, 14);
-			info.Gravity = GravityFlags.Center;
-			canva.AddView(info);
-			Stat.Load();
+			info = text(14, GravityFlags.Center);
 		}
 
 		static bool Scoring(int i)
 		{
 			return i != (int)PohtzeeItems.PH_SUBTOTAL && i != (int)PohtzeeItems.PH_BONUS && i != (int)PohtzeeItems.PH_SUBTOTAL2 && i != (int)PohtzeeItems.PH_GRANDTOTAL;
-		}
-
-		public override void OnLayoutChange(View.LayoutChangeEventArgs e)
-		{
-			size(e.Right - e.Left, e.Bottom - e.Top);
-		}
-
-		public override void Dispose()
-		{
-		}
-
-		public override void TimerProc()
-		{
-			Data.time++;
-			infoupdate();
-		}
-
-		public override void DealGolf()
-		{
-		}
-
-		public override void DealNext()
-		{
-		}
-
-		public override void autofinishStart()
-		{
-		}
-
-		public override bool ForMove(Card c)
-		{
-			return false;
 		}
 
 		public override void infocolor(Color clr)
@@ -106,13 +58,7 @@ namespace fenmevan
 
 		void SetFaces()
 		{
-			List<int> r = new List<int>();
-			if (Data.ggd.cards != null)
-			{
-				for (int k = 1; k < Data.ggd.cards.Length && k < Card.Joker; k++)
-					if (Data.ggd.cards[k] > 0)
-						r.Add(k);
-			}
+			List<int> r = ranks();
 			if (r.Count != 6)
 				r = new List<int> { 9, 10, 11, 12, 13, 1 };
 			else if (r[0] == 1)
@@ -212,7 +158,7 @@ namespace fenmevan
 			return 200;
 		}
 
-		void ShowLines()
+		protected override void Show()
 		{
 			Totals();
 			string[] names = Res.ByName("CARDSNAMES").Split(',');
@@ -265,35 +211,11 @@ namespace fenmevan
 			Draw();
 		}
 
-		public override void newgame(bool regenerate = false)
+		protected override void newdeal(bool regenerate)
 		{
-			Data.reset = 0;
-			Data.bonus = 0;
-			allow = false;
-			Data.state = 0;
-			Data.s4et = 0;
-			Data.User1 = 0;
-			Data.show = 0;
-			Data.time = 0;
-			Data.stop = 0;
-			Data.setggd();
 			Card.DisableMode = 1;
-			undo.Clear();
-			dm(BoardState.Undo);
-			StopTimer();
-			if (!regenerate)
-				mSound.PlayEffect("/Sound/Shuffle_Cards.mp3");
-
 			SetFaces();
-			CColGen gen = new CColGen();
-			gen.suits = Data.ggd.suits;
-			gen.Decs = Data.ggd.numdeck + 1;
-			gen.ranges = RangesPresent();
-			gen.Generate(regenerate);
-			stock = new Cards();
-			while (gen.Count > 0)
-				stock.Add(gen.Get());
-
+			stock = drain(shuffle(regenerate, RangesPresent()));
 			for (int i = 0; i < Lines; i++)
 				sc[i] = Scoring(i) ? -1 : 0;
 			for (int i = 0; i < HandSize; i++)
@@ -301,20 +223,6 @@ namespace fenmevan
 			turn = 0;
 			NewTurn();
 			allow = true;
-			ShowLines();
-			resize();
-			SpecialButtonState();
-			dm(BoardState.SpecialButton);
-			dm(BoardState.UnProgress);
-			dm(BoardState.ClearMsg);
-		}
-
-		public override bool SpecialButtonState()
-		{
-			Data.show = 0;
-			Data.spbuttoni = new string[] { "Ђ" };
-			Data.spbuttont = new string[] { Res.ByName("DEAL") };
-			return true;
 		}
 
 		public override void SpecialButton()
@@ -335,7 +243,7 @@ namespace fenmevan
 			makeundo();
 			mSound.PlayEffect("/Sound/Dealing_Cards.mp3");
 			Draw();
-			ShowLines();
+			Show();
 		}
 
 		void HandClick(object sender, EventArgs e)
@@ -371,7 +279,7 @@ namespace fenmevan
 			dm(BoardState.None, "{0} +{1}", Res.ByName(((PohtzeeItems)i).ToString()), sc[i]);
 			if (!Over())
 				NewTurn();
-			ShowLines();
+			Show();
 			chk();
 		}
 
@@ -387,9 +295,7 @@ namespace fenmevan
 		{
 			if (!Over())
 				return;
-			Data.stop = 0;
-			undo.Clear();
-			dm(BoardState.Undo);
+			ended();
 			if (sc[(int)PohtzeeItems.PH_GRANDTOTAL] >= Target())
 			{
 				dm(BoardState.Win);
@@ -399,26 +305,14 @@ namespace fenmevan
 			dm(BoardState.None, Res.ByName("YOULOST") + " " + sc[(int)PohtzeeItems.PH_GRANDTOTAL] + " / " + Target());
 		}
 
-		void makeundo()
-		{
-			MemoryStream stream = new MemoryStream();
-			SaveStateToStream(stream, true);
-			undo.Add(new UndoItem(stream));
-			dm(BoardState.Undo);
-		}
-
 		public override bool SaveStateToStream(Stream stream, bool isundo)
 		{
 			if (Data.state != 0 || stock == null)
 				return false;
 			Data.ToStream(stream);
 			stock.SaveToStream(new byte[] { 211, 211, 211, 0 }, stream);
-			Cards h = new Cards();
-			for (int i = 0; i < HandSize; i++)
-				h.Add(new Card(hand[i].Suit, hand[i].Range));
-			h.SaveToStream(new byte[] { 211, 211, 211, 1 }, stream);
-			stream.Write(new byte[] { 217, 217, 217, 2 }, 0, 4);
-			BinaryWriter bw = new BinaryWriter(stream);
+			savecards(stream, 1, hand);
+			BinaryWriter bw = block(stream, 2);
 			bw.Write(turn);
 			bw.Write(rollsleft);
 			for (int i = 0; i < HandSize; i++)
@@ -426,9 +320,7 @@ namespace fenmevan
 			for (int i = 0; i < Lines; i++)
 				bw.Write(sc[i]);
 			bw.Flush();
-			if (!isundo)
-				undo.Save();
-			return true;
+			return saved(isundo);
 		}
 
 		public override bool LoadState(byte[] array, bool isundo = false)
@@ -437,20 +329,17 @@ namespace fenmevan
 				return false;
 			allow = false;
 			SetFaces();
-			stock = new Cards();
-			stock.FromBytes(new byte[] { 211, 211, 211, 0 }, array);
-			Cards h = new Cards();
-			h.FromBytes(new byte[] { 211, 211, 211, 1 }, array);
+			stock = loadcards(array, 0);
+			Cards h = loadcards(array, 1);
 			for (int i = 0; i < HandSize; i++)
 			{
 				hand[i].Deselect();
 				if (i < h.Count)
 					hand[i].set(h[i].Suit, h[i].Range);
 			}
-			int pos = mBA.BOff(array, new byte[] { 217, 217, 217, 2 });
-			if (pos >= 0)
+			BinaryReader br = block(array, 2);
+			if (br != null)
 			{
-				BinaryReader br = new BinaryReader(new MemoryStream(array, pos + 4, array.Length - pos - 4));
 				turn = br.ReadInt32();
 				rollsleft = br.ReadInt32();
 				for (int i = 0; i < HandSize; i++)
@@ -459,17 +348,8 @@ namespace fenmevan
 				for (int i = 0; i < Lines; i++)
 					sc[i] = br.ReadInt32();
 			}
-			if (!isundo)
-				undo.Load();
 			allow = true;
-			dm(BoardState.Undo);
-			SpecialButtonState();
-			dm(BoardState.SpecialButton);
-			ShowLines();
-			resize();
-			StartTimer();
-			Data.stop = 0;
-			return true;
+			return loaded(isundo);
 		}
 
 		public override void Update()
@@ -478,24 +358,7 @@ namespace fenmevan
 				hand[i].Invalidate();
 		}
 
-		void size(int w, int h)
-		{
-			Width = w;
-			Height = h;
-			resize();
-		}
-
-		static void Place(View v, int x, int y, int w, int h)
-		{
-			RelativeLayout.LayoutParams l = new RelativeLayout.LayoutParams(w, h);
-			l.AddRule(LayoutRules.AlignParentLeft);
-			l.AddRule(LayoutRules.AlignParentTop);
-			l.LeftMargin = x;
-			l.TopMargin = y;
-			v.LayoutParameters = l;
-		}
-
-		void resize()
+		protected override void resize()
 		{
 			int w = Width, h = Height;
 			if (w == 0 || h == 0)
@@ -507,12 +370,7 @@ namespace fenmevan
 			while (lh > 8 && (lh * (rows + 1) > h / 2))
 				lh--;
 			int ch = h - lh * (rows + 1) - gap * 3;
-			int cw = Card.swfromh(ch);
-			while ((cw + gap) * HandSize > w)
-				cw--;
-			ch = Card.shfromw(cw);
-			Cards._cw = cw;
-			Cards._ch = ch;
+			int cw = fit(ref ch, HandSize, gap, w);
 			int x0 = (w - (cw + gap) * HandSize) / 2;
 			for (int i = 0; i < HandSize; i++)
 				hand[i].Size(cw, ch, x0 + i * (cw + gap), gap);
