@@ -230,7 +230,7 @@ namespace fenmevan.Tests
 					App.Tap(pair.a);
 					Assert.Empty(found);
 					App.Tap(pair.a);
-					Host.Wait(1);
+					Looper.Advance(1000);
 				}
 				if (pair.b != pair.a)
 					App.Tap(pair.b);

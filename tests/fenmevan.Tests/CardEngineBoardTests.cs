@@ -27,7 +27,7 @@ namespace fenmevan.Tests
 		// a tap at a player's pace: two taps on one card within 250 ms of the clock are a double tap
 		static void Tap(View v)
 		{
-			Host.Wait(0.3);
+			Looper.Advance(300);
 			App.Tap(v);
 		}
 
@@ -35,7 +35,7 @@ namespace fenmevan.Tests
 		{
 			var a = Host.ScreenBounds(c);
 			var b = Host.ScreenBounds(to);
-			Host.Wait(0.3);
+			Looper.Advance(300);
 			Host.Drag(a.CenterX(), a.Top + 8, b.CenterX(), b.CenterY());
 		}
 

@@ -25,6 +25,17 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void TheGameClockCountsOnTheStatusLine()
+		{
+			App.Start();
+			Assert.Contains(" X 00:00 ", Status);
+			Host.Wait(2.5);
+			Host.Pause();
+			Assert.InRange(Data.time, 1, 3);
+			Assert.Contains(" X 00:0" + Data.time + " ", Status);
+		}
+
+		[Fact]
 		public void KlondikeTakesALegalMoveByDoubleTapAndRefusesAnIllegalDrag()
 		{
 			App.Start();

@@ -177,10 +177,17 @@ namespace StandIn
 			Settle();
 		}
 
-		/// <summary>Lets seconds of the virtual clock pass, running what falls due; then settles.</summary>
+		/// <summary>Lets seconds pass: the looper's clock runs what falls due, and the app's own timers, which run on real
+		/// time (the game timer is a System.Timers.Timer), get the same seconds to tick; then settles.</summary>
 		public static void Wait(double seconds)
 		{
-			Looper.Advance((long)Math.Round(Math.Max(0, seconds) * 1000));
+			long ms = (long)Math.Round(Math.Max(0, seconds) * 1000);
+			for (long done = 0; done < ms; done += 100)
+			{
+				long step = Math.Min(100, ms - done);
+				System.Threading.Thread.Sleep((int)step);
+				Looper.Advance(step);
+			}
 			Settle();
 		}
 
