@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.Graphics;
+using Android.Views;
+using Android.Widget;
+using StandIn;
+using Xunit;
+
+namespace fenmevan.Tests
+{
+	// The card layer's hex grid, hand combinations and tile taps, through the first-commit boards that use them.
+	public class LayerBoardTests
+	{
+		static IEnumerable<View> Views(View v)
+		{
+			if (v.Visibility != ViewStates.Visible)
+				yield break;
+			yield return v;
+			if (v is ViewGroup g)
+				for (int i = 0; i < g.ChildCount; i++)
+					foreach (var c in Views(g.GetChildAt(i)))
+						yield return c;
+		}
+
+		static List<View> Board => Views(App.Activity.FindViewById<RelativeLayout>(Resource.Id.mainl)).ToList();
+
+		// a tap at a player's pace (two taps on one view within 250 ms are a double tap)
+		static void Tap(View v)
+		{
+			Looper.Advance(300);
+			App.Tap(v);
+		}
+
+		[Fact]
+		public void HexLogicPutsTheDealtCardOnlyOnAnEmptyCellBesideACardOneRankAway()
+		{
+			// the game table has no hex game yet and the board reads its descriptor again as it deals: Logic's entry
+			// (5 x 5 cells, one card dealt on the grid, one target pile) is what it plays
+			App.StartBoard(Games.LOGIC, GameEngine.hexl);
+			var cells = Views(Board.OfType<hexmap>().Single()).OfType<Card>().ToList();
+			Assert.Equal(25, cells.Count);
+			var placed = cells.Single(c => c.Range != 0);
+			var target = App.Pile<Deck[]>("target")[0];
+			bool oneAway(Card x, Card y) => (x.Range - y.Range + 13) % 13 is 1 or 12;
+			for (int k = 0; k < 52 && (target.Count == 0 || !oneAway(target[0], placed)); k++)
+				Tap(App.Pile<Deck>("coloda").view);
+			Card t = target[0];
+			int n = target.Count;
+
+			var r = cells.ToDictionary(c => c, c => Host.ScreenBounds(c));
+			int step = r[cells[1]].Left - r[cells[0]].Left;
+			bool beside(Card x, Card y) => x != y && Math.Abs(r[x].CenterY() - r[y].CenterY()) <= r[x].Height() && Math.Abs(r[x].CenterX() - r[y].CenterX()) <= step;
+			// a finger on the hexagon just right of the cell's card: the grid finds the cell
+			void tapCell(Card c)
+			{
+				Looper.Advance(300);
+				Host.Tap(r[c].Right + 3, r[c].CenterY());
+			}
+			// odd rows sit half a cell to the right: six cells around the middle one, two around a corner
+			Assert.Equal(6, cells.Count(c => beside(c, cells[12])));
+			Assert.Equal(2, cells.Count(c => beside(c, cells[0])));
+
+			// the nearest empty cell not beside the dealt card, and an empty cell beside it in another row
+			double dist(Card c) => Math.Pow(r[c].CenterX() - r[placed].CenterX(), 2) + Math.Pow(r[c].CenterY() - r[placed].CenterY(), 2);
+			var far = cells.Where(c => c.Range == 0 && !beside(c, placed)).OrderBy(dist).First();
+			var near = cells.Where(c => c.Range == 0 && beside(c, placed)).OrderBy(c => r[c].Top == r[placed].Top).First();
+			tapCell(far);
+			tapCell(placed);
+			Assert.Equal(0, far.Range);
+			Assert.Equal(n, target.Count);
+
+			tapCell(near);
+			Assert.Equal((t.Suit, t.Range), (near.Suit, near.Range));
+			Assert.Equal(n - 1, target.Count);
+		}
+
+		[Fact]
+		public void PokerPilesTakeTheChosenCardsOnlyWhenTheyAreExactlyAPokerHand()
+		{
+			var b = App.StartBoard(Games.POCKERSQUARE, GameEngine.pj, g => g.ca = 0);
+			List<Card> cards() => Board.OfType<Card>().ToList();
+			List<Card> free() => cards().Where(c => c.pd is DeckCP p && p[0] == c && !c.Gray).ToList();
+			var pairs = free().GroupBy(c => c.Range).Where(g => g.Count() >= 2).ToList();
+			for (int k = 0; k < 20 && pairs.Count < 2; k++)
+			{
+				b.newgame(false);
+				Host.Settle();
+				pairs = free().GroupBy(c => c.Range).Where(g => g.Count() >= 2).ToList();
+			}
+			var two = pairs[0].Take(2).Concat(pairs[1].Take(2)).ToList();
+			var odd = free().First(c => c.Range != pairs[0].Key && c.Range != pairs[1].Key);
+			int n = cards().Count;
+
+			// a pair with an odd card is no hand
+			Tap(two[0]);
+			Tap(two[1]);
+			Tap(odd);
+			App.Tap("<");
+			Assert.Equal(n, cards().Count);
+			Assert.DoesNotContain(cards(), c => c.IsSelected);
+
+			foreach (var c in two)
+				Tap(c);
+			App.Tap("<");
+			Assert.Equal(n - 4, cards().Count);
+			Assert.All(two, c => Assert.DoesNotContain(c, cards()));
+			Assert.Equal("toast: \"" + mUtils.Res.ByName("TWOPAIR") + " 5\"", App.Toast);
+		}
+
+		// the tiles a player can take: nothing lies on them and one side is open
+		static List<Mah> Free(List<Mah> t)
+		{
+			var r = t.ToDictionary(m => m, m => Host.ScreenBounds(m));
+			bool over(Rect p, Rect q) => Math.Min(p.Right, q.Right) - Math.Max(p.Left, q.Left) > q.Width() / 4 && Math.Min(p.Bottom, q.Bottom) - Math.Max(p.Top, q.Top) > q.Height() / 4;
+			bool side(Mah m, int dir) => t.Any(u => u != m && u.zpos == m.zpos && Math.Abs(r[u].CenterY() - r[m].CenterY()) < r[m].Height() * 3 / 4
+				&& dir * (r[u].CenterX() - r[m].CenterX()) is > 0 and var d && d <= r[m].Width());
+			return t.Where(m => !t.Any(u => u.zpos > m.zpos && over(r[u], r[m])) && !(side(m, -1) && side(m, 1))).ToList();
+		}
+
+		[Fact]
+		public void TileMahjongRemovesTwoFreeMatchingTilesOnly()
+		{
+			var b = App.StartBoard(Games.TRUEMAHJONGCLASSIC, GameEngine.mah);
+			List<Mah> tiles() => Board.OfType<Mah>().ToList();
+			Assert.Equal(144, tiles().Count);
+			var f = Free(tiles());
+			for (int k = 0; k < 20 && !f.Any(x => f.Any(y => x != y && x.Value == y.Value)); k++)
+			{
+				b.newgame(false);
+				Host.Settle();
+				f = Free(tiles());
+			}
+			var (a, z) = (from x in f from y in f where x != y && x.Value == y.Value select (x, y)).First();
+			var (c1, c2) = (from x in f from y in f where x.Value < 34 && y.Value < 34 && x.Value != y.Value select (x, y)).First();
+			var (free, covered) = (from x in f from y in tiles() where x.Value == y.Value && !f.Contains(y) && tiles().Any(u => u.zpos > y.zpos) select (x, y)).First();
+
+			Tap(c1);
+			Tap(c2);
+			Tap(c2);
+			Tap(covered);
+			Tap(free);
+			Tap(free);
+			Assert.Equal(144, tiles().Count);
+
+			Tap(a);
+			Tap(z);
+			Assert.Equal(142, tiles().Count);
+			Assert.DoesNotContain(a, tiles());
+			Assert.DoesNotContain(z, tiles());
+		}
+	}
+}
