@@ -114,6 +114,8 @@ namespace fenmevan
 				default:
 					return result;
 			}
+			result.setup = true;
+			return result;
 		}
 
 		static GameDescriptor creategd3(Games ID, GameDescriptor result, Random rnd, int pairs, int condition, int rows_or_columns)
@@ -123,6 +125,8 @@ namespace fenmevan
 				default:
 					return result;
 			}
+			result.setup = true;
+			return result;
 		}
 	}
 }
