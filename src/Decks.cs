@@ -97,7 +97,7 @@ namespace fenmevan
 			card.stateupdated -= card_stateupdated;
 			card.stateupdated += card_stateupdated;
 			card.pd = this;
-			card.Size(Cards._cw, Cards._ch);
+			card.Size(Cards._cw, Cards._ch, 0, 0);
 			card.Back = back;
 			card.active = active;
 			card.IsDropZone = dropzone;
@@ -222,7 +222,7 @@ namespace fenmevan
 			card.pd = this;
 			card.stateupdated -= card_stateupdated;
 			card.stateupdated += card_stateupdated;
-			card.Size(Cards._cw, Cards._ch);
+			card.Size(Cards._cw, Cards._ch, 0, 0);
 			card.Back = back;
 			card.active = active;
 			card.IsDropZone = dropzone;

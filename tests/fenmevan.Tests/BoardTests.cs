@@ -101,6 +101,16 @@ namespace fenmevan.Tests
 		static (int, int)[] Run(int suit, int from, int to) => Enumerable.Range(to, from - to + 1).Reverse().Select(r => (suit, r)).ToArray();
 
 		[Fact]
+		public void KlondikeCardDraggedOffItsColumnToAFoundationLiesOnThePile()
+		{
+			App.Start();
+			var ace = Tableau.Select(d => d.Last()).First(c => c.Range == 1 && c.posY > 0);
+			Drag(ace, Foundations[0].view);
+			Assert.Same(Foundations[0], ace.pd);
+			Assert.Equal(Host.ScreenBounds(Foundations[0].view).ToString(), Host.ScreenBounds(ace).ToString());
+		}
+
+		[Fact]
 		public void KlondikeAutoFinishesWhenAllIsOpenAndEndsInAWin()
 		{
 			App.Start();
