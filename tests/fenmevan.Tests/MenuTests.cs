@@ -114,6 +114,20 @@ namespace fenmevan.Tests
 			Assert.Equal("1567/1567", CounterText());
 		}
 
+		[Fact]
+		public void ACategoryBelowTheScreenIsDraggedIntoViewAndChosen()
+		{
+			App.Start();
+			Menu("Q");
+			App.Tap("S");
+			var newest = Host.FindByText("Newest");
+			Assert.True(Host.ScreenBounds(newest).Bottom > 1920);
+			Host.Drag(540, 1700, 540, 500);
+			Assert.True(Host.ScreenBounds(newest).Bottom <= 1920);
+			App.Tap(((ViewGroup)newest.Parent).GetChildAt(0));
+			Assert.NotEqual("1567/1567", CounterText());
+		}
+
 		static string CounterText() => ((GameSelect)Host.TopDialog).FindViewById<TextView>(Resource.Id.counter).Text;
 
 		[Fact]

@@ -136,6 +136,8 @@ namespace Android.Views
 		static float lastX, lastY;
 		static DragSession drag;
 
+		internal static bool Dragging => drag != null;
+
 		/// <summary>Delivers one pointer event at screen point (x, y) to root's tree, as Android does: the down goes to the deepest
 		/// view under the point that consumes it, later moves and the up go to that view (or to the drag session once a drag started).
 		/// Work due on the looper at the current time runs first.</summary>

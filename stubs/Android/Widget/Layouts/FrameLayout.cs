@@ -109,6 +109,42 @@ namespace Android.Widget
 			}
 		}
 
+		static FrameLayout scroller;
+		float downAt;
+		int downScroll;
+
+		// ScrollView, HorizontalScrollView: a drag along the axis that no child takes for itself (no drag started, no inner
+		// scroll view scrolling) scrolls the content within its range, as Android's do; the child under the finger gets a cancel.
+		internal bool ScrollTouch(MotionEvent e, bool vertical)
+		{
+			var at = vertical ? e.RawY : e.RawX;
+			if (e.Action == MotionEventActions.Down)
+			{
+				scroller = null;
+				downAt = at;
+				downScroll = vertical ? ScrollOffsetY : ScrollOffsetX;
+			}
+			if (scroller != this)
+			{
+				var handled = base.DispatchTouchEvent(e);
+				if (e.Action != MotionEventActions.Move || scroller != null || ViewTree.Dragging || Math.Abs(at - downAt) <= TouchSlop || ScrollRange == 0)
+					return handled || (e.Action == MotionEventActions.Down && ScrollRange > 0);
+				scroller = this;
+				touchTarget?.DispatchTouchEvent(e.WithAction(MotionEventActions.Cancel));
+				touchTarget = null;
+			}
+			ScrollTo(downScroll - (int)(at - downAt));
+			if (e.Action == MotionEventActions.Up || e.Action == MotionEventActions.Cancel)
+				scroller = null;
+			return true;
+		}
+
+		internal virtual void ScrollTo(int position)
+		{
+		}
+
+		internal virtual int ScrollRange => 0;
+
 		public new partial class LayoutParams : ViewGroup.MarginLayoutParams
 		{
 			internal int gravity = -1;
@@ -154,16 +190,23 @@ namespace Android.Widget
 			ClampScroll();
 		}
 
+		internal override int ScrollRange => children.Count == 0 ? 0 : Math.Max(0, children[0].Height + MarginTop(children[0]) + MarginBottom(children[0]) - (Height - PaddingTop - PaddingBottom));
+
 		void ClampScroll()
 		{
-			var range = 0;
-			if (children.Count > 0)
-			{
-				var c = children[0];
-				range = Math.Max(0, c.Height + MarginTop(c) + MarginBottom(c) - (Height - PaddingTop - PaddingBottom));
-			}
-			scrollY = Math.Max(0, Math.Min(scrollY, range));
+			scrollY = Math.Max(0, Math.Min(scrollY, ScrollRange));
 			ScrollOffsetY = scrollY;
+		}
+
+		public override bool DispatchTouchEvent(MotionEvent e)
+		{
+			return ScrollTouch(e, true);
+		}
+
+		internal override void ScrollTo(int position)
+		{
+			scrollY = position;
+			ClampScroll();
 		}
 
 		public bool FullScroll(FocusSearchDirection direction)
@@ -200,14 +243,26 @@ namespace Android.Widget
 		protected override void OnLayout(bool changed, int l, int t, int r, int b)
 		{
 			base.OnLayout(changed, l, t, r, b);
-			var range = 0;
-			if (children.Count > 0)
-			{
-				var c = children[0];
-				range = Math.Max(0, c.Width + MarginLeft(c) + MarginRight(c) - (Width - PaddingLeft - PaddingRight));
-			}
-			scrollX = Math.Max(0, Math.Min(scrollX, range));
+			ClampScroll();
+		}
+
+		internal override int ScrollRange => children.Count == 0 ? 0 : Math.Max(0, children[0].Width + MarginLeft(children[0]) + MarginRight(children[0]) - (Width - PaddingLeft - PaddingRight));
+
+		void ClampScroll()
+		{
+			scrollX = Math.Max(0, Math.Min(scrollX, ScrollRange));
 			ScrollOffsetX = scrollX;
+		}
+
+		public override bool DispatchTouchEvent(MotionEvent e)
+		{
+			return ScrollTouch(e, false);
+		}
+
+		internal override void ScrollTo(int position)
+		{
+			scrollX = position;
+			ClampScroll();
 		}
 	}
 }
