@@ -562,7 +562,10 @@ namespace fenmevan
 			chk();
 		}
 
-		void chk()
+		// the reserve piles, for the engines built on this one (RPBoard's layout columns)
+		protected DeckUniversal[] Reserves => reserve;
+
+		protected virtual void chk()
 		{
 			if (Data.af == 1 && chkauto() > 0)
 			{

@@ -85,7 +85,7 @@ namespace fenmevan
                 }
             }
         }
-        private void Score(int s)
+        protected virtual void Score(int s)
         {
             setsp();
 

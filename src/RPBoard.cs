@@ -6,7 +6,8 @@ namespace fenmevan
 {
 	// engine kp: klondike with a layout of ZIndex[0] rows by ZIndex[1] columns of overlapping cards above the tableau
 	// (Data.RulesKP). Each layout column is dealt as a reserve pile of the standard Board that takes no cards:
-	// only its uncovered card (the bottom row at first) is free and goes to the tableau or the foundations.
+	// only its uncovered card (the bottom row at first) is free and goes to the tableau or the foundations; with
+	// ZIndex[2] == 1 the covered cards lie face down.
 	// Reserves of the game itself (rdeal/rhold) stay in front of the layout columns.
 	public class RPBoard : Board
 	{
@@ -58,6 +59,39 @@ namespace fenmevan
 		{
 			Apply();
 			base.newgame(regenerate);
+			Cover();
+		}
+
+		public override bool LoadState(byte[] array, bool isundo = false)
+		{
+			var result = base.LoadState(array, isundo);
+			Cover();
+			return result;
+		}
+
+		// each move of the standard board ends in chk() or Score()
+		protected override void chk()
+		{
+			Cover();
+			base.chk();
+		}
+
+		protected override void Score(int s)
+		{
+			Cover();
+			base.Score(s);
+		}
+
+		// ZIndex[2] == 1 (KPRUNS1): only the uncovered card of each layout column lies face up; the one above it turns up
+		// when it is gone. With 0 (KPRUNS) the whole layout lies face up.
+		void Cover()
+		{
+			var g = Data.ggd;
+			if (Reserves == null || g.ZIndex == null || g.ZIndex.Length < 3 || g.ZIndex[2] != 1)
+				return;
+			for (int i = Math.Max(0, Reserves.Length - g.ZIndex[1]); i < Reserves.Length; i++)
+				for (int j = 0; j < Reserves[i].Count; j++)
+					Reserves[i][j].Back = j > 0;
 		}
 	}
 }

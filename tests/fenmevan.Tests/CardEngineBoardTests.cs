@@ -250,6 +250,20 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void KpBottomRowLayoutLiesFaceDownAboveItsUncoveredCardsAndTurnsUpTheNext()
+		{
+			Start(Games.IMPERIUM, GameEngine.kp, g => g.ZIndex = new[] { 3, 7, 1 });
+			var layout = App.Pile<DeckUniversal[]>("reserve");
+			var tableau = App.Pile<Deck2[]>("deck");
+			Assert.All(layout, r => Assert.Equal(new[] { false, true, true }, r.Select(x => x.Back)));
+			var (c, to) = (from r in layout from d in tableau where d.Count > 0 && Fits(r[0], d.Last()) select (r[0], d)).First();
+			var from = (DeckUniversal)c.pd;
+			Drag(c, to.view);
+			Assert.Same(to, c.pd);
+			Assert.Equal(new[] { false, true }, from.Select(x => x.Back));
+		}
+
+		[Fact]
 		public void PkrnFoundationsStartWithATwo()
 		{
 			var b = Start(Games.CLASSIC, GameEngine.pkrn, g => g.firsttofoundation = 21);
