@@ -23,10 +23,11 @@ namespace fenmevan.Tests
 			App.Tap(item);
 		}
 
-		// scrolls the game list down, then up, until a row shows the name
+		// scrolls the game list down, then up, until a row inside it shows the name
 		static View Row(string name)
 		{
-			for (int i = 0; i < 60 && Host.FindByText(name) == null; i++)
+			bool Shown() => Host.FindByText(name) is View r && Host.ScreenBounds(r).Top >= Host.ScreenBounds(((GameSelect)Host.TopDialog).FindViewById<ListView>(Resource.Id.bootList)).Top;
+			for (int i = 0; i < 60 && !Shown(); i++)
 				Host.Drag(540, i < 20 ? 900 : 1700, 540, i < 20 ? 1700 : 900);
 			var v = Host.FindByText(name);
 			Assert.True(v != null, name + " not in the list\n" + Host.Dump());
