@@ -12226,6 +12226,7 @@ namespace fenmevan
 				case Games.ORDER:
 					result.engine = GameEngine.ord;
 					result.ca = 13;
+					result.ct = 13;
 					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
@@ -12240,6 +12241,7 @@ namespace fenmevan
 				case Games.ORDERR:
 					result.engine = GameEngine.ord;
 					result.ca = 13;
+					result.ct = 13;
 					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
