@@ -10206,14 +10206,15 @@ namespace fenmevan
 					result.skillluck = 3;
 					break;
 				case Games.LOGICHIT:
-					result.engine = GameEngine.logic;
+					result.engine = GameEngine.dx;
 					result.ca = 5;
 					result.basecard = 5;
 					result.draw = 0;
-					result.deal = new int[] { 2, 0, 1 };
+					result.deal = new int[] { 2, 1 };
 					result.ct = 1;
-					result.AnyOnFoundation = 1;
+					result.anytoempty = 1;
 					result.redeal = 0;
+					result.CustomHelp = mUtils.Res.ByName("LOGICHIT_C");
 					result.dif = 4;
 					result.skillluck = 3;
 					break;
