@@ -72,25 +72,11 @@ namespace fenmevan.Tests
 			Tap(v);
 		}
 
-		/// <summary>Starts the app, then puts a board on the activity's board layout the way Data.MakeBoard joins it, for the
-		/// descriptor the test gives, and deals.</summary>
-		public static CGameEngine StartBoard(Games game, GameEngine engine, System.Action<GameDescriptor> rules = null)
+		/// <summary>Starts the app with the game chosen as GameSelect chooses it, and gives its board as the table makes it.</summary>
+		public static CGameEngine StartBoard(Games game)
 		{
-			Start();
-			var gd = Data.creategd(game);
-			gd.engine = engine;
-			rules?.Invoke(gd);
-			Data._mode = game;
-			Data.ggd = gd;
-			var work = Activity.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.mainl);
-			var board = Data.MakeBoard(work);
-			// joined as MainActivity's own "board = Data.MakeBoard(work); SpecialButton();" joins it
-			typeof(MainActivity).GetProperty("board", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Activity, board);
-			typeof(MainActivity).GetMethod("SpecialButton", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Activity, null);
-			board.newgame(false);
-			board.OnLayoutChange(new View.LayoutChangeEventArgs(0, 0, work.Width, work.Height, 0, 0, 0, 0));
-			Host.Settle();
-			return board;
+			Start(game);
+			return Data.board;
 		}
 
 		/// <summary>A pile (or other private field) of the running board, looked up through its engine's classes.</summary>

@@ -14,9 +14,9 @@ namespace fenmevan.Tests
 		readonly List<BoardEventArgs> events = new List<BoardEventArgs>();
 
 		// App.StartBoard, with the states the board raises recorded
-		CGameEngine Start(Games game, GameEngine engine, Action<GameDescriptor> rules = null)
+		CGameEngine Start(Games game)
 		{
-			var b = App.StartBoard(game, engine, rules);
+			var b = App.StartBoard(game);
 			b.statechanged += (s, e) => events.Add(e);
 			return b;
 		}
@@ -82,7 +82,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void AccordionMovesACardOntoItsLeftNeighbourOrThreeLeftOfTheSameSuitOrRank()
 		{
-			var b = Start(Games.ACCORDION, GameEngine.sl, g => { g.ca = 1; g.allcards = 52; });
+			var b = Start(Games.ACCORDION);
 			var row = Cards;
 			Assert.Equal(52, row.Count);
 			var screen = Host.ScreenBounds(App.Activity.FindViewById<RelativeLayout>(Resource.Id.mainl));
@@ -107,7 +107,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void PairRemovesTwoFreeCardsThatMakeThirteen()
 		{
-			var b = Start(Games.TOTALPAIR, GameEngine.pair, g => { g.Pairs = PairsChk.Pairs13; g.Build = Ranges.None; });
+			var b = Start(Games.TOTALPAIR);
 			List<Card> free() => Cards.Where(c => !c.Back && c.pd != null && c.pd[c.pd.Count - 1] == c).ToList();
 			(Card, Card) pair = default;
 			for (int t = 0; t < 24 && pair.Item1 == null; t++)
@@ -137,7 +137,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void CardMahjongRemovesTwoFreeCardsOfOneRankAndColour()
 		{
-			var b = Start(Games.MAHJONG, GameEngine.mahjong, g => { g.ca = 0; g.numdeck = 1; });
+			var b = Start(Games.MAHJONG);
 			Assert.Equal(104, Cards.Count);
 			List<Card> free() => Cards.Where(c => c.pd is DeckCP && c.pd[0] == c && !c.Gray).ToList();
 			bool same(Card x, Card y) => x != y && x.Range == y.Range && (x.Suit < 2) == (y.Suit < 2);
@@ -163,7 +163,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void DominoMahjongRemovesTwoFreeTilesOfTwelvePips()
 		{
-			var b = Start(Games.DOMINOP, GameEngine.cdomino);
+			var b = Start(Games.DOMINOP);
 			List<Domino> tiles() => Board.OfType<Domino>().ToList();
 			Assert.Equal(28, tiles().Count);
 			// a top tile is free at the end of its row or beside a lower pile
@@ -199,7 +199,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void AcesUpDiscardsALowerCardOfASuitAndIsPlayedToItsEnd()
 		{
-			Start(Games.ACESUP, GameEngine.la, g => g.ca = 4);
+			Start(Games.ACESUP);
 			List<Card> tops() => Cards.Where(c => c.pd is Deck2 && c.pd[c.pd.Count - 1] == c).ToList();
 			int value(Card c) => c.Range == 1 ? 14 : c.Range;
 			Card lower() => tops().FirstOrDefault(c => tops().Any(t => t.Suit == c.Suit && value(t) > value(c)));
@@ -233,7 +233,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void KpLayoutColumnsGiveTheirUncoveredCardToTheTableauAndTakeNone()
 		{
-			Start(Games.IMPERIUM, GameEngine.kp, g => g.ZIndex = new[] { 3, 7, 0 });
+			Start(Games.IMPERIUM);
 			var layout = App.Pile<DeckUniversal[]>("reserve");
 			var tableau = App.Pile<Deck2[]>("deck");
 			Assert.Equal(7, layout.Length);
@@ -252,7 +252,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void KpBottomRowLayoutLiesFaceDownAboveItsUncoveredCardsAndTurnsUpTheNext()
 		{
-			Start(Games.IMPERIUM, GameEngine.kp, g => g.ZIndex = new[] { 3, 7, 1 });
+			Start(Games.AUTEUIL);
 			var layout = App.Pile<DeckUniversal[]>("reserve");
 			var tableau = App.Pile<Deck2[]>("deck");
 			Assert.All(layout, r => Assert.Equal(new[] { false, true, true }, r.Select(x => x.Back)));
@@ -266,7 +266,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void PkrnFoundationsStartWithATwo()
 		{
-			var b = Start(Games.CLASSIC, GameEngine.pkrn, g => g.firsttofoundation = 21);
+			var b = Start(Games.STAIRS);
 			var found = App.Pile<Deck[]>("target");
 			var stock = App.Pile<Deck>("coloda");
 			List<Card> free() => App.Pile<Deck2[]>("deck").Where(d => d.Count > 0).Select(d => d.Last()).Concat(App.Pile<Deck3>("coloda3").TakeLast(1)).ToList();
@@ -286,7 +286,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void CircuitaireDealsTheWholeTableauIntoOnePile()
 		{
-			Start(Games.CIRCUITAIRE, GameEngine.ci, g => g.TdF = 1);
+			Start(Games.CIRCUITAIRE);
 			var pile = Assert.Single(App.Pile<Deck2[]>("deck"));
 			Assert.Equal(28, pile.Count);
 			Assert.Equal(7, pile.Count(c => !c.Back));
@@ -310,7 +310,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void PohtzeeHoldsAndRedrawsThenFillsEachLineOnce()
 		{
-			var b = Start(Games.POHTZEE, GameEngine.pohtzee, g => g.numdeck = 1);
+			var b = Start(Games.POHTZEE);
 			var hand = Cards;
 			Assert.Equal(5, hand.Count(c => c.Range != 0 && !c.Back));
 			TextView line(PohtzeeItems i) => Board.OfType<TextView>().First(t => t.Text.StartsWith(Res(i.ToString()) + ":"));
@@ -338,7 +338,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void Game24CombinesTwoCardsByTheChosenOperationAndGivingUpASolvableHandLoses()
 		{
-			var b = Start(Games.GAME24, GameEngine.g24, g => g.ca = 24);
+			var b = Start(Games.GAME24);
 			var hand = Cards;
 			Assert.Equal(4, hand.Count(c => c.Range > 0));
 			var labels = Board.OfType<TextView>().Skip(5).ToList();
@@ -364,7 +364,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void MaskMarksAGuessAndIsWonWhenTheCodeIsRead()
 		{
-			var b = Start(Games.MASK, GameEngine.mask);
+			var b = Start(Games.MASK);
 			var cards = Cards;
 			var code = cards.TakeWhile(c => c.Back).Select(c => c.Range).ToList();
 			Assert.Equal(4, code.Count);
@@ -391,7 +391,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void ParadeBuildsAFoundationUpByThreesInSuit()
 		{
-			var b = Start(Games.PARADE, GameEngine.parade, g => g.numdeck = 0);
+			var b = Start(Games.PARADE);
 			var cards = Cards;
 			int cols = (cards.Count - 1) / 4;
 			var cells = cards.Take(cols * 3).ToList();
@@ -419,7 +419,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void PentagonSwapsTwoCardsAndIsWonWhenEveryLineHasTheSameSum()
 		{
-			var b = Start(Games.PENTAGON, GameEngine.pent);
+			var b = Start(Games.PENTAGON);
 			var cell = Cards;
 			Assert.Equal(10, cell.Count);
 			RoundTrip(b, () =>
@@ -462,7 +462,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void SlidingPuzzleSlidesTheCardsBetweenATappedCardAndTheGap()
 		{
-			var b = Start(Games.PU1, GameEngine.pu, g => { g.ca = 4; g.ct = 4; });
+			var b = Start(Games.PU1);
 			var m = App.Activity.FindViewById<RelativeLayout>(Resource.Id.mainl);
 			var grid = Enumerable.Range(0, m.ChildCount).Select(m.GetChildAt).OfType<Card>().ToList();
 			Assert.Equal(15, Cards.Count);
@@ -507,7 +507,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void AccordionSeesAMoveOnlyOntoTheNeighbourOrThreeToTheLeft()
 		{
-			Start(Games.ACCORDION, GameEngine.sl, g => { g.ca = 1; g.allcards = 52; });
+			Start(Games.ACCORDION);
 			Deck2SL.RET r;
 			bool moves(params (int s, int r)[] row)
 			{

@@ -35,9 +35,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void HexLogicPutsTheDealtCardOnlyOnAnEmptyCellBesideACardOneRankAway()
 		{
-			// the game table has no hex game yet and the board reads its descriptor again as it deals: Logic's entry
-			// (5 x 5 cells, one card dealt on the grid, one target pile) is what it plays
-			App.StartBoard(Games.LOGIC, GameEngine.hexl);
+			App.StartBoard(Games.LOGICH);
 			var cells = Views(Board.OfType<hexmap>().Single()).OfType<Card>().ToList();
 			Assert.Equal(25, cells.Count);
 			var placed = cells.Single(c => c.Range != 0);
@@ -78,7 +76,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void PokerPilesTakeTheChosenCardsOnlyWhenTheyAreExactlyAPokerHand()
 		{
-			var b = App.StartBoard(Games.POCKERSQUARE, GameEngine.pj, g => g.ca = 0);
+			var b = App.StartBoard(Games.PJCLASSIC);
 			List<Card> cards() => Board.OfType<Card>().ToList();
 			List<Card> free() => cards().Where(c => c.pd is DeckCP p && p[0] == c && !c.Gray).ToList();
 			var pairs = free().GroupBy(c => c.Range).Where(g => g.Count() >= 2).ToList();
@@ -121,7 +119,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void TileMahjongRemovesTwoFreeMatchingTilesOnly()
 		{
-			var b = App.StartBoard(Games.TRUEMAHJONGCLASSIC, GameEngine.mah);
+			var b = App.StartBoard(Games.TRUEMAHJONGCLASSIC);
 			List<Mah> tiles() => Board.OfType<Mah>().ToList();
 			Assert.Equal(144, tiles().Count);
 			var f = Free(tiles());

@@ -20,9 +20,9 @@ namespace fenmevan.Tests
 
 		// App.StartBoard, with the states the board raises recorded; the game timer's first tick put off, so Data.time
 		// (which seeds the Circle redeal) stays 0 whatever the machine's speed
-		CGameEngine Start(Games game, GameEngine engine)
+		CGameEngine Start(Games game)
 		{
-			var b = App.StartBoard(game, engine);
+			var b = App.StartBoard(game);
 			App.Activity.GameTimer.Interval = int.MaxValue;
 			b.statechanged += (s, e) => events.Add(e);
 			return b;
@@ -125,7 +125,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void LongPegDealsItsLevelsInTurnAndPlaysQueenLastToTheWin()
 		{
-			var b = Start(Games.LONGPEG, GameEngine.longpeg);
+			var b = Start(Games.LONGPEG);
 			LaidOut();
 			Assert.Equal("--111--/--111--/1111111/111*111/1111111/--111--/--111--", Pos());
 			b.newgame(false);
@@ -152,7 +152,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void LongPegJumpsInTheLevelsDirectionsOverAsManyPegsAsItsShiftAndEndsOnTheTarget()
 		{
-			Start(Games.LONGPEG, GameEngine.longpeg);
+			Start(Games.LONGPEG);
 			// English: straight jumps over one peg; diagonal, over a hole, or over two pegs refused
 			Load("--...--", "--...--", "..11...", "..1A...", "..1....", "--...--", "--...--");
 			Moves(2, 2, 4, 4, 5, 2, 2, 0);
@@ -192,7 +192,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void FlipPegPlaysTheSquareToTheWin()
 		{
-			Start(Games.FLIPSIDE, GameEngine.flippeg);
+			Start(Games.FLIPSIDE);
 			LaidOut();
 			Assert.Equal("oooo/x..o/xooo/oxxx", Pos());
 			Moves(0, 0, 1, 1, 3, 1, 1, 2, 3, 1);
@@ -211,7 +211,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void FlipPegTurnsTheJumpedPegsOverAndWinsWhenAllShowTheLevelsSide()
 		{
-			Start(Games.FLIPSIDE, GameEngine.flippeg);
+			Start(Games.FLIPSIDE);
 			// Long jumps (shift 2): the jumped pegs stay and turn over, the jumping peg keeps its side
 			Deal("flippeglevel", 3);
 			Assert.Equal("xxoxx/oooox/.oxo.", Pos());
@@ -268,7 +268,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void CircleDealsThirteenPilesRoundTheCentreRedealsOnceAndLosesWhenStuck()
 		{
-			Start(Games.CIRCLESOL, GameEngine.circlesol);
+			Start(Games.CIRCLESOL);
 			Deal("rpos", 5);
 			Assert.Equal(13, Piles.Length);
 			Assert.All(Piles, p => Assert.Equal("bbf", string.Concat(p.Select(c => c.Back ? "b" : "f"))));
@@ -310,7 +310,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void SpinTurnsASpinnerAndSwapsTwo()
 		{
-			Start(Games.SPIN, GameEngine.spin);
+			Start(Games.SPIN);
 			var d = Spinners;
 			Assert.Equal(d.Length * 4, d.SelectMany(s => s).Select(c => c.Suit * 16 + c.Range).Distinct().Count());
 			Assert.All(d.SelectMany(s => s), c => Assert.False(c.Back));
@@ -331,7 +331,7 @@ namespace fenmevan.Tests
 		[Fact]
 		public void SpinRTurnsInsteadOfSwappingAndIsWonWhenEveryTouchingPairMatches()
 		{
-			Start(Games.SPINR, GameEngine.spin);
+			Start(Games.SPINR);
 			var d = Spinners;
 			string s0 = Cs(d[0].Skip(3).Concat(d[0].Take(3))), s1 = Cs(d[1].Skip(3).Concat(d[1].Take(3)));
 			App.Tap(d[0][1]);
