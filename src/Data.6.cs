@@ -63,6 +63,7 @@ namespace fenmevan
 					result.skillluck = 3;
 					break;
 				case Games.CLASSIC:
+				case Games.KOSYNKAII:
 					result.basecard = 1;
 					result.draw = 3;
 					result.dif = 3;
@@ -209,6 +210,7 @@ namespace fenmevan
 					result.skillluck = 4;
 					break;
 				case Games.RUSSIANPOINT:
+				case Games.GRANDFATHER:
 					result.basecard = 1;
 					result.deal = new int[] { 1, 6, 7, 8, 9, 10, 11 };
 					result.open = new int[] { 1, 5, 5, 5, 5, 5, 5 };
@@ -271,19 +273,6 @@ namespace fenmevan
 					result.deal = new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 };
 					result.allopen = 1;
 					result.ct = 8;
-					result.redeal = 0;
-					result.dif = 3;
-					result.skillluck = 4;
-					break;
-				case Games.GRANDFATHER:
-					result.basecard = 1;
-					result.deal = new int[] { 1, 6, 7, 8, 9, 10, 11 };
-					result.open = new int[] { 1, 5, 5, 5, 5, 5, 5 };
-					result.sequence = SequenceChk.SameSuit;
-					result.xaoc = 1;
-					result.anytoempty = 1;
-					result.NoMainDeck = 1;
-					result.dealtowaste = 0;
 					result.redeal = 0;
 					result.dif = 3;
 					result.skillluck = 4;
@@ -473,6 +462,8 @@ namespace fenmevan
 					result.skillluck = 3;
 					break;
 				case Games.GARGANTUA:
+				case Games.JUMBO:
+				case Games.HERACLES:
 					result.basecard = 1;
 					result.numdeck = 1;
 					result.ca = 9;
@@ -604,12 +595,6 @@ namespace fenmevan
 					result.dif = 3;
 					result.skillluck = 3;
 					break;
-				case Games.KOSYNKAII:
-					result.basecard = 1;
-					result.draw = 3;
-					result.dif = 3;
-					result.skillluck = 3;
-					break;
 				case Games.VIKTORIA:
 					result.basecard = 1;
 					result.numdeck = 1;
@@ -720,18 +705,6 @@ namespace fenmevan
 					result.dif = 3;
 					result.skillluck = 3;
 					break;
-				case Games.JUMBO:
-					result.basecard = 1;
-					result.numdeck = 1;
-					result.ca = 9;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 };
-					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.ct = 8;
-					result.redeal = 1;
-					result.dif = 3;
-					result.skillluck = 3;
-					break;
 				case Games.OJUMBO:
 					result.basecard = 1;
 					result.numdeck = 1;
@@ -751,6 +724,7 @@ namespace fenmevan
 					result.skillluck = 3;
 					break;
 				case Games.MOVINGLEFT:
+				case Games.MARATHON:
 					result.basecard = 1;
 					result.numdeck = 1;
 					result.ca = 10;
@@ -802,6 +776,7 @@ namespace fenmevan
 					result.skillluck = 4;
 					break;
 				case Games.GYPSY:
+				case Games.DEASTHAVEN:
 					result.basecard = 1;
 					result.numdeck = 1;
 					result.ca = 8;
@@ -1114,26 +1089,13 @@ namespace fenmevan
 					result.skillluck = 3;
 					break;
 				case Games.CARLTON:
+				case Games.OLDCARLTON:
 					result.basecard = 1;
 					result.numdeck = 1;
 					result.ca = 8;
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 1, 2, 3, 4, 5, 6, 7, 8 };
 					result.allopen = 1;
-					result.ct = 8;
-					result.anytoempty = 1;
-					result.dealtowaste = 0;
-					result.redeal = 0;
-					result.dif = 3;
-					result.skillluck = 3;
-					break;
-				case Games.DEASTHAVEN:
-					result.basecard = 1;
-					result.numdeck = 1;
-					result.ca = 8;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 3, 3, 3, 3, 3, 3, 3, 3 };
-					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.ct = 8;
 					result.anytoempty = 1;
 					result.dealtowaste = 0;
@@ -1445,6 +1407,7 @@ namespace fenmevan
 					result.skillluck = 5;
 					break;
 				case Games.BAKERSGAMEKO:
+				case Games.FOOTLING:
 					result.basecard = 1;
 					result.ca = 8;
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
@@ -2056,21 +2019,6 @@ namespace fenmevan
 					result.dif = 1;
 					result.skillluck = 5;
 					break;
-				case Games.FOOTLING:
-					result.basecard = 1;
-					result.ca = 8;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 7, 7, 7, 7, 6, 6, 6, 6 };
-					result.allopen = 1;
-					result.ct = 8;
-					result.targetorcell = new int[] { 1, 1, 1, 1, 0, 0, 0, 0 };
-					result.sequence = SequenceChk.SameSuit;
-					result.NoMainDeck = 1;
-					result.dealtowaste = 0;
-					result.redeal = 0;
-					result.dif = 4;
-					result.skillluck = 5;
-					break;
 				case Games.WFREECELL:
 					result.basecard = 1;
 					result.numdeck = 1;
@@ -2572,18 +2520,6 @@ namespace fenmevan
 					result.redeal = 0;
 					result.dif = 3;
 					result.skillluck = 4;
-					break;
-				case Games.MARATHON:
-					result.basecard = 1;
-					result.numdeck = 1;
-					result.ca = 10;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 };
-					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.ct = 8;
-					result.redeal = 0;
-					result.dif = 4;
-					result.skillluck = 3;
 					break;
 				case Games.STRIPTEASE:
 					result.ca = 4;
@@ -3664,20 +3600,6 @@ namespace fenmevan
 					result.skillluck = 2;
 					break;
 				case Games.ACQUAINTANCE:
-					result.basecard = 1;
-					result.ca = 4;
-					result.all = new int[] { 200, 200, 200, 200 };
-					result.deal = new int[] { 1, 1, 1, 1 };
-					result.open = new int[] { 1, 1, 1, 1 };
-					result.targetsequence = new SequenceChk[] { SequenceChk.NoSuit };
-					result.Build = Ranges.None;
-					result.NoMovesToEmpty = 1;
-					result.dealtowaste = 0;
-					result.ReShuffle = 1;
-					result.redeal = 2;
-					result.dif = 4;
-					result.skillluck = 1;
-					break;
 				case Games.CLASSICACQUAINTANCE:
 					result.basecard = 1;
 					result.ca = 4;
@@ -4016,6 +3938,7 @@ namespace fenmevan
 					result.skillluck = 4;
 					break;
 				case Games.PANOPTYCON:
+				case Games.WINERY:
 					result.basecard = 1;
 					result.ca = 8;
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
@@ -4819,6 +4742,7 @@ namespace fenmevan
 					result.skillluck = 2;
 					break;
 				case Games.SIBERIA:
+				case Games.RUSSIANII:
 					result.basecard = 1;
 					result.numdeck = 1;
 					result.ca = 10;
@@ -5083,18 +5007,6 @@ namespace fenmevan
 					result.allopen = 1;
 					result.ct = 8;
 					result.anytoempty = 1;
-					result.redeal = 1;
-					result.dif = 3;
-					result.skillluck = 3;
-					break;
-				case Games.HERACLES:
-					result.basecard = 1;
-					result.numdeck = 1;
-					result.ca = 9;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 };
-					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.ct = 8;
 					result.redeal = 1;
 					result.dif = 3;
 					result.skillluck = 3;
@@ -5400,22 +5312,6 @@ namespace fenmevan
 					result.dif = 3;
 					result.skillluck = 4;
 					break;
-				case Games.RUSSIANII:
-					result.basecard = 1;
-					result.numdeck = 1;
-					result.ca = 10;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 6, 7, 8, 9, 10, 11, 12, 13, 14, 14 };
-					result.open = new int[] { 5, 5, 5, 5, 5, 5, 5, 5, 5, 5 };
-					result.xaoc = 1;
-					result.sequence = SequenceChk.SameSuit;
-					result.ct = 8;
-					result.NoMainDeck = 1;
-					result.dealtowaste = 0;
-					result.redeal = 0;
-					result.dif = 4;
-					result.skillluck = 4;
-					break;
 				case Games.NEEDLEIII:
 					result.basecard = 1;
 					result.deal = new int[] { 1, 6, 7, 8, 9, 10, 11 };
@@ -5653,22 +5549,6 @@ namespace fenmevan
 					result.dif = 3;
 					result.skillluck = 5;
 					break;
-				case Games.WINERY:
-					result.basecard = 1;
-					result.ca = 8;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 6, 6, 6, 6, 6, 6, 6, 6 };
-					result.allopen = 1;
-					result.ct = 8;
-					result.targetorcell = new int[] { 0, 0, 0, 0, 1, 1, 1, 1 };
-					result.sequence = SequenceChk.SameSuit;
-					result.anytoempty = 1;
-					result.NoMainDeck = 1;
-					result.dealtowaste = 0;
-					result.redeal = 0;
-					result.dif = 3;
-					result.skillluck = 5;
-					break;
 				case Games.TRIGON:
 					result.basecard = 1;
 					result.sequence = SequenceChk.SameSuit;
@@ -5737,20 +5617,6 @@ namespace fenmevan
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.ct = 8;
 					result.draw = 3;
-					result.dif = 3;
-					result.skillluck = 3;
-					break;
-				case Games.OLDCARLTON:
-					result.basecard = 1;
-					result.numdeck = 1;
-					result.ca = 8;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 1, 2, 3, 4, 5, 6, 7, 8 };
-					result.allopen = 1;
-					result.ct = 8;
-					result.anytoempty = 1;
-					result.dealtowaste = 0;
-					result.redeal = 0;
 					result.dif = 3;
 					result.skillluck = 3;
 					break;
@@ -7075,6 +6941,7 @@ namespace fenmevan
 					result.skillluck = 2;
 					break;
 				case Games.RUSSIANP:
+				case Games.BONANZACREEK:
 					result.basecard = 1;
 					result.deal = new int[] { 1, 6, 7, 8, 9, 10, 11 };
 					result.open = new int[] { 1, 5, 5, 5, 5, 5, 5 };
@@ -7651,6 +7518,7 @@ namespace fenmevan
 					result.skillluck = 2;
 					break;
 				case Games.SHISENSHO:
+				case Games.NIKAKUDORI:
 					result.engine = GameEngine.ss;
 					result.ca = 4;
 					result.ct = 13;
@@ -7677,15 +7545,6 @@ namespace fenmevan
 					result.basecard = 0;
 					result.anytoempty = 3;
 					result.dif = 4;
-					result.skillluck = 4;
-					break;
-				case Games.NIKAKUDORI:
-					result.engine = GameEngine.ss;
-					result.ca = 4;
-					result.ct = 13;
-					result.basecard = 0;
-					result.anytoempty = 3;
-					result.dif = 3;
 					result.skillluck = 4;
 					break;
 				case Games.THELITTLECORPORAL:
@@ -7746,6 +7605,7 @@ namespace fenmevan
 					result.skillluck = 4;
 					break;
 				case Games.NOBLE:
+				case Games.BONAPARTE:
 					result.basecard = 1;
 					result.numdeck = 1;
 					result.ca = 10;
@@ -8559,22 +8419,6 @@ namespace fenmevan
 					result.dif = 3;
 					result.skillluck = 4;
 					break;
-				case Games.BONAPARTE:
-					result.basecard = 1;
-					result.numdeck = 1;
-					result.ca = 10;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
-					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
-					result.allopen = 1;
-					result.ct = 8;
-					result.sequence = SequenceChk.SameSuit;
-					result.NoGroupMoves = 1;
-					result.anytoempty = 1;
-					result.redeal = 0;
-					result.dif = 4;
-					result.skillluck = 3;
-					break;
 				case Games.CANT:
 					result.basecard = 1;
 					result.ca = 7;
@@ -8692,6 +8536,7 @@ namespace fenmevan
 					result.skillluck = 4;
 					break;
 				case Games.STEWART:
+				case Games.CANBERRA:
 					result.basecard = 1;
 					result.deal = new int[] { 1, 6, 7, 8, 9, 10, 11 };
 					result.open = new int[] { 1, 5, 5, 5, 5, 5, 5 };
@@ -8966,6 +8811,7 @@ namespace fenmevan
 					result.skillluck = 3;
 					break;
 				case Games.SMALLKERCHIEF:
+				case Games.TRIAD:
 					result.basecard = 1;
 					result.ca = 18;
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
@@ -9093,22 +8939,6 @@ namespace fenmevan
 					result.redeal = 0;
 					result.dif = 2;
 					result.skillluck = 4;
-					break;
-				case Games.TRIAD:
-					result.basecard = 1;
-					result.ca = 18;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
-					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
-					result.allopen = 1;
-					result.sequence = SequenceChk.SameSuit;
-					result.NoGroupMoves = 1;
-					result.NoMovesToEmpty = 1;
-					result.NoMainDeck = 1;
-					result.dealtowaste = 0;
-					result.redeal = 0;
-					result.dif = 4;
-					result.skillluck = 3;
 					break;
 				case Games.TRIADR:
 					result.basecard = 1;
@@ -9786,18 +9616,6 @@ namespace fenmevan
 					result.dif = 4;
 					result.skillluck = 5;
 					break;
-				case Games.BONANZACREEK:
-					result.basecard = 1;
-					result.deal = new int[] { 1, 6, 7, 8, 9, 10, 11 };
-					result.open = new int[] { 1, 5, 5, 5, 5, 5, 5 };
-					result.xaoc = 1;
-					result.sequence = SequenceChk.SameSuit;
-					result.NoMainDeck = 1;
-					result.dealtowaste = 0;
-					result.redeal = 0;
-					result.dif = 4;
-					result.skillluck = 4;
-					break;
 				case Games.NAPOLEONTHEGREAT:
 					result.numdeck = 1;
 					result.basecard = 1;
@@ -10317,6 +10135,8 @@ namespace fenmevan
 					result.skillluck = 2;
 					break;
 				case Games.AZOV:
+				case Games.SHUFFLEGAME:
+				case Games.BECK:
 					result.basecard = 1;
 					result.redeal = 2;
 					result.dif = 3;
@@ -10956,17 +10776,6 @@ namespace fenmevan
 					result.allopen = 1;
 					result.ct = 8;
 					result.anytoempty = 1;
-					result.redeal = 0;
-					result.dif = 3;
-					result.skillluck = 4;
-					break;
-				case Games.CANBERRA:
-					result.basecard = 1;
-					result.deal = new int[] { 1, 6, 7, 8, 9, 10, 11 };
-					result.open = new int[] { 1, 5, 5, 5, 5, 5, 5 };
-					result.xaoc = 1;
-					result.NoMainDeck = 1;
-					result.dealtowaste = 0;
 					result.redeal = 0;
 					result.dif = 3;
 					result.skillluck = 4;
@@ -11845,12 +11654,6 @@ namespace fenmevan
 					result.dif = 4;
 					result.skillluck = 5;
 					break;
-				case Games.SHUFFLEGAME:
-					result.basecard = 1;
-					result.redeal = 2;
-					result.dif = 3;
-					result.skillluck = 3;
-					break;
 				case Games.POWERJACKS:
 					result.basecard = 11;
 					result.AceOverKing = 1;
@@ -12469,6 +12272,7 @@ namespace fenmevan
 					result.skillluck = 3;
 					break;
 				case Games.LIMESTONE:
+				case Games.GILBERT:
 					result.basecard = 1;
 					result.numdeck = 1;
 					result.ca = 12;
@@ -12592,6 +12396,7 @@ namespace fenmevan
 					result.skillluck = 5;
 					break;
 				case Games.GUARDCELL3:
+				case Games.INTERCELL:
 					result.basecard = 1;
 					result.ca = 8;
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
@@ -13005,22 +12810,6 @@ namespace fenmevan
 					result.redeal = 2;
 					result.dif = 3;
 					result.skillluck = 2;
-					break;
-				case Games.INTERCELL:
-					result.basecard = 1;
-					result.ca = 8;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 7, 7, 7, 7, 6, 6, 6, 6 };
-					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.allopen = 1;
-					result.ct = 7;
-					result.targetorcell = new int[] { 0, 0, 0, 0, 1, 1, 1 };
-					result.anytoempty = 1;
-					result.NoMainDeck = 1;
-					result.dealtowaste = 0;
-					result.redeal = 0;
-					result.dif = 3;
-					result.skillluck = 5;
 					break;
 				case Games.SALCHA:
 					result.basecard = 1;
@@ -13484,6 +13273,7 @@ namespace fenmevan
 					result.skillluck = 3;
 					break;
 				case Games.TWIST:
+				case Games.PRIMER:
 					result.basecard = 1;
 					result.sequence = SequenceChk.NoSuit;
 					result.anytoempty = 1;
@@ -13622,19 +13412,6 @@ namespace fenmevan
 					result.anytoempty = 1;
 					result.redeal = 0;
 					result.dif = 3;
-					result.skillluck = 3;
-					break;
-				case Games.BECK:
-					result.basecard = 1;
-					result.redeal = 2;
-					result.dif = 3;
-					result.skillluck = 3;
-					break;
-				case Games.PRIMER:
-					result.basecard = 1;
-					result.sequence = SequenceChk.NoSuit;
-					result.anytoempty = 1;
-					result.dif = 1;
 					result.skillluck = 3;
 					break;
 				case Games.ZEBRA:
@@ -14118,25 +13895,6 @@ namespace fenmevan
 					result.dif = 3;
 					result.skillluck = 5;
 					break;
-				case Games.GILBERT:
-					result.basecard = 1;
-					result.numdeck = 1;
-					result.ca = 12;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 9, 9, 9, 9, 9, 9, 9, 9, 8, 8, 8, 8 };
-					result.open = new int[] { 8, 8, 8, 8, 8, 8, 8, 8, 8, 8, 8, 8 };
-					result.allopen = 1;
-					result.ct = 8;
-					result.Build = Ranges.UpDown;
-					result.sequence = SequenceChk.SameSuit;
-					result.NoGroupMoves = 1;
-					result.anytoempty = 1;
-					result.NoMainDeck = 1;
-					result.dealtowaste = 0;
-					result.redeal = 0;
-					result.dif = 4;
-					result.skillluck = 4;
-					break;
 				case Games.DIMENSIONS:
 					result.basecard = 1;
 					result.ca = 8;
@@ -14390,6 +14148,8 @@ namespace fenmevan
 					result.skillluck = 4;
 					break;
 				case Games.BAVARIAN:
+				case Games.DOUBLELADDER:
+				case Games.EMPIRE:
 					result.basecard = 1;
 					result.numdeck = 1;
 					result.ca = 10;
@@ -14547,6 +14307,8 @@ namespace fenmevan
 					result.skillluck = 3;
 					break;
 				case Games.RUSSIANROAD:
+				case Games.GLADIATOR:
+				case Games.RUSSIAN5J:
 					result.basecard = 1;
 					result.deal = new int[] { 1, 6, 7, 8, 9, 10, 11 };
 					result.open = new int[] { 1, 5, 5, 5, 5, 5, 5 };
@@ -14972,6 +14734,8 @@ namespace fenmevan
 					result.skillluck = 5;
 					break;
 				case Games.HALLMARK:
+				case Games.SUNSHOWER:
+				case Games.MARIALUISA:
 					result.basecard = 1;
 					result.numdeck = 1;
 					result.ca = 9;
@@ -15523,18 +15287,6 @@ namespace fenmevan
 					result.dealtowaste = 0;
 					result.redeal = 0;
 					result.dif = 3;
-					result.skillluck = 4;
-					break;
-				case Games.GLADIATOR:
-					result.basecard = 1;
-					result.deal = new int[] { 1, 6, 7, 8, 9, 10, 11 };
-					result.open = new int[] { 1, 5, 5, 5, 5, 5, 5 };
-					result.xaoc = 1;
-					result.sequence = SequenceChk.SameSuit;
-					result.NoMainDeck = 1;
-					result.dealtowaste = 0;
-					result.redeal = 0;
-					result.dif = 4;
 					result.skillluck = 4;
 					break;
 				case Games.CLOUDEDSKY:
@@ -16671,6 +16423,7 @@ namespace fenmevan
 					result.skillluck = 3;
 					break;
 				case Games.EASYONE:
+				case Games.TRIVIAL:
 					result.basecard = 1;
 					result.allopen = 1;
 					result.dif = 1;
@@ -16850,6 +16603,7 @@ namespace fenmevan
 					result.skillluck = 5;
 					break;
 				case Games.SAMURY:
+				case Games.ROUGEETNOIR:
 					result.basecard = 1;
 					result.numdeck = 1;
 					result.ca = 8;
@@ -17861,15 +17615,7 @@ namespace fenmevan
 					result.skillluck = 4;
 					break;
 				case Games.DOMPYRAMID:
-					result.engine = GameEngine.dominopyramid;
-					result.dif = 3;
-					result.skillluck = 2;
-					break;
 				case Games.LUZON:
-					result.engine = GameEngine.dominopyramid;
-					result.dif = 3;
-					result.skillluck = 2;
-					break;
 				case Games.LUZONR:
 					result.engine = GameEngine.dominopyramid;
 					result.dif = 3;
@@ -17923,10 +17669,6 @@ namespace fenmevan
 					result.skillluck = 3;
 					break;
 				case Games.CASTLEROCK:
-					result.engine = GameEngine.castle;
-					result.dif = 3;
-					result.skillluck = 3;
-					break;
 				case Games.BOAT:
 					result.engine = GameEngine.castle;
 					result.dif = 3;
@@ -17960,21 +17702,21 @@ namespace fenmevan
 					result.skillluck = 4;
 					break;
 				case Games.CRISSCROSS:
-					result.engine = GameEngine.crisscross;
-					result.dif = 3;
-					result.skillluck = 3;
-					break;
 				case Games.AUTUMNLEAVES:
 					result.engine = GameEngine.crisscross;
 					result.dif = 3;
 					result.skillluck = 3;
 					break;
 				case Games.PRETZELSOLITAIRE:
+				case Games.STAR:
 					result.engine = GameEngine.nobel;
 					result.dif = 3;
 					result.skillluck = 4;
 					break;
 				case Games.DOMINOP:
+				case Games.OPENINGTHEPAGODA:
+				case Games.COSMICTURTLE:
+				case Games.CRANE:
 					result.engine = GameEngine.cdomino;
 					result.dif = 3;
 					result.skillluck = 3;
@@ -18042,6 +17784,7 @@ namespace fenmevan
 					result.skillluck = 3;
 					break;
 				case Games.SPIDER8:
+				case Games.EIGHTLEGIONS:
 					result.engine = GameEngine.t8;
 					result.Ganjifa = true;
 					result.suits = new int[] { 0, 1, 2, 3, 4, 5, 6, 7 };
@@ -18063,6 +17806,7 @@ namespace fenmevan
 					result.skillluck = 4;
 					break;
 				case Games.FORTYTHIEVES8:
+				case Games.TIPATI:
 					result.engine = GameEngine.t8;
 					result.Ganjifa = true;
 					result.suits = new int[] { 0, 1, 2, 3, 4, 5, 6, 7 };
@@ -18097,11 +17841,6 @@ namespace fenmevan
 					result.dealtowaste = 0;
 					result.redeal = 0;
 					result.dif = 4;
-					result.skillluck = 4;
-					break;
-				case Games.STAR:
-					result.engine = GameEngine.nobel;
-					result.dif = 3;
 					result.skillluck = 4;
 					break;
 				case Games.LANIVERNAISE:
@@ -18677,30 +18416,19 @@ namespace fenmevan
 					result.skillluck = 5;
 					break;
 				case Games.TRUEMAHJONGCLASSIC:
-					result.engine = GameEngine.mah;
-					result.dif = 3;
-					result.skillluck = 4;
-					break;
 				case Games.TRUEMAHJONGCASTLE:
-					result.engine = GameEngine.mah;
-					result.dif = 3;
-					result.skillluck = 4;
-					break;
 				case Games.TRUEMAHJONGO:
-					result.engine = GameEngine.mah;
-					result.dif = 3;
-					result.skillluck = 4;
-					break;
 				case Games.HATCH:
-					result.engine = GameEngine.mah;
-					result.dif = 3;
-					result.skillluck = 4;
-					break;
 				case Games.TRUEMAHJONGD:
 				case Games.TRUEMAHJONGV:
 				case Games.TRUEMAHJONGARENA:
 				case Games.TRUEMAHJONGARRAY:
 				case Games.TRUEMAHJONGLOUVER:
+				case Games.TRUEMAHJONGKR:
+				case Games.TIEREDPYRAMID:
+				case Games.TRUEMAHJONGANTIQUITY:
+				case Games.HIGHPLAIN:
+				case Games.TRUEMAHJONGBRIDGE:
 					result.engine = GameEngine.mah;
 					result.dif = 3;
 					result.skillluck = 4;
@@ -18711,11 +18439,6 @@ namespace fenmevan
 					result.NoRandMode = true;
 					result.dif = 3;
 					result.skillluck = 5;
-					break;
-				case Games.TRUEMAHJONGKR:
-					result.engine = GameEngine.mah;
-					result.dif = 3;
-					result.skillluck = 4;
 					break;
 				case Games.FREEPEG:
 					result.engine = GameEngine.longpeg;
@@ -18788,18 +18511,6 @@ namespace fenmevan
 					result.NoRandMode = true;
 					result.dif = 2;
 					result.skillluck = 5;
-					break;
-				case Games.SUNSHOWER:
-					result.basecard = 1;
-					result.numdeck = 1;
-					result.ca = 9;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 };
-					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.ct = 8;
-					result.redeal = 1;
-					result.dif = 3;
-					result.skillluck = 3;
 					break;
 				case Games.ABANDONHOPE:
 					result.basecard = 1;
@@ -18884,11 +18595,6 @@ namespace fenmevan
 					result.redeal = 0;
 					result.dif = 3;
 					result.skillluck = 3;
-					break;
-				case Games.TIEREDPYRAMID:
-					result.engine = GameEngine.mah;
-					result.dif = 3;
-					result.skillluck = 4;
 					break;
 				case Games.CUBE:
 					result.engine = GameEngine.cube;
@@ -19033,18 +18739,6 @@ namespace fenmevan
 					result.NoRandMode = true;
 					result.dif = 2;
 					result.skillluck = 1;
-					break;
-				case Games.DOUBLELADDER:
-					result.basecard = 1;
-					result.numdeck = 1;
-					result.ca = 10;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 };
-					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.ct = 8;
-					result.redeal = 0;
-					result.dif = 3;
-					result.skillluck = 3;
 					break;
 				case Games.FANSPIDER:
 					result.basecard = 1;
@@ -19197,12 +18891,6 @@ namespace fenmevan
 					result.NoRandMode = true;
 					result.dif = 3;
 					result.skillluck = 5;
-					break;
-				case Games.TRIVIAL:
-					result.basecard = 1;
-					result.allopen = 1;
-					result.dif = 1;
-					result.skillluck = 3;
 					break;
 				case Games.STAIR:
 					result.basecard = 1;
@@ -19648,18 +19336,6 @@ namespace fenmevan
 					result.dif = 4;
 					result.skillluck = 3;
 					break;
-				case Games.RUSSIAN5J:
-					result.basecard = 1;
-					result.deal = new int[] { 1, 6, 7, 8, 9, 10, 11 };
-					result.open = new int[] { 1, 5, 5, 5, 5, 5, 5 };
-					result.xaoc = 1;
-					result.sequence = SequenceChk.SameSuit;
-					result.NoMainDeck = 1;
-					result.dealtowaste = 0;
-					result.redeal = 0;
-					result.dif = 4;
-					result.skillluck = 4;
-					break;
 				case Games.MATH:
 					result.engine = GameEngine.sum;
 					result.CustomHelp = mUtils.Res.ByName("MATH_C");
@@ -19670,11 +19346,6 @@ namespace fenmevan
 					result.NoRandMode = true;
 					result.dif = 3;
 					result.skillluck = 5;
-					break;
-				case Games.TRUEMAHJONGANTIQUITY:
-					result.engine = GameEngine.mah;
-					result.dif = 3;
-					result.skillluck = 4;
 					break;
 				case Games.SQUARE:
 					result.engine = GameEngine.kc;
@@ -19702,6 +19373,8 @@ namespace fenmevan
 					result.skillluck = 3;
 					break;
 				case Games.VAJRA:
+				case Games.MAKARA:
+				case Games.KHADGA:
 					result.engine = GameEngine.t8;
 					result.Ganjifa = true;
 					result.suits = new int[] { 0, 1, 2, 3, 4, 5, 6, 7 };
@@ -19743,68 +19416,6 @@ namespace fenmevan
 					result.dif = 3;
 					result.skillluck = 5;
 					break;
-				case Games.EIGHTLEGIONS:
-					result.engine = GameEngine.t8;
-					result.Ganjifa = true;
-					result.suits = new int[] { 0, 1, 2, 3, 4, 5, 6, 7 };
-					result.cards = new int[] { 0, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.PrefCT = 16;
-					result.basecard = 1;
-					result.ct = 8;
-					result.ca = 10;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 6, 6, 6, 6, 5, 5, 5, 5, 5, 5 };
-					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.Spider = 1;
-					result.sequence = SequenceChk.AnyButMoveSuit;
-					result.anytoempty = 1;
-					result.NoDrawIfEmpty = 1;
-					result.dealtowaste = 0;
-					result.redeal = 0;
-					result.dif = 5;
-					result.skillluck = 4;
-					break;
-				case Games.MAKARA:
-				case Games.KHADGA:
-					result.engine = GameEngine.t8;
-					result.Ganjifa = true;
-					result.suits = new int[] { 0, 1, 2, 3, 4, 5, 6, 7 };
-					result.cards = new int[] { 0, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.PrefCT = 16;
-					result.basecard = 1;
-					result.ct = 8;
-					result.ca = 9;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 0, 0, 0, 0, 0, 0, 0, 0, 0 };
-					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.allopen = 1;
-					result.sequence = SequenceChk.SameSuit;
-					result.anytoempty = 1;
-					result.NoMainDeck = 1;
-					result.dealtowaste = 0;
-					result.redeal = 0;
-					result.dif = 3;
-					result.skillluck = 4;
-					break;
-				case Games.TIPATI:
-					result.engine = GameEngine.t8;
-					result.Ganjifa = true;
-					result.suits = new int[] { 0, 1, 2, 3, 4, 5, 6, 7 };
-					result.cards = new int[] { 0, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.PrefCT = 16;
-					result.basecard = 1;
-					result.ct = 8;
-					result.ca = 10;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
-					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
-					result.sequence = SequenceChk.SameSuit;
-					result.NoGroupMoves = 1;
-					result.anytoempty = 1;
-					result.redeal = 0;
-					result.dif = 5;
-					result.skillluck = 4;
-					break;
 				case Games.HIDATO:
 					result.engine = GameEngine.hidato;
 					result.CustomHelp = mUtils.Res.ByName("HIDATO_C");
@@ -19834,18 +19445,6 @@ namespace fenmevan
 					result.dif = 3;
 					result.skillluck = 5;
 					break;
-				case Games.EMPIRE:
-					result.basecard = 1;
-					result.numdeck = 1;
-					result.ca = 10;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 };
-					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.ct = 8;
-					result.redeal = 0;
-					result.dif = 3;
-					result.skillluck = 3;
-					break;
 				case Games.ASHRAFI:
 					result.engine = GameEngine.la8;
 					result.CustomHelp = mUtils.Res.ByName("ASHRAFI_C");
@@ -19857,11 +19456,6 @@ namespace fenmevan
 					result.redeal = 0;
 					result.dif = 3;
 					result.skillluck = 2;
-					break;
-				case Games.HIGHPLAIN:
-					result.engine = GameEngine.mah;
-					result.dif = 3;
-					result.skillluck = 4;
 					break;
 				case Games.ALZAMIENTO:
 					result.engine = GameEngine.tr;
@@ -19888,6 +19482,7 @@ namespace fenmevan
 					result.skillluck = 2;
 					break;
 				case Games.CLEARANCE:
+				case Games.FOOTWAY:
 					result.basecard = 1;
 					result.ca = 8;
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
@@ -19961,13 +19556,6 @@ namespace fenmevan
 					result.dif = 4;
 					result.skillluck = 5;
 					break;
-				case Games.OPENINGTHEPAGODA:
-				case Games.COSMICTURTLE:
-				case Games.CRANE:
-					result.engine = GameEngine.cdomino;
-					result.dif = 3;
-					result.skillluck = 3;
-					break;
 				case Games.CROCUS:
 					result.engine = GameEngine.fs;
 					result.CustomHelp = mUtils.Res.ByName("CROCUS_C");
@@ -19986,22 +19574,6 @@ namespace fenmevan
 					result.redeal = 0;
 					result.dif = 4;
 					result.skillluck = 3;
-					break;
-				case Games.FOOTWAY:
-					result.basecard = 1;
-					result.ca = 8;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 7, 7, 7, 7, 6, 6, 6, 6 };
-					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.allopen = 1;
-					result.ct = 6;
-					result.targetorcell = new int[] { 1, 1, 0, 0, 0, 0 };
-					result.anytoempty = 1;
-					result.NoMainDeck = 1;
-					result.dealtowaste = 0;
-					result.redeal = 0;
-					result.dif = 3;
-					result.skillluck = 5;
 					break;
 				case Games.PARCEL:
 					result.basecard = 1;
@@ -20096,11 +19668,6 @@ namespace fenmevan
 					result.redeal = 0;
 					result.dif = 2;
 					result.skillluck = 5;
-					break;
-				case Games.TRUEMAHJONGBRIDGE:
-					result.engine = GameEngine.mah;
-					result.dif = 3;
-					result.skillluck = 4;
 					break;
 				case Games.MARIEROSE:
 					result.basecard = 1;
@@ -20278,6 +19845,7 @@ namespace fenmevan
 					result.skillluck = 3;
 					break;
 				case Games.BRAID:
+				case Games.LONGBRAID:
 					result.basecard = 1;
 					result.numdeck = 1;
 					result.ca = 8;
@@ -20301,19 +19869,6 @@ namespace fenmevan
 					result.ct = 12;
 					result.redeal = 2;
 					result.anytoempty = 1;
-					result.dif = 3;
-					result.skillluck = 3;
-					break;
-				case Games.LONGBRAID:
-					result.basecard = 1;
-					result.numdeck = 1;
-					result.ca = 8;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.ct = 8;
-					result.anytoempty = 1;
-					result.redeal = 2;
 					result.dif = 3;
 					result.skillluck = 3;
 					break;
@@ -20487,18 +20042,6 @@ namespace fenmevan
 					result.dif = 3;
 					result.skillluck = 5;
 					break;
-				case Games.ROUGEETNOIR:
-					result.basecard = 1;
-					result.numdeck = 1;
-					result.ca = 8;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 1, 2, 3, 4, 5, 6, 7, 8 };
-					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.ct = 8;
-					result.redeal = 0;
-					result.dif = 4;
-					result.skillluck = 3;
-					break;
 				case Games.COLDDESERT:
 					result.basecard = 1;
 					result.deal = new int[] { 8, 8, 8, 7, 7, 7, 7 };
@@ -20583,18 +20126,6 @@ namespace fenmevan
 					result.redeal = 0;
 					result.dif = 2;
 					result.skillluck = 5;
-					break;
-				case Games.MARIALUISA:
-					result.basecard = 1;
-					result.numdeck = 1;
-					result.ca = 9;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 };
-					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.ct = 8;
-					result.redeal = 1;
-					result.dif = 3;
-					result.skillluck = 3;
 					break;
 				case Games.LONGESTDAY:
 					result.basecard = 1;
