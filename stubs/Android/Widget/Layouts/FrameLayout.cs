@@ -127,23 +127,38 @@ namespace Android.Widget
 			if (scroller != this)
 			{
 				var handled = base.DispatchTouchEvent(e);
-				if (e.Action != MotionEventActions.Move || scroller != null || ViewTree.Dragging || Math.Abs(at - downAt) <= TouchSlop || ScrollRange == 0)
-					return handled || (e.Action == MotionEventActions.Down && ScrollRange > 0);
+				if (e.Action != MotionEventActions.Move || scroller != null || ViewTree.Dragging || Math.Abs(at - downAt) <= TouchSlop || ScrollRange(vertical) == 0)
+					return handled || (e.Action == MotionEventActions.Down && ScrollRange(vertical) > 0);
 				scroller = this;
 				touchTarget?.DispatchTouchEvent(e.WithAction(MotionEventActions.Cancel));
 				touchTarget = null;
 			}
-			ScrollTo(downScroll - (int)(at - downAt));
+			ScrollTo(downScroll - (int)(at - downAt), vertical);
 			if (e.Action == MotionEventActions.Up || e.Action == MotionEventActions.Cancel)
 				scroller = null;
 			return true;
 		}
 
-		internal virtual void ScrollTo(int position)
+		// how far the content (the first child) reaches past the scroll view along the axis
+		internal int ScrollRange(bool vertical)
 		{
+			if (children.Count == 0)
+				return 0;
+			var c = children[0];
+			return vertical
+				? Math.Max(0, c.Height + MarginTop(c) + MarginBottom(c) - (Height - PaddingTop - PaddingBottom))
+				: Math.Max(0, c.Width + MarginLeft(c) + MarginRight(c) - (Width - PaddingLeft - PaddingRight));
 		}
 
-		internal virtual int ScrollRange => 0;
+		// scrolls the content to the position along the axis, kept within its range
+		internal void ScrollTo(int position, bool vertical)
+		{
+			position = Math.Max(0, Math.Min(position, ScrollRange(vertical)));
+			if (vertical)
+				ScrollOffsetY = position;
+			else
+				ScrollOffsetX = position;
+		}
 
 		public new partial class LayoutParams : ViewGroup.MarginLayoutParams
 		{
@@ -163,8 +178,6 @@ namespace Android.Widget
 
 	public partial class ScrollView : FrameLayout
 	{
-		int scrollY;
-
 		public ScrollView(Context context) : base(context)
 		{
 		}
@@ -187,15 +200,7 @@ namespace Android.Widget
 		protected override void OnLayout(bool changed, int l, int t, int r, int b)
 		{
 			base.OnLayout(changed, l, t, r, b);
-			ClampScroll();
-		}
-
-		internal override int ScrollRange => children.Count == 0 ? 0 : Math.Max(0, children[0].Height + MarginTop(children[0]) + MarginBottom(children[0]) - (Height - PaddingTop - PaddingBottom));
-
-		void ClampScroll()
-		{
-			scrollY = Math.Max(0, Math.Min(scrollY, ScrollRange));
-			ScrollOffsetY = scrollY;
+			ScrollTo(ScrollOffsetY, true);
 		}
 
 		public override bool DispatchTouchEvent(MotionEvent e)
@@ -203,24 +208,15 @@ namespace Android.Widget
 			return ScrollTouch(e, true);
 		}
 
-		internal override void ScrollTo(int position)
-		{
-			scrollY = position;
-			ClampScroll();
-		}
-
 		public bool FullScroll(FocusSearchDirection direction)
 		{
-			scrollY = direction == FocusSearchDirection.Down ? int.MaxValue : 0;
-			ClampScroll();
+			ScrollTo(direction == FocusSearchDirection.Down ? int.MaxValue : 0, true);
 			return true;
 		}
 	}
 
 	public partial class HorizontalScrollView : FrameLayout
 	{
-		int scrollX;
-
 		public HorizontalScrollView(Context context) : base(context)
 		{
 		}
@@ -243,26 +239,12 @@ namespace Android.Widget
 		protected override void OnLayout(bool changed, int l, int t, int r, int b)
 		{
 			base.OnLayout(changed, l, t, r, b);
-			ClampScroll();
-		}
-
-		internal override int ScrollRange => children.Count == 0 ? 0 : Math.Max(0, children[0].Width + MarginLeft(children[0]) + MarginRight(children[0]) - (Width - PaddingLeft - PaddingRight));
-
-		void ClampScroll()
-		{
-			scrollX = Math.Max(0, Math.Min(scrollX, ScrollRange));
-			ScrollOffsetX = scrollX;
+			ScrollTo(ScrollOffsetX, false);
 		}
 
 		public override bool DispatchTouchEvent(MotionEvent e)
 		{
 			return ScrollTouch(e, false);
-		}
-
-		internal override void ScrollTo(int position)
-		{
-			scrollX = position;
-			ClampScroll();
 		}
 	}
 }
