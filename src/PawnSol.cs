@@ -7,25 +7,12 @@ using mUtils;
 namespace fenmevan
 {
 	// Pawn solitaire: the pieces capture all the pawns; every move captures a pawn, pawns never move.
-	public class PawnSol : ChessCellBoard<AnnihilationCell>
+	public class PawnSol : CaptureBoard
 	{
 		const int pawn = 6;
 
 		public PawnSol(RelativeLayout cnv) : base(cnv)
 		{
-		}
-
-		protected override AnnihilationCell newcell(int r, int c)
-		{
-			AnnihilationCell m = new AnnihilationCell(r, c, 0);
-			m.che = (r + c) % 2 == 0 ? 1 : 0;
-			m.SetGround();
-			return m;
-		}
-
-		protected override void place(AnnihilationCell m, int sz, int x, int y)
-		{
-			m.Set(sz, sz, x, y);
 		}
 
 		protected override bool deal(Random rnd)
@@ -50,11 +37,6 @@ namespace fenmevan
 				}
 			Data.User2 = pawns();
 			return true;
-		}
-
-		bool square(int r, int c)
-		{
-			return r >= 0 && r < rows && c >= 0 && c < cols && cells[r, c].bg != -1;
 		}
 
 		int pawns()
@@ -97,7 +79,12 @@ namespace fenmevan
 			return v;
 		}
 
-		List<ITEM> captures(int r, int c)
+		protected override bool cleared()
+		{
+			return pawns() == 0;
+		}
+
+		internal override List<ITEM> captures(int r, int c)
 		{
 			AnnihilationCell m = cells[r, c];
 			if (m.tile == 0 || m.tile == pawn)
@@ -105,75 +92,6 @@ namespace fenmevan
 			List<ITEM> v = reach(m.RealTile, r, c);
 			v.RemoveAll(i => cells[i.r, i.c].tile != pawn);
 			return v;
-		}
-
-		bool anymove()
-		{
-			for (int r = 0; r < rows; r++)
-				for (int c = 0; c < cols; c++)
-					if (square(r, c) && cells[r, c].tile > 0 && captures(r, c).Count > 0)
-						return true;
-			return false;
-		}
-
-		void Deselect()
-		{
-			if (sel != null)
-				sel.Select(false);
-			variants.Clear();
-			sel = null;
-		}
-
-		protected override void cell_Click(object sender, EventArgs e)
-		{
-			if (Data.stop > 0 || Data.state != 0)
-				return;
-			AnnihilationCell m = sender as AnnihilationCell;
-			if (m == null || m.bg == -1 || m.tile == 0)
-				return;
-			if (sel != null)
-			{
-				foreach (ITEM i in variants)
-					if (i.r == m.row && i.c == m.col)
-					{
-						move(sel, m);
-						return;
-					}
-				bool same = sel == m;
-				Deselect();
-				if (same)
-					return;
-			}
-			variants = captures(m.row, m.col);
-			if (variants.Count == 0)
-			{
-				mSound.PlayEffect("/Sound/Error.mp3");
-				return;
-			}
-			sel = m;
-			m.Select(true);
-		}
-
-		void move(AnnihilationCell from, AnnihilationCell to)
-		{
-			Deselect();
-			beginmove();
-			to.SetTile(from.tile);
-			to.Steps = to.Steps + 1;
-			to.Show();
-			from.EmptyCell();
-			Data.User1++;
-			Data.s4et += 10;
-			infoupdate();
-			chk();
-		}
-
-		void chk()
-		{
-			if (pawns() == 0)
-				win(100 * Data.User2 - Data.time);
-			else if (!anymove())
-				lost();
 		}
 
 		protected override void savecells(Stream stream)
