@@ -308,6 +308,28 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void ArrangementDragsAFansTopCardOntoATopOfItsRankAndOtherColour()
+		{
+			Start(Games.ARRANGEMENT);
+			var fans = App.Pile<DeckFan[]>("work");
+			var (c, to) = (from f in fans from t in fans where f != t && f.Last().Range == t.Last().Range && (f.Last().Suit > 1) != (t.Last().Suit > 1) select (f.Last(), t)).First();
+			Assert.True(Host.ScreenBounds(c).Right <= Host.ScreenBounds(((DeckFan)c.pd).sw).Right);
+			Drag(c, to.view);
+			Assert.Same(to, c.pd);
+		}
+
+		[Fact]
+		public void OonsooMovesATopCardOntoTheSameRankOfTheNextSuit()
+		{
+			Start(Games.OONSOO);
+			var piles = App.Pile<DeckFan[]>("work");
+			var (c, to) = (from f in piles from t in piles where t.Last().Range == f.Last().Range && t.Last().Suit == f.Last().Suit + 1 select (f.Last(), t)).First();
+			Tap(c);
+			Assert.Same(to, c.pd);
+			Assert.False(Lost);
+		}
+
+		[Fact]
 		public void PohtzeeHoldsAndRedrawsThenFillsEachLineOnce()
 		{
 			var b = Start(Games.POHTZEE);
