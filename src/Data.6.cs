@@ -3796,6 +3796,7 @@ namespace fenmevan
 					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
+					result.dzx = 3;
 					result.ct = 8;
 					result.firsttofoundation = 11;
 					result.NoMainDeck = 1;
@@ -3841,6 +3842,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
 					result.redeal = 0;
@@ -4518,6 +4520,7 @@ namespace fenmevan
 					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4 };
+					result.dzx = 3;
 					result.allopen = 1;
 					result.sequence = SequenceChk.SameSuit;
 					result.NoMovesToEmpty = 1;
@@ -5757,6 +5760,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.sequence = SequenceChk.SameSuit;
 					result.NoMainDeck = 1;
@@ -5772,6 +5776,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.sequence = SequenceChk.SameSuit;
 					result.ct = 6;
@@ -5789,6 +5794,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.sequence = SequenceChk.SameSuit;
 					result.ct = 5;
@@ -5806,6 +5812,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.sequence = SequenceChk.SameSuit;
 					result.NoMovesToEmpty = 1;
@@ -5824,6 +5831,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.TargetBase = new int[] { 1, 1, 13, 13 };
 					result.TargetBuild = new Ranges[] { Ranges.Up, Ranges.Up, Ranges.Down, Ranges.Down };
@@ -5842,6 +5850,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.ct = 7;
 					result.targetorcell = new int[] { 0, 0, 0, 0, 1, 1, 1 };
@@ -5860,6 +5869,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 2 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.ct = 8;
 					result.Build = Ranges.UpDown;
@@ -5879,6 +5889,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 2 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.ct = 8;
 					result.TargetBase = new int[] { 1, 1, 1, 1, 13, 13, 13, 13 };
@@ -5899,6 +5910,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.NoMovesToEmpty = 1;
 					result.NoMainDeck = 1;
@@ -5915,6 +5927,7 @@ namespace fenmevan
 					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
+					result.dzx = 3;
 					result.allopen = 1;
 					result.Build = Ranges.UpDown;
 					result.sequence = SequenceChk.SameSuit;
@@ -5932,6 +5945,7 @@ namespace fenmevan
 					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
+					result.dzx = 3;
 					result.allopen = 1;
 					result.sequence = SequenceChk.SameSuit;
 					result.NoMovesToEmpty = 1;
@@ -5948,6 +5962,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.deal = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.Build = Ranges.UpDown;
 					result.sequence = SequenceChk.Any;
@@ -5966,6 +5981,7 @@ namespace fenmevan
 					result.all = new int[] { 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6 };
+					result.dzx = 5;
 					result.allopen = 1;
 					result.ct = 8;
 					result.TargetBase = new int[] { 1, 1, 1, 1, 13, 13, 13, 13 };
@@ -5987,6 +6003,7 @@ namespace fenmevan
 					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
+					result.dzx = 3;
 					result.allopen = 1;
 					result.Build = Ranges.Same;
 					result.sequence = SequenceChk.Any;
@@ -6004,6 +6021,7 @@ namespace fenmevan
 					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
+					result.dzx = 3;
 					result.allopen = 1;
 					result.Build = Ranges.Same;
 					result.sequence = SequenceChk.Any;
@@ -6021,6 +6039,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.NoMovesToEmpty = 1;
 					result.NoMainDeck = 1;
@@ -6036,6 +6055,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.deal = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.Build = Ranges.Same;
 					result.sequence = SequenceChk.Any;
@@ -6067,6 +6087,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.deal = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.firsttofoundation = 11;
 					result.Build = Ranges.Same;
@@ -6086,6 +6107,7 @@ namespace fenmevan
 					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
+					result.dzx = 3;
 					result.allopen = 1;
 					result.sequence = SequenceChk.SameSuit;
 					result.anytoempty = 1;
@@ -6103,6 +6125,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.sequence = SequenceChk.Any;
 					result.NoMovesToEmpty = 1;
@@ -6120,6 +6143,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.ct = 8;
 					result.targetorcell = new int[] { 0, 0, 0, 0, 1, 1, 1, 1 };
@@ -6134,6 +6158,7 @@ namespace fenmevan
 					result.engine = GameEngine.clock;
 					result.ca = 13;
 					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
+					result.dzx = 3;
 					result.CustomHelp = mUtils.Res.ByName("CLOCK_C");
 					result.NoRandMode = true;
 					result.dif = 1;
@@ -6203,6 +6228,7 @@ namespace fenmevan
 					result.all = new int[] { 9, 9, 9, 9, 8, 8 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 9, 9, 9, 9, 9, 9 };
+					result.dzx = 8;
 					result.allopen = 1;
 					result.ct = 8;
 					result.targetorcell = new int[] { 0, 0, 0, 0, 1, 1, 1, 1 };
@@ -6306,6 +6332,7 @@ namespace fenmevan
 					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
+					result.dzx = 3;
 					result.allopen = 1;
 					result.sequence = SequenceChk.Any;
 					result.NoMovesToEmpty = 1;
@@ -6322,6 +6349,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.sequence = SequenceChk.SameSuit;
 					result.NoMovesToEmpty = 1;
@@ -6373,6 +6401,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.TargetBase = new int[] { 1, 1, 13, 13 };
 					result.TargetBuild = new Ranges[] { Ranges.Up, Ranges.Up, Ranges.Down, Ranges.Down };
@@ -6574,6 +6603,7 @@ namespace fenmevan
 					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
+					result.dzx = 3;
 					result.allopen = 1;
 					result.TargetBase = new int[] { 13, 13, 13, 13 };
 					result.TargetBuild = new Ranges[] { Ranges.Down, Ranges.Down, Ranges.Down, Ranges.Down };
@@ -6593,6 +6623,7 @@ namespace fenmevan
 					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
+					result.dzx = 3;
 					result.allopen = 1;
 					result.TargetBase = new int[] { 13, 13, 13, 13 };
 					result.TargetBuild = new Ranges[] { Ranges.Down, Ranges.Down, Ranges.Down, Ranges.Down };
@@ -11175,6 +11206,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.deal = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.redeal = 2;
 					result.dif = 3;
 					result.skillluck = 4;
@@ -11192,6 +11224,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.deal = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.redeal = 3;
 					result.Build = Ranges.UpDown;
 					result.dif = 2;
@@ -11624,6 +11657,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
 					result.deal = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.TargetBase = new int[] { 1, 1, 13, 13 };
 					result.TargetBuild = new Ranges[] { Ranges.Up, Ranges.Up, Ranges.Down, Ranges.Down };
@@ -13078,6 +13112,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.NoGroupMoves = 1;
 					result.NoMovesToEmpty = 1;
@@ -13095,6 +13130,7 @@ namespace fenmevan
 					result.all = new int[] { 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6 };
+					result.dzx = 5;
 					result.allopen = 1;
 					result.ct = 8;
 					result.TargetBase = new int[] { 1, 1, 1, 1, 13, 13, 13, 13 };
@@ -13116,6 +13152,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 2, 2 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.sequence = SequenceChk.SameSuit;
 					result.NoGroupMoves = 1;
@@ -13133,6 +13170,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.ct = 7;
 					result.targetorcell = new int[] { 0, 0, 0, 0, -1, -1, -1 };
@@ -13152,6 +13190,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.ct = 8;
 					result.firsttofoundation = 1;
@@ -15176,6 +15215,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.deal = new int[] { 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.sequence = SequenceChk.SameSuit;
 					result.NoMovesToEmpty = 1;
@@ -15431,6 +15471,7 @@ namespace fenmevan
 					result.all = new int[] { 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6 };
 					result.deal = new int[] { 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6, 6 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
+					result.dzx = 5;
 					result.allopen = 1;
 					result.ct = 2;
 					result.TargetBase = new int[] { 1, 13 };
@@ -15872,6 +15913,7 @@ namespace fenmevan
 					result.all = new int[] { 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0 };
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
+					result.dzx = 3;
 					result.ct = 0;
 					result.Build = Ranges.None;
 					result.redeal = 0;
@@ -15971,6 +16013,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.deal = new int[] { 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.NoMovesToEmpty = 1;
 					result.NoMainDeck = 1;
@@ -15986,6 +16029,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.deal = new int[] { 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.sequence = SequenceChk.SameSuit;
 					result.NoMovesToEmpty = 1;
@@ -16002,6 +16046,7 @@ namespace fenmevan
 					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.deal = new int[] { 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
+					result.dzx = 3;
 					result.allopen = 1;
 					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
@@ -16045,6 +16090,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
 					result.deal = new int[] { 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.TargetBase = new int[] { 1, 1, 13, 13 };
 					result.TargetBuild = new Ranges[] { Ranges.Up, Ranges.Up, Ranges.Down, Ranges.Down };
@@ -16064,6 +16110,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.deal = new int[] { 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.sequence = SequenceChk.SameSuit;
 					result.NoMovesToEmpty = 1;
@@ -16165,6 +16212,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.deal = new int[] { 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.NoMovesToEmpty = 1;
 					result.NoMainDeck = 1;
@@ -17231,9 +17279,10 @@ namespace fenmevan
 				case Games.LAUNDRY:
 					result.engine = GameEngine.fan;
 					result.ca = 12;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
+					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
+					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
+					result.dzx = 3;
 					result.allopen = 1;
 					result.basecard = 12;
 					result.Build = Ranges.UpDown;
@@ -17359,6 +17408,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
 					result.deal = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
+					result.dzx = 2;
 					result.basecard = 1;
 					result.sequence = SequenceChk.SameSuit;
 					result.NoMainDeck = 1;
@@ -18749,6 +18799,7 @@ namespace fenmevan
 					result.engine = GameEngine.clock;
 					result.ca = 13;
 					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
+					result.dzx = 3;
 					result.CustomHelp = mUtils.Res.ByName("ORDERTIME_C");
 					result.NoRandMode = true;
 					result.dif = 2;
@@ -19811,9 +19862,10 @@ namespace fenmevan
 					result.engine = GameEngine.fan;
 					result.basecard = 1;
 					result.ca = 16;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.dzx = 2;
 					result.allopen = 1;
 					result.sequence = SequenceChk.SameSuit;
 					result.NoMainDeck = 1;

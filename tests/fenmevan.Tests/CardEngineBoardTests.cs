@@ -559,5 +559,21 @@ namespace fenmevan.Tests
 			}
 			Assert.Equal("", gsolver.solve(new[] { "1", "1", "1", "1" }));
 		}
+
+		[Fact]
+		public void KerchiefFansShowTheirTopCardInTheirViewAndItIsDraggedWhereItGoes()
+		{
+			var b = Start(Games.KERCHIEF);
+			var fans = App.Pile<DeckFan[]>("work").Where(f => f.Count > 0).ToList();
+			foreach (var f in fans)
+			{
+				var (v, c) = (Host.ScreenBounds(f.sw), Host.ScreenBounds(f[f.Count - 1]));
+				Assert.True(c.Left >= v.Left && c.Right <= v.Right && c.Top >= v.Top && c.Bottom <= v.Bottom);
+			}
+			var piles = App.Pile<Deck[]>("target").Concat<Cards>(fans);
+			var (t, to) = (from f in fans let c = f[f.Count - 1] from p in piles where b.IsTarget(c, p) select (c, p)).First();
+			Drag(t, to.view);
+			Assert.Same(to, t.pd);
+		}
 	}
 }
