@@ -17644,6 +17644,7 @@ namespace fenmevan
 					result.skillluck = 3;
 					break;
 				case Games.DOMCLASSIC:
+				case Games.CHORD:
 					result.engine = GameEngine.domino;
 					result.dif = 3;
 					result.skillluck = 3;
@@ -17698,6 +17699,7 @@ namespace fenmevan
 					break;
 				case Games.MATADOR:
 					result.engine = GameEngine.matador;
+					result.allopen = 1;
 					result.dif = 3;
 					result.skillluck = 3;
 					break;
@@ -17711,6 +17713,7 @@ namespace fenmevan
 					break;
 				case Games.POLKADOT:
 					result.engine = GameEngine.polkadot;
+					result.allopen = 1;
 					result.dif = 3;
 					result.skillluck = 3;
 					break;
@@ -17720,6 +17723,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 4, 5, 6, 6, 7 };
 					result.open = new int[] { 1, 1, 1, 1, 1 };
+					result.allopen = 1;
 					result.dif = 3;
 					result.skillluck = 3;
 					break;
@@ -17750,11 +17754,6 @@ namespace fenmevan
 					result.redeal = 0;
 					result.dif = 4;
 					result.skillluck = 4;
-					break;
-				case Games.CHORD:
-					result.engine = GameEngine.dominofree;
-					result.dif = 3;
-					result.skillluck = 3;
 					break;
 				case Games.DOMINOFREE:
 					result.engine = GameEngine.dominofree;
@@ -18102,11 +18101,15 @@ namespace fenmevan
 					break;
 				case Games.DOMINOGOLF:
 					result.engine = GameEngine.dominogolf;
+					result.deal = new int[] { 5, 5, 5, 5, 4, 4, 0 };
+					result.ct = 6;
 					result.dif = 3;
 					result.skillluck = 2;
 					break;
 				case Games.DOMINOOGOLF:
 					result.engine = GameEngine.dominogolf;
+					result.deal = new int[] { 5, 5, 5, 5, 4, 4, 0 };
+					result.ct = 6;
 					result.allopen = 1;
 					result.dif = 2;
 					result.skillluck = 3;
@@ -19385,6 +19388,9 @@ namespace fenmevan
 					result.engine = GameEngine.nj;
 					result.CustomHelp = mUtils.Res.ByName("DRAFT_C");
 					result.ca = 0;
+					result.bonus = new int[] { 24 };
+					result.dzl = 2;
+					result.dzp = 5;
 					result.NoRandMode = true;
 					result.dif = 2;
 					result.skillluck = 3;

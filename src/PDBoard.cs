@@ -492,11 +492,11 @@ namespace fenmevan
                             }
                             else if (dd.Count > 0 && !dd.Equals(dk))
                             {
-                                if (IsPair(e.Card, dd[0]))
+                                if (IsPair(e.Card, dd[dd.Count - 1]))
                                 {
                                     mUtils.mSound.PlayEffect("/DSound/removepair.mp3");
                                     dk.Remove(e.Card, false);
-                                    dd.Remove(dd[0], false);
+                                    dd.Remove(dd[dd.Count - 1], false);
                                     Score(20);
                                 }
                             }

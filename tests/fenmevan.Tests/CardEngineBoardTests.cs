@@ -31,7 +31,7 @@ namespace fenmevan.Tests
 			App.Tap(v);
 		}
 
-		static void Drag(Card c, View to)
+		static void Drag(View c, View to)
 		{
 			var a = Host.ScreenBounds(c);
 			var b = Host.ScreenBounds(to);
@@ -194,6 +194,57 @@ namespace fenmevan.Tests
 				Assert.Equal(26, tiles().Count);
 				Assert.DoesNotContain(a, tiles());
 			});
+		}
+
+		static List<DominoDeck2> Columns => App.Pile<DominoDeck2[]>("deck").ToList();
+		static List<Domino> Ends => Columns.Where(d => d.Count > 0).Select(d => d[d.Count - 1]).ToList();
+		static int Pips(Domino d) => d.TOP + d.BOTTOM;
+
+		[Fact]
+		public void DominoGolfDealsItsFoundationEmptyAndTakesAnyTileFirst()
+		{
+			Start(Games.DOMINOGOLF);
+			var found = Columns[Data.ggd.ct];
+			Assert.Empty(found);
+			var t = Columns[0][Columns[0].Count - 1];
+			Tap(t);
+			Assert.Equal(new[] { t }, found);
+		}
+
+		[Fact]
+		public void PolkaDotPairsADroppedTileWithTheFreeTileAndTheTileItUncoversIsFree()
+		{
+			Start(Games.POLKADOT);
+			var (a, z) = (from x in Ends from y in Ends where x.pd != y.pd && y.posY > 0 && Pips(x) + Pips(y) == 12 && Pips(x) + Pips((y.pd as DominoDeck2)[0]) != 12 select (x, y)).First();
+			var under = (z.pd as DominoDeck2)[z.posY - 1];
+			Drag(a, z);
+			Assert.DoesNotContain(a, Ends);
+			Assert.DoesNotContain(z, Ends);
+			Tap(under);
+			Assert.True(under.IsSelected);
+		}
+
+		[Fact]
+		public void MatadorPairsOnlyFaceUpTilesAtTheEndsOfAColumn()
+		{
+			Start(Games.MATADOR);
+			var top = Columns.Where(d => d.Count > 1).Select(d => d[0]).ToList();
+			var (a, z) = (from x in top from y in Ends where x.pd != y.pd && x.TOP + y.BOTTOM == 7 select (x, y)).First();
+			Assert.False(a.Back);
+			Tap(a);
+			Tap(z);
+			Assert.Equal(26, Columns.Sum(d => d.Count));
+		}
+
+		[Fact]
+		public void ChordBuildsAFreeTileOntoAMatchingEnd()
+		{
+			Start(Games.CHORD);
+			var (a, z) = (from x in Ends from y in Ends where x != y && y.BOTTOM == x.TOP select (x, y)).First();
+			var to = z.pd;
+			Tap(a);
+			Tap(z);
+			Assert.Same(to, a.pd);
 		}
 
 		[Fact]

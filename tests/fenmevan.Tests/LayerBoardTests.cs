@@ -106,6 +106,21 @@ namespace fenmevan.Tests
 			Assert.Equal("toast: \"" + mUtils.Res.ByName("TWOPAIR") + " 5\"", App.Toast);
 		}
 
+		[Fact]
+		public void DraftTakesFreeCardsThatMakeTwentyFour()
+		{
+			App.StartBoard(Games.DRAFT);
+			List<Card> cards() => Board.OfType<Card>().ToList();
+			List<Card> free() => cards().Where(c => c.pd is DeckCP p && p[0] == c && !c.Gray).ToList();
+			var (a, z) = (from x in free() from y in free() where x != y && x.Range * y.Range == 24 select (x, y)).First();
+			int n = cards().Count;
+			Tap(a);
+			Tap(z);
+			App.Tap("<");
+			Assert.Equal(n - 2, cards().Count);
+			Assert.DoesNotContain(a, cards());
+		}
+
 		// the tiles a player can take: nothing lies on them and one side is open
 		static List<Mah> Free(List<Mah> t)
 		{
