@@ -562,8 +562,9 @@ namespace fenmevan
 			chk();
 		}
 
-		// the reserve piles, for the engines built on this one (RPBoard's layout columns)
+		// the reserve piles and foundations, for the engines built on this one (RPBoard's layout columns, PKRNBoard's base rank)
 		protected DeckUniversal[] Reserves => reserve;
+		protected Deck[] Targets => target;
 
 		protected virtual void chk()
 		{
@@ -787,7 +788,7 @@ namespace fenmevan
 				if (rv)
 				{
 					for (int r = 0; r < reserve.Length; r++)
-						reserve[r].Size();
+						reserve[r].Size(rcol ? 0 : System.Math.Min((int)(Cards._cw * isrc), w / reserve.Length));
 
 					if (rcol)
 					{

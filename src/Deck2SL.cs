@@ -30,6 +30,7 @@ namespace fenmevan
 		public void Add(Card card)
 		{
 			base.Add(card);
+			card.pd = this;
 			sp.AddView(card);
 			card.Back = back;
 			card.active = active;

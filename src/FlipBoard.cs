@@ -226,6 +226,7 @@ namespace fenmevan
             }
 
             coloda3.Back = false;
+            coloda3.ReBack = false;
             coloda3.Multiselect = true;
             coloda3.OneCard = false;
             coloda3.Active = true;

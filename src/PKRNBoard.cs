@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Android.Widget;
 
 namespace fenmevan
@@ -29,7 +30,8 @@ namespace fenmevan
 					g.AnyOnFoundation = 0;
 					break;
 				case 1025:
-					g.AnyOnFoundation = 0;
+					// basecard -1: no base rank until the first card is played to a foundation (Score), any card starts one
+					g.AnyOnFoundation = g.basecard == -1 ? 1 : 0;
 					break;
 				case 1026:
 					g.AnyOnFoundation = 1;
@@ -44,8 +46,22 @@ namespace fenmevan
 		{
 			Apply();
 			if (ftf == 1025)
-				Data.ggd.basecard = 0;
+				Data.ggd.basecard = -1;
 			base.newgame(regenerate);
+		}
+
+		// each card the standard board plays to a foundation is scored: the first sets the base rank of all
+		protected override void Score(int s)
+		{
+			var t = Targets.FirstOrDefault(d => d.Count > 0);
+			if (Data.ggd.basecard == -1 && t != null)
+			{
+				Data.ggd.basecard = t[0].Range;
+				Data.ggd.AnyOnFoundation = 0;
+				foreach (var d in Targets)
+					d.State();
+			}
+			base.Score(s);
 		}
 	}
 }

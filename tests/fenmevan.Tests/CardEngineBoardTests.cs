@@ -105,6 +105,29 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void AccordionDragsACardOntoItsNeighbour()
+		{
+			Start(Games.ACCORDION);
+			var row = Cards;
+			int i = Enumerable.Range(1, 51).First(k => row[k].Suit == row[k - 1].Suit || row[k].Range == row[k - 1].Range);
+			var (s, r) = (row[i].Suit, row[i].Range);
+			Drag(row[i], row[i - 1]);
+			Assert.Equal(51, Cards.Count);
+			Assert.Equal((s, r), (Cards[i - 1].Suit, Cards[i - 1].Range));
+		}
+
+		[Fact]
+		public void FlipEmDealsFromTheWasteAgainAfterTheFirstEight()
+		{
+			Start(Games.FLIPEM);
+			var waste = App.Pile<DeckFan>("coloda3");
+			int n = waste.Count;
+			Tap(waste[4]);
+			Tap(waste[4]);
+			Assert.Equal(n - 16, waste.Count);
+		}
+
+		[Fact]
 		public void PairRemovesTwoFreeCardsThatMakeThirteen()
 		{
 			var b = Start(Games.TOTALPAIR);
@@ -301,6 +324,14 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void KpLayoutColumnsLieInsideTheScreen()
+		{
+			Start(Games.IMPERIUM);
+			var screen = Host.ScreenBounds(App.Activity.FindViewById<RelativeLayout>(Resource.Id.mainl));
+			Assert.All(App.Pile<DeckUniversal[]>("reserve"), r => Assert.InRange(Host.ScreenBounds(r.view).Right, screen.Left, screen.Right));
+		}
+
+		[Fact]
 		public void KpBottomRowLayoutLiesFaceDownAboveItsUncoveredCardsAndTurnsUpTheNext()
 		{
 			Start(Games.AUTEUIL);
@@ -332,6 +363,23 @@ namespace fenmevan.Tests
 				Drag(two, found[0].view);
 				Assert.Same(found[0], two.pd);
 			});
+		}
+
+		[Fact]
+		public void PkrnFoundationBaseIsTheFirstCardPlayedThereNotTheFirstMoved()
+		{
+			Start(Games.TABBYCAT);
+			var found = App.Pile<Deck[]>("target");
+			var stock = App.Pile<Deck>("coloda");
+			List<Card> free() => App.Pile<Deck2[]>("deck").Where(d => d.Count > 0).Select(d => d.Last()).Concat(App.Pile<Deck3>("coloda3").TakeLast(1)).ToList();
+			var (q, k) = (from x in free() from y in free() where y.Range == x.Range + 1 && x.Range > 1 select (x, y)).First();
+			Drag(q, k);
+			Assert.Same(k.pd, q.pd);
+			for (int i = 0; i < 30 && !free().Any(c => c.Range == 1); i++)
+				Tap(stock.view);
+			var ace = free().First(c => c.Range == 1);
+			Drag(ace, found[1].view);
+			Assert.Same(found[1], ace.pd);
 		}
 
 		[Fact]
