@@ -4058,6 +4058,7 @@ namespace fenmevan
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.allopen = 1;
 					result.Build = Ranges.None;
+					result.anytoempty = 1;
 					result.redeal = 0;
 					result.dif = 2;
 					result.skillluck = 2;
@@ -4071,6 +4072,7 @@ namespace fenmevan
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.allopen = 1;
 					result.Build = Ranges.None;
+					result.anytoempty = 1;
 					result.redeal = 2;
 					result.dif = 2;
 					result.skillluck = 2;
@@ -4256,6 +4258,7 @@ namespace fenmevan
 					result.allopen = 1;
 					result.ct = 8;
 					result.Build = Ranges.None;
+					result.anytoempty = 1;
 					result.redeal = 0;
 					result.dif = 2;
 					result.skillluck = 2;
@@ -14849,6 +14852,7 @@ namespace fenmevan
 					break;
 				case Games.PARALLELS:
 					result.engine = GameEngine.prl;
+					result.CustomHelp = mUtils.Res.ByName("PARALLELS_C");
 					result.basecard = 1;
 					result.numdeck = 1;
 					result.ct = 8;
@@ -18139,6 +18143,7 @@ namespace fenmevan
 					result.engine = GameEngine.bc;
 					result.CustomHelp = mUtils.Res.ByName("BC_C");
 					result.ca = 16;
+					result.deal = new int[] { 4, 4, 4, 4 };
 					result.TdF = 4;
 					result.ct = 1;
 					result.redeal = 0;
@@ -19420,6 +19425,7 @@ namespace fenmevan
 					break;
 				case Games.SQUARE:
 					result.engine = GameEngine.kc;
+					result.CustomHelp = mUtils.Res.ByName("SQUARE_C");
 					result.ca = 4;
 					result.basecard = 4;
 					result.draw = 0;

@@ -937,7 +937,7 @@ namespace fenmevan
 
             for (int i = 0; i < target.Length; i++)
             {
-                target[i].Size(oll, hold, oll + 1);
+                target[i].Size(oll, hold);
             }
             coloda.Size(oll, hold);
 

@@ -589,9 +589,9 @@ namespace fenmevan
 			}
 			if (coloda.Count > 0)
 			{
-				if (coloda[0].IsSelected)
+				if (coloda[coloda.Count - 1].IsSelected)
 				{
-					list.Add(coloda[0]);
+					list.Add(coloda[coloda.Count - 1]);
 				}
 			}
 			return list;
@@ -663,9 +663,9 @@ namespace fenmevan
 			}
 			if (coloda.Count > 0)
 			{
-				if (coloda[0].IsSelected)
+				if (coloda[coloda.Count - 1].IsSelected)
 				{
-					coloda[0].Deselect();
+					coloda[coloda.Count - 1].Deselect();
 				}
 			}
 		}
@@ -815,13 +815,13 @@ namespace fenmevan
 			{
 				if (!coloda.Back)
 				{
-					if (coloda[0].IsSelected)
+					if (coloda[coloda.Count - 1].IsSelected)
 					{
-						coloda[0].Deselect();
+						coloda[coloda.Count - 1].Deselect();
 					}
 					else
 					{
-						coloda[0].Select();
+						coloda[coloda.Count - 1].Select();
 					}
 					chkselected();
 					return;

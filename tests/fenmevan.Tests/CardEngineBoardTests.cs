@@ -429,6 +429,75 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void BcRefillsAnEmptiedLastRowCellFromTheWaste()
+		{
+			Start(Games.BC);
+			var cells = App.Pile<DeckUniversal[]>("work");
+			var waste = App.Pile<DeckUniversal[]>("target")[0];
+			int k = Enumerable.Range(4, 4).First(i => cells[i][0].Range == 2);
+			Tap(cells[k][0]);
+			Tap(cells.Take(4).First(a => a[0].Suit == cells[k][0].Suit).view);
+			Tap(cells[k + 4][0]);
+			Tap(cells[k].view);
+			var w = waste[0];
+			Tap(cells[k + 8][0]);
+			Tap(cells[k + 4].view);
+			Assert.Same(w, Assert.Single(cells[k + 8]));
+		}
+
+		[Fact]
+		public void CarpetTakesTheWasteCardIntoAGap()
+		{
+			Start(Games.CARPET);
+			var gap = App.Pile<DeckUniversal[]>("work").First(d => d[0].Range == 2);
+			Drag(gap[0], App.Pile<DeckUniversal[]>("target").First(t => t[0].Suit == gap[0].Suit).view);
+			Assert.Empty(gap);
+			Tap(App.Pile<DeckUniversal>("coloda").view);
+			var w = App.Pile<Deck3>("coloda3").Last();
+			Drag(w, gap.view);
+			var c = Assert.Single(gap);
+			Assert.Equal((w.Suit, w.Range), (c.Suit, c.Range));
+		}
+
+		[Fact]
+		public void HexoklondStockLiesOnTheBoardAndDeals()
+		{
+			Start(Games.HEXOKLOND);
+			var stock = App.Pile<Deck>("coloda");
+			int n = stock.Count;
+			Assert.True(Host.ScreenBounds(stock.view).Bottom <= Host.ScreenBounds(App.Activity.FindViewById<RelativeLayout>(Resource.Id.mainl)).Bottom);
+			Tap(stock.view);
+			Assert.Equal(n - 2, stock.Count);
+		}
+
+		[Fact]
+		public void TwentyOneTakesTheStocksTopCardIntoTwentyOne()
+		{
+			Start(Games.TWENTYONE);
+			var stock = App.Pile<DeckC>("coloda");
+			var top = stock.Last();
+			var grid = App.Pile<DeckH>("work").ToList();
+			int v(Card c) => Math.Min(c.Range, 10);
+			var (a, b) = (from x in grid from y in grid where x != y && x.Range > 1 && y.Range > 1 && v(top) + v(x) + v(y) == 21 select (x, y)).First();
+			Tap(stock.view);
+			Tap(a);
+			Tap(b);
+			Assert.DoesNotContain(top, stock);
+			Assert.True(a.Disabled && b.Disabled);
+		}
+
+		[Fact]
+		public void ParallelsAndSquareHelpTellTheirOwnRules()
+		{
+			foreach (var g in new[] { Games.PARALLELS, Games.SQUARE })
+			{
+				Start(g);
+				App.Tap("?");
+				Assert.Contains(Res(g + "_C"), ((TextView)Host.FindByText(Res(g.ToString()))).Text);
+			}
+		}
+
+		[Fact]
 		public void PohtzeeHoldsAndRedrawsThenFillsEachLineOnce()
 		{
 			var b = Start(Games.POHTZEE);
