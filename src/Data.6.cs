@@ -19426,6 +19426,7 @@ namespace fenmevan
 				case Games.SQUARE:
 					result.engine = GameEngine.kc;
 					result.CustomHelp = mUtils.Res.ByName("SQUARE_C");
+					result.Pairs = PairsChk.KingsCorners;
 					result.ca = 4;
 					result.basecard = 4;
 					result.draw = 0;

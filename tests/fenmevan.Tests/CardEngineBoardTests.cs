@@ -487,6 +487,23 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void SquareFillsItsFrameThenRemovesCardsAddingUpToTen()
+		{
+			Start(Games.SQUARE);
+			var cells = App.Pile<DeckUniversal[,]>("deck").Cast<DeckUniversal>().ToList();
+			var stock = App.Pile<DeckUniversal>("coloda");
+			// courts to their places, the others to the middle, then to the places of the court ranks most already placed
+			while (Data.User1 == 0)
+				Tap((cells.FirstOrDefault(d => d.Count == 0 && (stock[0].Range > 10 ? d.TargetBase == stock[0].Range : d.TargetBase < 0))
+					?? cells.Where(d => d.Count == 0).OrderByDescending(d => cells.Count(x => x.Count > 0 && x[0].Range == d.TargetBase)).First()).view);
+			var (a, b) = (from x in cells from y in cells where x != y && x[0].Range + y[0].Range == 10 select (x, y)).First();
+			Tap(a[0]);
+			Tap(b[0]);
+			Assert.Empty(a);
+			Assert.Empty(b);
+		}
+
+		[Fact]
 		public void ParallelsAndSquareHelpTellTheirOwnRules()
 		{
 			foreach (var g in new[] { Games.PARALLELS, Games.SQUARE })
