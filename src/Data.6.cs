@@ -7554,6 +7554,7 @@ namespace fenmevan
 				case Games.SHISENSHO:
 				case Games.NIKAKUDORI:
 					result.engine = GameEngine.ss;
+					result.numdeck = 1;
 					result.ca = 4;
 					result.ct = 13;
 					result.basecard = 0;
@@ -8018,6 +8019,7 @@ namespace fenmevan
 					result.deal = new int[] { 0, 0, 0, 1, 1, 1, 2, 2, 2 };
 					result.open = new int[] { 1, 2, 3, 1, 2, 3, 1, 2, 3 };
 					result.TargetBuild = new Ranges[] { Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Up, Ranges.None, Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Up };
+					result.AceOverKing = 1;
 					result.draw = 1;
 					result.redeal = 2;
 					result.CustomHelp = mUtils.Res.ByName("SULTAN_C");
@@ -8033,6 +8035,7 @@ namespace fenmevan
 					result.deal = new int[] { 0, 0, 0, 1, 1, 1, 2, 2, 2 };
 					result.open = new int[] { 1, 2, 3, 1, 2, 3, 1, 2, 3 };
 					result.TargetBuild = new Ranges[] { Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Up, Ranges.None, Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Up };
+					result.AceOverKing = 1;
 					result.draw = 1;
 					result.redeal = 10000;
 					result.CustomHelp = mUtils.Res.ByName("SULTANP_C");
@@ -12081,6 +12084,7 @@ namespace fenmevan
 					break;
 				case Games.SS14:
 					result.engine = GameEngine.ss;
+					result.numdeck = 1;
 					result.ca = 6;
 					result.ct = 14;
 					result.basecard = 0;
@@ -12090,6 +12094,7 @@ namespace fenmevan
 					break;
 				case Games.SS142:
 					result.engine = GameEngine.ss;
+					result.numdeck = 1;
 					result.ca = 6;
 					result.ct = 14;
 					result.basecard = 1;
@@ -16133,6 +16138,7 @@ namespace fenmevan
 					result.ct = 8;
 					result.TargetBase = new int[] { 1, 1, 1, 1, 2, 2, 2, 2 };
 					result.targetadder = new int[] { 2, 2, 2, 2, 2, 2, 2, 2 };
+					result.TargetBuild = new Ranges[] { Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation };
 					result.Build = Ranges.None;
 					result.anytoempty = 1;
 					result.FillEmptySpaces = 1;
@@ -16244,7 +16250,9 @@ namespace fenmevan
 					result.ct = 16;
 					result.TargetBase = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 2, 2, 2, 2, 2, 2, 2, 2 };
 					result.targetadder = new int[] { 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2 };
+					result.TargetBuild = new Ranges[] { Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation };
 					result.tableauadder = new int[] { 2 };
+					result.Build = Ranges.Calculation;
 					result.sequence = SequenceChk.SameSuit;
 					result.anytoempty = 1;
 					result.dealtowaste = 0;
@@ -16262,7 +16270,9 @@ namespace fenmevan
 					result.ct = 16;
 					result.TargetBase = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 2, 2, 2, 2, 2, 2, 2, 2 };
 					result.targetadder = new int[] { 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2 };
+					result.TargetBuild = new Ranges[] { Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation };
 					result.tableauadder = new int[] { 2 };
+					result.Build = Ranges.Calculation;
 					result.sequence = SequenceChk.SameSuit;
 					result.anytoempty = 1;
 					result.dealtowaste = 0;
@@ -18783,7 +18793,9 @@ namespace fenmevan
 					result.ct = 16;
 					result.TargetBase = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 2, 2, 2, 2, 2, 2, 2, 2 };
 					result.targetadder = new int[] { 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2 };
+					result.TargetBuild = new Ranges[] { Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation };
 					result.tableauadder = new int[] { 2 };
+					result.Build = Ranges.Calculation;
 					result.sequence = SequenceChk.SameSuit;
 					result.anytoempty = 1;
 					result.dealtowaste = 0;
@@ -19811,7 +19823,7 @@ namespace fenmevan
 					result.ca = 5;
 					result.basecard = 5;
 					result.draw = 0;
-					result.deal = new int[] { 0, 0 };
+					result.deal = new int[] { 4, 8 };
 					result.NoRandMode = true;
 					result.dif = 3;
 					result.skillluck = 4;

@@ -602,7 +602,7 @@ namespace fenmevan
                     main.SetXY(0, 0);
 
                     for (int i = 0; i < NumRows; i++) {
-                        desk[i].Size(Width - 4, h);
+                        desk[i].Size(Width, h);
                     }
                 }
             }

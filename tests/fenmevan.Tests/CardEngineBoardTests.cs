@@ -760,5 +760,41 @@ namespace fenmevan.Tests
 			Drag(t, to.view);
 			Assert.Same(to, t.pd);
 		}
+
+		// ---- entries of the game table that their boards read (issue 29)
+
+		[Fact]
+		public void SultanPutsAnAceOnAKingFoundation()
+		{
+			Start(Games.SULTAN);
+			var found = App.Pile<Deck[]>("target");
+			var waste = App.Pile<Deck3>("coloda3");
+			for (int i = 0; i < 40 && !(waste.Count > 0 && waste.Last().Range == 1); i++)
+				Tap(App.Pile<Deck>("coloda").view);
+			var ace = waste.Last();
+			Tap(ace);
+			App.Tap(ace);
+			Assert.Contains(found, d => d.Count == 2 && d[0].Suit == ace.Suit && d[0].Range == 1 && d[1].Range == 13);
+		}
+
+		[Fact]
+		public void MountOlympusBuildsByTwos()
+		{
+			var b = Start(Games.MOUNTOLYMPUS);
+			List<Card> tops() => App.Pile<Deck2[]>("deck").Where(d => d.Count > 0).Select(d => d.Last()).ToList();
+			bool by2(Card c, Card on) => c.Suit == on.Suit && on.Range == c.Range + 2;
+			for (int k = 0; k < 30 && !(tops().Any(c => c.Range == 3) && tops().Any(c => tops().Any(on => by2(c, on)))); k++)
+			{
+				b.newgame(false);
+				Host.Settle();
+			}
+			var three = tops().First(c => c.Range == 3);
+			var ace = App.Pile<Deck[]>("target").First(f => f.Count == 1 && f[0].Range == 1 && f[0].Suit == three.Suit);
+			Drag(three, ace.view);
+			Assert.Equal(2, ace.Count);
+			var (c, on) = (from x in tops() from y in tops() where by2(x, y) select (x, y.pd)).First();
+			Drag(c, on.view);
+			Assert.Same(on, c.pd);
+		}
 	}
 }

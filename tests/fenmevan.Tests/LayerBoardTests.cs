@@ -162,5 +162,39 @@ namespace fenmevan.Tests
 			Assert.DoesNotContain(a, tiles());
 			Assert.DoesNotContain(z, tiles());
 		}
+
+		// ---- entries of the game table that their boards read, and Shisen-Sho's rows (issues 29, 31)
+
+		[Fact]
+		public void ShisenShoDealsEveryCellATileWithItsPartnerAndKeepsTheThirteenthInItsRow()
+		{
+			App.StartBoard(Games.SHISENSHO);
+			var rows = App.Pile<DeckMEM[]>("desk");
+			var tiles = rows.SelectMany(d => d).ToList();
+			Assert.Equal(52, tiles.Count);
+			Assert.All(tiles, t => Assert.Single(tiles, u => u != t && u.Range != Card.EmptyRange && (u.Suit, u.Range) == (t.Suit, t.Range)));
+			foreach (var d in rows)
+			{
+				Rect row = Host.ScreenBounds(d.view), last = Host.ScreenBounds(d.Last());
+				Assert.True(last.Top == row.Top && last.Right <= row.Right, $"{last} outside {row}");
+			}
+			Tap(rows[0].Last());
+			Assert.True(rows[0].Last().IsSelected);
+		}
+
+		[Fact]
+		public void HoneycombTwoIsDealtScrambledAndTappingTheScrambledCellsSolvesIt()
+		{
+			App.StartBoard(Games.HONEYCOMB2);
+			var cells = Views(Board.OfType<hexmap>().Single()).OfType<Card>().ToList();
+			Assert.True(cells.Select(c => c.Range).Distinct().Count() > 1);
+			foreach (int i in App.Pile<List<byte>>("help"))
+			{
+				Looper.Advance(500);
+				App.Tap(cells.Single(c => c.posY == i));
+			}
+			Looper.Advance(500);
+			Assert.Single(cells.Select(c => c.Range).Distinct());
+		}
 	}
 }
