@@ -11,8 +11,8 @@ namespace fenmevan
     // engines la and la8: Aces Up (la8: with the 8-suit Ganjifa deck, ggd.Ganjifa). ggd.ca piles get one card each
     // from the stock; a top card goes to the discard pile when another top card (of a pile or a cell) has the same suit
     // and a higher rank (the ace is highest, with Ganjifa the king). A top card may be moved to an empty pile or to one
-    // of the FreeCellNum cells. Every tap on the stock deals one card onto each pile. Won when only the highest cards
-    // are left, each alone in a pile; lost when the stock is empty and nothing can move.
+    // of the FreeCellNum cells; a joker may be discarded at once or put on any pile. Every tap on the stock deals one card
+    // onto each pile. Won when only the highest cards are left; lost when the stock is empty and nothing can move.
     public class LABoard : CGameEngine
     {
         LinearLayout panel;
@@ -175,6 +175,7 @@ namespace fenmevan
         // the ace ranks above the king, in Ganjifa the king (Shah) is highest
         static int Value(Card c)
         {
+            if (c.Range == Card.Joker) return 0;
             if (!Data.ggd.Ganjifa && c.Range == Card.RangeA) return 14;
             return c.Range;
         }
@@ -211,6 +212,7 @@ namespace fenmevan
         bool CanDiscard(Card c)
         {
             if (!IsFree(c)) return false;
+            if (c.Range == Card.Joker) return true;
             foreach (Cards d in Open())
             {
                 Card t = Top(d);
@@ -221,7 +223,7 @@ namespace fenmevan
 
         static bool CanPut(Card c, Cards to)
         {
-            if (to == null || to == c.pd || to.Count > 0) return false;
+            if (to == null || to == c.pd || to.Count > 0 && !(to is Deck2 && c.Range == Card.Joker)) return false;
             if (to is Deck2) return true;
             return to is Deck && (to as Deck).FreeCell > 0;
         }
@@ -459,10 +461,9 @@ namespace fenmevan
             if (coloda.Count == 0)
             {
                 bool won = true;
-                foreach (Deck d in cell)
-                    if (d.Count > 0) won = false;
-                foreach (Deck2 d in deck)
-                    if (d.Count > 1 || d.Count == 1 && Value(d[0]) < Data.User1) won = false;
+                foreach (Cards d in Open())
+                    for (int i = 0; i < d.Count; i++)
+                        if (Value(d[i]) < Data.User1) won = false;
                 if (won) return 1;
                 if (!AnyMove()) return -1;
             }

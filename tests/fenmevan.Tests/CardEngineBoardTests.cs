@@ -305,6 +305,39 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void DoubleAcesIsWonWhenOnlyItsEightAcesAreLeftOnTheSixPiles()
+		{
+			Start(Games.DOUBLEACES);
+			var piles = App.Pile<Deck2[]>("deck");
+			var stock = App.Pile<Deck>("coloda");
+			var all = piles.SelectMany(d => d.Cast<Card>()).Concat(stock.Cast<Card>()).ToList();
+			foreach (var c in all)
+				if (c.pd is Deck2 d) d.Remove(c); else stock.Remove(c);
+			var aces = all.Where(c => c.Range == 1).ToList();
+			for (int i = 0; i < 8; i++)
+				piles[i % 6].Add(aces[i]);
+			var king = all.First(c => c.Range == 13 && c.Suit == aces[5].Suit);
+			piles[0].Add(king);
+			all.ForEach(c => c.Back = false);
+			Host.Settle();
+			Tap(king);
+			Assert.True(Won);
+		}
+
+		[Fact]
+		public void JokerAcesHighPutsAJokerOnAnyPileAndDiscardsItAtOnce()
+		{
+			Start(Games.JOKERACESHIGH);
+			var piles = App.Pile<Deck2[]>("deck");
+			var joker = Cards.First(c => c.Range == Card.Joker && !c.Back);
+			var to = piles.First(d => d != joker.pd && d.Count > 0);
+			Drag(joker, to.sw);
+			Assert.Same(to, joker.pd);
+			Tap(joker);
+			Assert.DoesNotContain(piles.SelectMany(d => d.Cast<Card>()), c => c.Range == Card.Joker);
+		}
+
+		[Fact]
 		public void KpLayoutColumnsGiveTheirUncoveredCardToTheTableauAndTakeNone()
 		{
 			Start(Games.IMPERIUM);
