@@ -20036,6 +20036,7 @@ namespace fenmevan
 					result.basecard = 1;
 					result.ct = 13;
 					result.redeal = 0;
+					result.HelpAddon = mUtils.Res.ByName("SUITYOURSELF_C");
 					result.dif = 3;
 					result.skillluck = 3;
 					break;
