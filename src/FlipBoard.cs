@@ -485,7 +485,7 @@ namespace fenmevan
                             break;
                         }
                     }
-                    else if ((c.Count > 0))
+                    else if ((c.Count > 1))
                     {
                         Card c2 = c[c.Count - 1];
                         if (!(c2 == null))

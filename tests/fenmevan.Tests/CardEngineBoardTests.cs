@@ -128,6 +128,16 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void FlipEmLeavesAOneCardCellAsItIsWhenTapped()
+		{
+			Start(Games.FLIPEM);
+			var cell = App.Pile<DeckUniversal[]>("work")[0];
+			var c = Assert.Single(cell);
+			Tap(c);
+			Assert.Same(c, Assert.Single(cell));
+		}
+
+		[Fact]
 		public void PairRemovesTwoFreeCardsThatMakeThirteen()
 		{
 			var b = Start(Games.TOTALPAIR);
