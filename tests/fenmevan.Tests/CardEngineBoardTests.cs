@@ -839,5 +839,43 @@ namespace fenmevan.Tests
 			Drag(c, on.view);
 			Assert.Same(on, c.pd);
 		}
+
+		[Fact]
+		public void ButtsPlaysAStockCardOntoAFoundationOfAnySuit()
+		{
+			Start(Games.BUTTS);
+			var found = App.Pile<DeckUniversal[]>("target");
+			var waste = App.Pile<Deck3>("coloda3");
+			bool fits(Card c) => found.Any(f => f[0].Range % 13 + 1 == c.Range && f[0].Suit != c.Suit);
+			for (int i = 0; i < 44 && !(waste.Count > 0 && fits(waste.Last())); i++)
+				Tap(App.Pile<DeckUniversal>("coloda").view);
+			var w = waste.Last();
+			Tap(w);
+			Assert.Contains(found, f => f[0] == w);
+		}
+
+		[Fact]
+		public void FourMarriagesPlaysAnAceFromACellOtherThanTheFirst()
+		{
+			Start(Games.FOURMARRIAGES);
+			var ace = App.Pile<DeckUniversal[]>("work").Skip(1).SelectMany(d => d).First(c => c.Range == 1);
+			var to = App.Pile<DeckUniversal[]>("target")[1];
+			Drag(ace, to.view);
+			Assert.Same(to, ace.pd);
+		}
+
+		[Fact]
+		public void SuitYourselfStartsAFoundationWithACardOfItsRankInTheDealtSuit()
+		{
+			Start(Games.SUITYOURSELF);
+			var found = App.Pile<Deck[]>("target");
+			var waste = App.Pile<Deck3>("coloda3");
+			bool starts(Card c) => c.Suit == Data.User1 && c.Range > 1 && found[c.Range - 1].Count == 0;
+			for (int i = 0; i < 24 && !(waste.Count > 0 && starts(waste.Last())); i++)
+				Tap(App.Pile<Deck>("coloda").view);
+			var w = waste.Last();
+			Drag(w, found[w.Range - 1].view);
+			Assert.Equal((w.Suit, w.Range), (found[w.Range - 1][0].Suit, found[w.Range - 1][0].Range));
+		}
 	}
 }
