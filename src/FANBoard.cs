@@ -2285,7 +2285,7 @@ namespace fenmevan
                 _tc.p(_bw + main2.horizontalSpacing, _ch + main2.verticalSpacing, Data.ggd.ca);
                 _tc.Calc();
             }
-            while (_tc.point.Y > (h - _ch));
+            while (_tc.point.Y > (h - _ch) || (_cw + main2.horizontalSpacing) * main2.ChildCount > w);
             Cards._cw = _cw; Cards._ch = _ch;
             _brw = h - _ch; _rrw = w; _rrh = _ch; mnShift = w;
             {

@@ -798,6 +798,8 @@ namespace fenmevan.Tests
 				var (v, c) = (Host.ScreenBounds(f.sw), Host.ScreenBounds(f[f.Count - 1]));
 				Assert.True(c.Left >= v.Left && c.Right <= v.Right && c.Top >= v.Top && c.Bottom <= v.Bottom);
 			}
+			var board = Host.ScreenBounds(App.Activity.FindViewById<RelativeLayout>(Resource.Id.mainl));
+			Assert.All(App.Pile<Deck[]>("target"), f => Assert.True(Host.ScreenBounds(f.view).Bottom <= board.Bottom));
 			var piles = App.Pile<Deck[]>("target").Concat<Cards>(fans);
 			var (t, to) = (from f in fans let c = f[f.Count - 1] from p in piles where b.IsTarget(c, p) select (c, p)).First();
 			Drag(t, to.view);
