@@ -17182,7 +17182,7 @@ namespace fenmevan
 					result.bonus = new int[] { 2, 3, 0 };
 					result.redeal = 0;
 					result.dzl = 4;
-					result.dzp = 4;
+					result.dzp = 5;
 					result.dif = 2;
 					result.skillluck = 2;
 					break;
