@@ -53,8 +53,8 @@ namespace fenmevan
 		// each card the standard board plays to a foundation is scored: the first sets the base rank of all
 		protected override void Score(int s)
 		{
-			var t = Targets.FirstOrDefault(d => d.Count > 0);
-			if (Data.ggd.basecard == -1 && t != null)
+			var t = Data.ggd.basecard == -1 ? Targets.FirstOrDefault(d => d.Count > 0) : null;
+			if (t != null)
 			{
 				Data.ggd.basecard = t[0].Range;
 				Data.ggd.AnyOnFoundation = 0;
