@@ -593,7 +593,7 @@ namespace fenmevan
 				resize();
 		}
 
-		void resize()
+		protected void resize()
 		{
 			if (Width <= 0 || Height <= 0 || allow == false || double.IsNaN(Width) || double.IsNaN(Height) || double.IsInfinity(Width) || double.IsInfinity(Height))
 				return;

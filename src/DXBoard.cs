@@ -804,7 +804,7 @@ namespace fenmevan
 		static bool ChkNeighbor(Card card, Card nb)
         {
 			if(nb.Range != Data.ggd.draw && !(Data.RangeNext(card, nb, 1, true)
-				|| Data.RangeNext(card, nb, -1, true) || card.Suit==nb.Suit || card.Range == nb.Range))
+				|| Data.RangeNext(card, nb, -1, true) || (card.Suit==nb.Suit && !nb.EmptySuit) || card.Range == nb.Range))
             {
 				return false;
             }

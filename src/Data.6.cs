@@ -14418,6 +14418,7 @@ namespace fenmevan
 				case Games.PURE:
 					result.engine = GameEngine.pure;
 					result.ca = 13;
+					result.draw = 0;
 					result.sequence = SequenceChk.SameSuit;
 					result.dif = 3;
 					result.skillluck = 5;
@@ -14425,12 +14426,14 @@ namespace fenmevan
 				case Games.PURER:
 					result.engine = GameEngine.pure;
 					result.ca = 13;
+					result.draw = 0;
 					result.dif = 2;
 					result.skillluck = 5;
 					break;
 				case Games.PUREC:
 					result.engine = GameEngine.pure;
 					result.ca = 13;
+					result.draw = 0;
 					result.xaoc = 1;
 					result.sequence = SequenceChk.SameSuit;
 					result.dif = 3;

@@ -216,7 +216,7 @@ public class HexPBoard : CGameEngine
         {
             int col = -1;
 
-            for (int ca = 1; ca < work.Count; ca++)
+            for (int ca = 0; ca < work.Count; ca++)
             {
                 if (work[ca].Disabled == false)
                 {

@@ -231,7 +231,7 @@ namespace fenmevan
 
             if (Data.score == 1 && Data.time % 2 == 0)
             {
-                if (Data.s4et - 20 >= 0)
+                if (Data.s4et - 60 >= 0)
                     Data.s4et -= 60;
             }
 

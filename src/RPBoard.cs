@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Android.Views;
 using Android.Widget;
 
 namespace fenmevan
@@ -60,13 +61,43 @@ namespace fenmevan
 			Apply();
 			base.newgame(regenerate);
 			Cover();
+			Spread();
 		}
 
 		public override bool LoadState(byte[] array, bool isundo = false)
 		{
 			var result = base.LoadState(array, isundo);
 			Cover();
+			Spread();
 			return result;
+		}
+
+		public override void OnLayoutChange(View.LayoutChangeEventArgs e)
+		{
+			base.OnLayoutChange(e);
+			Spread();
+		}
+
+		// each layout column lays its covered cards a third of a card apart below the free card, which lies in front
+		// (DeckUniversal.renum steps every card when AllCP == AllCA); the reserve row is made as tall as the column
+		void Spread()
+		{
+			var g = Data.ggd;
+			if (Reserves == null || g.ZIndex == null || g.ZIndex.Length < 2 || g.ZIndex[0] < 2)
+				return;
+			int rows = g.ZIndex[0], step = Cards._ch / 3;
+			bool changed = false;
+			for (int i = Math.Max(0, Reserves.Length - g.ZIndex[1]); i < Reserves.Length; i++)
+			{
+				var r = Reserves[i];
+				changed |= r.AllSTt != step;
+				r.SRC = 1 - (rows - 1) / 3.0;
+				r.AllSTl = 0;
+				r.AllSTt = step;
+				r.AllCA = r.AllCP = rows;
+			}
+			if (changed)
+				resize();
 		}
 
 		// each move of the standard board ends in chk() or Score()

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -278,6 +279,26 @@ namespace fenmevan.Tests
 			App.Tap(good);
 			Assert.Equal((card.Suit, card.Range), (good.Suit, good.Range));
 			Assert.DoesNotContain(card, hand);
+		}
+
+		[Fact]
+		public void LogicHitTakesACardBesideAMarkOnlyIfItFitsTheMarksRank()
+		{
+			App.Start(Games.LOGICHIT);
+			var cells = App.Pile<DeckMT[]>("deck").SelectMany(r => r).ToList();
+			var hand = Foundations[0];
+			IEnumerable<Card> around(Card s) => cells.Where(c => System.Math.Abs(c.row - s.row) + System.Math.Abs(c.col - s.col) == 1);
+			var mark = cells.First(c => c.EmptySuit);
+			var slot = around(mark).First(s => s.Range == 0 && !s.Disabled && around(s).All(n => n == mark || n.Range == 0));
+			bool fits(Card c) => c.Range == mark.Range || Data.NextRange(c.Range, 1) == mark.Range || Data.NextRange(c.Range, -1) == mark.Range;
+			// a heart: the mark's place holds suit 0 as no suit
+			while (Stock.Count > 0 && (hand[0].Suit != 0 || fits(hand[0])))
+				App.Tap(Stock.view);
+			var card = hand[0];
+			Tap(card);
+			Tap(slot);
+			Assert.Equal(0, slot.Range);
+			Assert.Same(card, hand[0]);
 		}
 	}
 }

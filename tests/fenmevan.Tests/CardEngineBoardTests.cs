@@ -281,6 +281,22 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void PretzelsTimerTakesItsSixtyPointsOnlyFromAScoreThatHasThem()
+		{
+			var b = Start(Games.PRETZELSOLITAIRE);
+			var pretzel = App.Pile<NobelDeck>("work");
+			var hand = App.Pile<DominoDeckW>("deck");
+			var tile = hand.First(d => d.TOP != Domino.HiddenRange);
+			Tap(tile);
+			Tap(pretzel.First(p => p.TOP == Domino.HiddenRange && p.posY != Data.User1));
+			Assert.Equal(100, Data.s4et);
+			// four seconds of the game timer: it takes 60 every second second
+			for (int i = 0; i < 4; i++)
+				b.TimerProc();
+			Assert.Equal(40, Data.s4et);
+		}
+
+		[Fact]
 		public void AcesUpDiscardsALowerCardOfASuitAndIsPlayedToItsEnd()
 		{
 			Start(Games.ACESUP);
@@ -367,6 +383,22 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void KpLayoutColumnsShowEachCoveredCardBelowTheFreeCardInFront()
+		{
+			Start(Games.IMPERIUM);
+			foreach (var column in App.Pile<DeckUniversal[]>("reserve"))
+			{
+				var r = column.Select(c => Host.ScreenBounds(c)).ToList();
+				var all = Host.ScreenBounds(column.view);
+				Assert.True(column[0].Z > column[1].Z && column[1].Z > column[2].Z);
+				Assert.True(r[0].Top < r[1].Top && r[1].Top < r[2].Top && r[1].Top < r[0].Bottom);
+				Assert.True(r[1].Bottom - r[0].Bottom >= r[0].Height() / 4, "a covered card shows a quarter of its height");
+				Assert.InRange(r[2].Bottom, all.Top, all.Bottom);
+				Assert.InRange(all.Bottom, all.Top, Host.ScreenBounds((View)column.view.Parent).Bottom);
+			}
+		}
+
+		[Fact]
 		public void KpLayoutColumnsLieInsideTheScreen()
 		{
 			Start(Games.IMPERIUM);
@@ -386,6 +418,16 @@ namespace fenmevan.Tests
 			Drag(c, to.view);
 			Assert.Same(to, c.pd);
 			Assert.Equal(new[] { false, true }, from.Select(x => x.Back));
+		}
+
+		[Fact]
+		public void PureDealsItsAcesAsCardsThatShowTheirRankAndSuit()
+		{
+			Start(Games.PURE);
+			var aces = Cards.Where(c => c.Range == 1).ToList();
+			Assert.Equal(4, aces.Count);
+			var screen = Host.Dump().Split('\n');
+			Assert.All(aces, a => Assert.Contains(screen, l => l.Contains($"#id={a.Id} [") && l.Contains('"')));
 		}
 
 		[Fact]

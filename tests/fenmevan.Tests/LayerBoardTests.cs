@@ -196,5 +196,24 @@ namespace fenmevan.Tests
 			Looper.Advance(500);
 			Assert.Single(cells.Select(c => c.Range).Distinct());
 		}
+
+		[Fact]
+		public void HoneycombTwoIsNotWonWhileTheFirstCellShowsAnotherRank()
+		{
+			var b = App.StartBoard(Games.HONEYCOMB2);
+			bool won = false;
+			b.statechanged += (s, e) => won |= e.Type == BoardState.Win;
+			var cells = App.Pile<Cards>("work").Where(c => !c.Disabled).ToList();
+			// one suit on every cell, so that a tap turns only the cell tapped
+			foreach (var c in cells)
+				c.set(0, 5);
+			cells[0].set(0, 6);
+			var last = cells.Last();
+			last.set(0, 4);
+			Tap(last);
+			Looper.Advance(500);
+			Assert.Equal(5, last.Range);
+			Assert.False(won);
+		}
 	}
 }
