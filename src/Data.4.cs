@@ -336,7 +336,7 @@ namespace fenmevan
 			if (gData.HelpAddon != null)
 				ret = "\n\n" + gData.HelpAddon;
 
-			return deck + ". " + mUtils.Res.ByName("PAIRALL") + " " + usesbeh + " " + emptycell + " " + usdeal + " " + ges + nusel
+			return deck + " " + mUtils.Res.ByName("PAIRALL") + " " + usesbeh + " " + emptycell + " " + usdeal + " " + ges + nusel
 				+ "\n\n" + mUtils.Res.ByName("PAIRRULES") + ret;
 		}
 		static String RulesPKRN()

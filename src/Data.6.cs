@@ -16256,6 +16256,7 @@ namespace fenmevan
 					result.TargetBuild = new Ranges[] { Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation };
 					result.tableauadder = new int[] { 2 };
 					result.Build = Ranges.Calculation;
+					result.HelpAddon = "The piles are built down by twos in suit: an Eight goes on a Ten.";
 					result.sequence = SequenceChk.SameSuit;
 					result.anytoempty = 1;
 					result.dealtowaste = 0;
@@ -16276,6 +16277,7 @@ namespace fenmevan
 					result.TargetBuild = new Ranges[] { Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation };
 					result.tableauadder = new int[] { 2 };
 					result.Build = Ranges.Calculation;
+					result.HelpAddon = "The piles are built down by twos in suit: an Eight goes on a Ten.";
 					result.sequence = SequenceChk.SameSuit;
 					result.anytoempty = 1;
 					result.dealtowaste = 0;
@@ -18799,6 +18801,7 @@ namespace fenmevan
 					result.TargetBuild = new Ranges[] { Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation };
 					result.tableauadder = new int[] { 2 };
 					result.Build = Ranges.Calculation;
+					result.HelpAddon = "The piles are built down by twos in suit: an Eight goes on a Ten.";
 					result.sequence = SequenceChk.SameSuit;
 					result.anytoempty = 1;
 					result.dealtowaste = 0;

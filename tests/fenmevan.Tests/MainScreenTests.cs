@@ -109,8 +109,21 @@ namespace fenmevan.Tests
 			Assert.Contains("One deck of 52 cards", text);
 			Assert.Contains("Statistics", text);
 			Assert.Contains("Wins : 0. Losses : 1.", text);
+			Assert.Contains("Random mode : Wins: 0, losses: 0.\n", text);
 			Host.Back();
 			Assert.Null(Host.TopDialog);
+		}
+
+		[Fact]
+		public void TheRulesTemplatesJoinTheirPartsIntoSentences()
+		{
+			foreach (var g in new[] { Games.FOURTEEN, Games.INDIGO, Games.MONTECARLO, Games.HEXOKLOND, Games.BROKENCHAIN, Games.ARRANGEMENT })
+			{
+				App.Start(g);
+				App.Tap("?");
+				string text = ((TextView)Host.FindByText(mUtils.Res.ByName(g.ToString()))).Text;
+				Assert.DoesNotMatch(@"\.\.|\.[A-Z]|\. [a-z]|\d [A-Z]", text);
+			}
 		}
 
 		[Fact]
