@@ -225,6 +225,7 @@ namespace fenmevan
 				}
 				break;
 			case Games.FORECELL: // ForeCell
+			case Games.TRAFFIC:
 				for (i = 0; i < Data.ggd.ct; i++) {
 					if (target[i].FreeCell != 0) {
 						target[i].Insert (dealer.Get (), 0);
@@ -232,6 +233,7 @@ namespace fenmevan
 				}
 				break;
 			case Games.JOKERCELL:
+			case Games.WUPSIDEDOWN:
 				for (i = 0; i < Data.ggd.ct; i++) {
 					if (target[i].FreeCell == 0) {
 						target[i].Insert (dealer.GetRange (1), 0);
@@ -971,6 +973,8 @@ namespace fenmevan
 				deck[3].Insert (dealer.Get (3, 13), 0);
 				break;
 			case Games.BELEAGUEREDCASTLE:
+			case Games.THEOLDCASTLE:
+			case Games.FORT:
 				for (i = 0; i < Data.ggd.ct; i++) {
 					target[i].Insert (dealer.GetRange (1), 0);
 				}
@@ -1038,6 +1042,7 @@ namespace fenmevan
 				}
 				break;
 			case Games.CITADEL: // Citadel
+			case Games.FULLMOON:
 				for (i = 0; i < Data.ggd.ct; i++) {
 					target[i].Insert (dealer.GetRange (1), 0);
 				}
@@ -1070,6 +1075,7 @@ namespace fenmevan
 				}
 				break;
 			case Games.NEEDLE:
+			case Games.NEEDLEII:
 				for (i = 0; i < 8; i++) {
 					target[0].Insert (dealer.Get (), 0);
 				}

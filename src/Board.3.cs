@@ -608,7 +608,7 @@ namespace fenmevan {
 					return false;
 				if (!IsNext(d[i - 1], d[i], false, true))
 					return false;
-				if (Data.IsColor(d[i], d[i - 1]))
+				if (Data.IsColor(d[i], d[i - 1], true))
 					return false;
 			}
 			if (FreeCellRestrict() + 1 < d.Count - c.posY)

@@ -663,7 +663,7 @@ namespace fenmevan {
                     wasteRedeal += " "+mUtils.Res.ByName("JOKERT");
                 }
             }
-            philo = gData.FillEmptySpaces==1?mUtils.Res.ByName("EMPTYFILLED"):"";
+            philo = gData.FillEmptySpaces==1?mUtils.Res.ByName("EMPTYFILLED"):(gData.FillEmptySpaces==3||gData.FillEmptySpaces==4?mUtils.Res.ByName("EMPTYFILLED"+gData.FillEmptySpaces):"");
             philo += gData.TdF>0?mUtils.Res.ByName("TDF"):"";
 
             if (gData.TargetSync != null) {

@@ -7096,12 +7096,12 @@ namespace fenmevan
 					break;
 				case Games.CAMOMILE:
 					result.basecard = 1;
-					result.ca = 6;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 6, 6, 6, 6, 6, 6 };
-					result.open = new int[] { 6, 6, 6, 6, 6, 6 };
+					result.ca = 7;
+					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200 };
+					result.deal = new int[] { 6, 6, 6, 6, 6, 6, 16 };
+					result.open = new int[] { 6, 6, 6, 6, 6, 6, 16 };
 					result.allopen = 1;
-					result.Reserv = 16;
+					result.NoBuild = new int[] { 0, 0, 0, 0, 0, 0, 2 };
 					result.sequence = SequenceChk.NoSuit;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
@@ -7364,12 +7364,12 @@ namespace fenmevan
 					break;
 				case Games.QUEENALBERTA:
 					result.basecard = 1;
-					result.ca = 9;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 };
-					result.open = new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 };
+					result.ca = 10;
+					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
+					result.deal = new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 7 };
+					result.open = new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 7 };
 					result.allopen = 1;
-					result.Reserv = 7;
+					result.NoBuild = new int[] { 0, 0, 0, 0, 0, 0, 0, 0, 0, 2 };
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -7380,12 +7380,12 @@ namespace fenmevan
 					break;
 				case Games.QUEENVIKTORIA:
 					result.basecard = 1;
-					result.ca = 9;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 };
-					result.open = new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 };
+					result.ca = 10;
+					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
+					result.deal = new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 7 };
+					result.open = new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 7 };
 					result.allopen = 1;
-					result.Reserv = 7;
+					result.NoBuild = new int[] { 0, 0, 0, 0, 0, 0, 0, 0, 0, 2 };
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
@@ -7997,12 +7997,12 @@ namespace fenmevan
 					break;
 				case Games.MOUNTSUNFLOWER:
 					result.basecard = 1;
-					result.ca = 7;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 1, 2, 3, 4, 5, 6, 7 };
-					result.open = new int[] { 1, 2, 3, 4, 5, 6, 7 };
+					result.ca = 8;
+					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
+					result.deal = new int[] { 1, 2, 3, 4, 5, 6, 7, 24 };
+					result.open = new int[] { 1, 2, 3, 4, 5, 6, 7, 24 };
 					result.allopen = 1;
-					result.Reserv = 24;
+					result.NoBuild = new int[] { 0, 0, 0, 0, 0, 0, 0, 2 };
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
@@ -18935,6 +18935,7 @@ namespace fenmevan
 					result.open = new int[] { 1, 5, 5, 5, 5, 5 };
 					result.xaoc = 1;
 					result.NoMainDeck = 1;
+					result.allcards = 1;
 					result.dealtowaste = 0;
 					result.redeal = 0;
 					result.dif = 3;
@@ -19389,6 +19390,7 @@ namespace fenmevan
 					result.sequence = SequenceChk.SameSuit;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
+					result.allcards = 1;
 					result.dealtowaste = 0;
 					result.redeal = 0;
 					result.dif = 3;
@@ -19507,6 +19509,7 @@ namespace fenmevan
 					result.targetorcell = new int[] { 1, 1, 1, 1, 0, 0, 0, 0, 0, 0, 0, 0 };
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
+					result.allcards = 1;
 					result.dealtowaste = 0;
 					result.redeal = 0;
 					result.dif = 3;
@@ -20113,6 +20116,7 @@ namespace fenmevan
 					result.sequence = SequenceChk.SameSuit;
 					result.xaoc = 1;
 					result.NoMainDeck = 1;
+					result.allcards = 1;
 					result.dealtowaste = 0;
 					result.redeal = 0;
 					result.redeal = 0;

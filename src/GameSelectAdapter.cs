@@ -25,7 +25,7 @@ namespace fenmevan
         {
             string rd = Data.TRanges[(int)gData.Build];
             string ra = Data.TSeq[(int)gData.sequence];
-            return string.Format(mUtils.Res.ByName("SHORTCI"), gData.TableauNum, rd, ra);
+            return string.Format(mUtils.Res.ByName("SHORTCI"), gData.TdF == 0 ? gData.TableauNum : 1, rd, ra);
         }
 
         public static bool showcomments = true;

@@ -152,6 +152,50 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void NoumeaDragsAGroupRegardlessOfSequenceAsATapMovesIt()
+		{
+			App.Start(Games.NOUMEA);
+			bool mixed(Card c) => Enumerable.Range(c.posY + 1, ((Deck2)c.pd).Count - c.posY - 1).Any(i => Red(((Deck2)c.pd)[i]) == Red(((Deck2)c.pd)[i - 1]));
+			var (c, to) = (from d in Tableau from x in d where !x.Back && mixed(x)
+				from t in Tableau where t != d && t.Count > 0 && t.Last().Range == x.Range + 1 && Red(t.Last()) != Red(x) select (x, t)).First();
+			int n = ((Deck2)c.pd).Count - c.posY;
+
+			Drag(c, to.view);
+
+			Assert.Same(to, c.pd);
+			Assert.Same(to, to.Last().pd);
+			Assert.Equal(c, to[to.Count - n]);
+		}
+
+		[Fact]
+		public void GamesWithoutAStockDealEveryCardOntoTheBoard()
+		{
+			foreach (var g in new[] { Games.NOUMEA, Games.SCARAB, Games.TWINFLOWER, Games.FORT, Games.THEOLDCASTLE, Games.FULLMOON,
+				Games.NEEDLEII, Games.TRAFFIC, Games.WUPSIDEDOWN, Games.NARPATI })
+			{
+				App.Start(g);
+				Assert.True(App.Pile<Cards>("coloda").Count == 0, g + " keeps cards in a stock it doesn't show");
+			}
+		}
+
+		[Fact]
+		public void CamomilePlaysAnyCardOfItsBouquet()
+		{
+			App.Start(Games.CAMOMILE);
+			var bouquet = Tableau.Last();
+			Assert.Equal(16, bouquet.Count);
+			var (b, to) = (from x in bouquet.Take(15) from t in Tableau.Take(6) where t.Last().Range == x.Range + 1 select (x, t)).First();
+
+			Tap(b);
+			Assert.Same(b, bouquet.Last());
+			Looper.Advance(300);
+			Drag(b, to.view);
+
+			Assert.Same(to, b.pd);
+			Assert.Equal(15, bouquet.Count);
+		}
+
+		[Fact]
 		public void FreeCellTakesOneCardAndLimitsGroupMovesToTheFreeCells()
 		{
 			App.Start(Games.FREECELL);
