@@ -56,7 +56,7 @@ namespace fenmevan
 					break;
 				case Games.THUMBPOUCH:
 					result.basecard = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.redeal = 0;
 					result.dif = 2;
@@ -201,7 +201,7 @@ namespace fenmevan
 					result.basecard = 1;
 					result.deal = new int[] { 1, 6, 7, 8, 9, 10, 11 };
 					result.open = new int[] { 1, 5, 5, 5, 5, 5, 5 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.xaoc = 1;
 					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
@@ -301,7 +301,7 @@ namespace fenmevan
 					result.basecard = 1;
 					result.deal = new int[] { 1, 2, 3, 4, 5, 6, 7 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.xaoc = 1;
 					result.dealtowaste = 0;
 					result.redeal = 0;
@@ -335,7 +335,7 @@ namespace fenmevan
 					result.deal = new int[] { 6, 6, 6, 6, 6, 6 };
 					result.allopen = 1;
 					result.firsttofoundation = 2;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.redeal = 0;
 					result.dif = 2;
@@ -346,7 +346,7 @@ namespace fenmevan
 					result.ca = 5;
 					result.deal = new int[] { 5, 5, 5, 5, 5 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.redeal = 0;
 					result.dif = 3;
@@ -375,7 +375,7 @@ namespace fenmevan
 					result.basecard = 1;
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.redeal = 0;
 					result.dif = 2;
 					result.skillluck = 3;
@@ -817,7 +817,7 @@ namespace fenmevan
 					result.basecard = 1;
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.xaoc = 1;
 					result.redeal = 0;
 					result.dif = 2;
@@ -829,7 +829,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 6, 6, 7, 7, 7, 7, 6, 6 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
@@ -852,7 +852,7 @@ namespace fenmevan
 					result.basecard = 1;
 					result.deal = new int[] { 1, 6, 7, 8, 9, 10, 11 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.xaoc = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -956,7 +956,7 @@ namespace fenmevan
 					result.deal = new int[] { 7, 7, 7, 7, 6, 6, 6, 6 };
 					result.allopen = 1;
 					result.Build = Ranges.UpDown;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -971,7 +971,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 6, 6, 6, 6, 6, 6, 6, 6 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -988,7 +988,7 @@ namespace fenmevan
 					result.deal = new int[] { 6, 6, 6, 6, 6, 6, 6, 6 };
 					result.allopen = 1;
 					result.firsttofoundation = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -1003,7 +1003,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 7, 7, 7, 7, 6, 6, 6, 6 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -1018,7 +1018,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.NoMovesToEmpty = 1;
 					result.NoMainDeck = 1;
@@ -1034,7 +1034,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
@@ -1048,7 +1048,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 5, 5, 5, 5, 5, 5, 5, 5, 5, 5 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.NoMovesToEmpty = 1;
 					result.NoMainDeck = 1;
@@ -1081,7 +1081,7 @@ namespace fenmevan
 					result.deal = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
 					result.open = new int[] { 2, 2, 2, 2, 2, 2, 2, 2, 2, 2 };
 					result.ct = 8;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.redeal = 0;
@@ -1222,7 +1222,7 @@ namespace fenmevan
 					result.deal = new int[] { 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.allopen = 1;
 					result.ct = 8;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.FillEmptySpaces = 1;
@@ -1251,7 +1251,7 @@ namespace fenmevan
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.allopen = 1;
 					result.ct = 8;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.redeal = 0;
@@ -1266,14 +1266,14 @@ namespace fenmevan
 					break;
 				case Games.DOWNHILL:
 					result.basecard = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.dif = 1;
 					result.skillluck = 3;
 					break;
 				case Games.DOWNHILLII:
 					result.basecard = 1;
 					result.draw = 3;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.dif = 2;
 					result.skillluck = 3;
 					break;
@@ -1399,7 +1399,7 @@ namespace fenmevan
 					result.allopen = 1;
 					result.ct = 8;
 					result.targetorcell = new int[] { 1, 1, 1, 1, 0, 0, 0, 0 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
 					result.redeal = 0;
@@ -1477,7 +1477,7 @@ namespace fenmevan
 					result.allopen = 1;
 					result.ct = 5;
 					result.targetorcell = new int[] { 1, 0, 0, 0, 0 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -1539,7 +1539,7 @@ namespace fenmevan
 					result.deal = new int[] { 12, 1, 1, 1 };
 					result.open = new int[] { 1, 1, 1, 1 };
 					result.NoBuild = new int[] { 1, 0, 0, 0 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.FillEmptySpaces = 3;
 					result.redeal = 0;
@@ -1554,7 +1554,7 @@ namespace fenmevan
 					result.allopen = 1;
 					result.ct = 5;
 					result.targetorcell = new int[] { 1, 0, 0, 0, 0 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
@@ -1612,7 +1612,7 @@ namespace fenmevan
 					result.deal = new int[] { 13, 1, 1, 1, 1 };
 					result.open = new int[] { 1, 1, 1, 1, 1 };
 					result.NoBuild = new int[] { 1, 0, 0, 0, 0 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.FillEmptySpaces = 3;
 					result.redeal = 1;
@@ -1824,7 +1824,7 @@ namespace fenmevan
 					result.open = new int[] { 1, 1, 1, 1, 1 };
 					result.NoBuild = new int[] { 1, 0, 0, 0, 0 };
 					result.draw = 3;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.FillEmptySpaces = 3;
 					result.dif = 2;
@@ -1887,7 +1887,7 @@ namespace fenmevan
 					result.ca = 4;
 					result.deal = new int[] { 1, 1, 1, 1 };
 					result.allopen = 1;
-					result.targetsequence = new SequenceChk[] { SequenceChk.NoSuit };
+					result.targetsequence = new SequenceChk[] { SequenceChk.Any };
 					result.Build = Ranges.None;
 					result.NoMovesToEmpty = 1;
 					result.dealtowaste = 0;
@@ -1980,7 +1980,7 @@ namespace fenmevan
 					result.deal = new int[] { 11, 11, 11, 11, 10, 10, 10, 10, 10, 10 };
 					result.allopen = 1;
 					result.ct = 8;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -2486,7 +2486,7 @@ namespace fenmevan
 					result.deal = new int[] { 1, 6, 7, 8, 9, 10, 11 };
 					result.open = new int[] { 1, 5, 5, 5, 5, 5, 5 };
 					result.suits = new int[] { 0, 0, 0, 0 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.xaoc = 1;
 					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
@@ -2527,7 +2527,7 @@ namespace fenmevan
 					result.deal = new int[] { 2, 2, 2, 2 };
 					result.open = new int[] { 1, 1, 1, 1 };
 					result.TargetBuild = new Ranges[] { Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Up };
-					result.targetsequence = new SequenceChk[] { SequenceChk.NoSuit };
+					result.targetsequence = new SequenceChk[] { SequenceChk.Any };
 					result.AceOverKing = 1;
 					result.anytoempty = 1;
 					result.redeal = 1;
@@ -2596,7 +2596,7 @@ namespace fenmevan
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.ct = 8;
 					result.Spider = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.NoDrawIfEmpty = 1;
 					result.dealtowaste = 0;
@@ -2679,7 +2679,7 @@ namespace fenmevan
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1 };
 					result.ct = 4;
 					result.Spider = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.NoDrawIfEmpty = 1;
 					result.dealtowaste = 0;
@@ -3199,7 +3199,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 5, 5, 5, 5, 5, 5, 5, 5, 5, 5 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.dealtowaste = 0;
@@ -3262,7 +3262,7 @@ namespace fenmevan
 					result.ct = 1;
 					result.targetsequence = new SequenceChk[] { SequenceChk.NoSuit };
 					result.Build = Ranges.UpDown;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -3337,7 +3337,7 @@ namespace fenmevan
 					result.deal = new int[] { 5, 5, 5, 5, 5, 5, 5, 5 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.TargetBuild = new Ranges[] { Ranges.UpDown, Ranges.UpDown, Ranges.UpDown, Ranges.UpDown };
-					result.targetsequence = new SequenceChk[] { SequenceChk.NoSuit };
+					result.targetsequence = new SequenceChk[] { SequenceChk.Any };
 					result.sequence = SequenceChk.SameSuit;
 					result.AceOverKing = 1;
 					result.anytoempty = 1;
@@ -3351,7 +3351,7 @@ namespace fenmevan
 					result.deal = new int[] { 6, 6, 6, 6, 6, 6 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1 };
 					result.TargetBuild = new Ranges[] { Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Up };
-					result.targetsequence = new SequenceChk[] { SequenceChk.NoSuit };
+					result.targetsequence = new SequenceChk[] { SequenceChk.Any };
 					result.sequence = SequenceChk.SameSuit;
 					result.AceOverKing = 1;
 					result.anytoempty = 1;
@@ -3606,7 +3606,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200 };
 					result.deal = new int[] { 1, 1, 1, 1 };
 					result.open = new int[] { 1, 1, 1, 1 };
-					result.targetsequence = new SequenceChk[] { SequenceChk.NoSuit };
+					result.targetsequence = new SequenceChk[] { SequenceChk.Any };
 					result.Build = Ranges.None;
 					result.NoMovesToEmpty = 1;
 					result.dealtowaste = 0;
@@ -3620,7 +3620,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200 };
 					result.deal = new int[] { 1, 1, 1, 1 };
 					result.open = new int[] { 1, 1, 1, 1 };
-					result.targetsequence = new SequenceChk[] { SequenceChk.NoSuit };
+					result.targetsequence = new SequenceChk[] { SequenceChk.Any };
 					result.Build = Ranges.None;
 					result.NoMovesToEmpty = 1;
 					result.dealtowaste = 0;
@@ -3637,7 +3637,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200 };
 					result.deal = new int[] { 1, 1, 1, 1 };
 					result.open = new int[] { 1, 1, 1, 1 };
-					result.targetsequence = new SequenceChk[] { SequenceChk.NoSuit };
+					result.targetsequence = new SequenceChk[] { SequenceChk.Any };
 					result.Build = Ranges.None;
 					result.NoMovesToEmpty = 1;
 					result.dealtowaste = 0;
@@ -3682,7 +3682,7 @@ namespace fenmevan
 					result.deal = new int[] { 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.ct = 8;
-					result.targetsequence = new SequenceChk[] { SequenceChk.NoSuit };
+					result.targetsequence = new SequenceChk[] { SequenceChk.Any };
 					result.Build = Ranges.None;
 					result.NoMovesToEmpty = 1;
 					result.dealtowaste = 0;
@@ -3699,7 +3699,7 @@ namespace fenmevan
 					result.deal = new int[] { 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.ct = 8;
-					result.targetsequence = new SequenceChk[] { SequenceChk.NoSuit };
+					result.targetsequence = new SequenceChk[] { SequenceChk.Any };
 					result.Build = Ranges.None;
 					result.NoMovesToEmpty = 1;
 					result.dealtowaste = 0;
@@ -4413,7 +4413,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.NoMovesToEmpty = 1;
 					result.NoMainDeck = 1;
@@ -4436,7 +4436,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -7663,7 +7663,7 @@ namespace fenmevan
 					result.deal = new int[] { 3, 3, 3, 3, 3, 3, 3 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1 };
 					result.Build = Ranges.UpDown;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.draw = 1;
 					result.redeal = 1;
 					result.dif = 3;
@@ -7955,7 +7955,7 @@ namespace fenmevan
 					result.deal = new int[] { 1, 1, 1 };
 					result.open = new int[] { 1, 1, 1 };
 					result.Build = Ranges.UpDown;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.FillEmptySpaces = 1;
 					result.draw = 1;
@@ -7986,7 +7986,7 @@ namespace fenmevan
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.NoMovesToEmpty = 1;
 					result.NoMainDeck = 1;
@@ -8148,7 +8148,7 @@ namespace fenmevan
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.allopen = 1;
 					result.ct = 8;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.redeal = 0;
@@ -8164,7 +8164,7 @@ namespace fenmevan
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.allopen = 1;
 					result.ct = 8;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.redeal = 0;
 					result.dif = 2;
@@ -8227,7 +8227,7 @@ namespace fenmevan
 					result.numdeck = 1;
 					result.ct = 8;
 					result.firsttofoundation = 2;
-					result.targetsequence = new SequenceChk[] { SequenceChk.NoSuit };
+					result.targetsequence = new SequenceChk[] { SequenceChk.Any };
 					result.ca = 6;
 					result.all = new int[] { 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 13, 0, 0, 0, 0, 0 };
@@ -8246,7 +8246,7 @@ namespace fenmevan
 					result.basecard = 1;
 					result.numdeck = 1;
 					result.ct = 8;
-					result.targetsequence = new SequenceChk[] { SequenceChk.NoSuit };
+					result.targetsequence = new SequenceChk[] { SequenceChk.Any };
 					result.ca = 6;
 					result.all = new int[] { 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 13, 0, 0, 0, 0, 0 };
@@ -8416,7 +8416,7 @@ namespace fenmevan
 					result.deal = new int[] { 1, 1, 1, 1 };
 					result.open = new int[] { 1, 1, 1, 1 };
 					result.Build = Ranges.Down;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.draw = 1;
 					result.redeal = 2;
@@ -8433,7 +8433,7 @@ namespace fenmevan
 					result.ct = 6;
 					result.AnyOnFoundation = 1;
 					result.TargetBuild = new Ranges[] { Ranges.UpDown, Ranges.UpDown, Ranges.UpDown, Ranges.UpDown, Ranges.UpDown, Ranges.UpDown };
-					result.targetsequence = new SequenceChk[] { SequenceChk.NoSuit };
+					result.targetsequence = new SequenceChk[] { SequenceChk.Any };
 					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
 					result.redeal = 0;
@@ -8551,7 +8551,7 @@ namespace fenmevan
 					result.allopen = 1;
 					result.ct = 6;
 					result.targetorcell = new int[] { 1, 1, 0, 0, 0, 0 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.draw = 1;
@@ -8603,7 +8603,7 @@ namespace fenmevan
 					result.open = new int[] { 5, 5, 5, 5, 5, 5, 5 };
 					result.allopen = 1;
 					result.Build = Ranges.Down;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.NoMovesToEmpty = 1;
 					result.draw = 1;
@@ -8619,7 +8619,7 @@ namespace fenmevan
 					result.open = new int[] { 5, 5, 5, 5, 5, 5, 5 };
 					result.allopen = 1;
 					result.Build = Ranges.Down;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.draw = 1;
@@ -8957,7 +8957,7 @@ namespace fenmevan
 					result.open = new int[] { 5, 5, 5, 5, 5, 5, 5, 5, 5, 5 };
 					result.allopen = 1;
 					result.Build = Ranges.Down;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.draw = 1;
@@ -9131,7 +9131,7 @@ namespace fenmevan
 					result.deal = new int[] { 1, 6, 7, 8, 9, 10, 11 };
 					result.open = new int[] { 1, 5, 5, 5, 5, 5, 5 };
 					result.xaoc = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
 					result.redeal = 0;
@@ -9160,7 +9160,7 @@ namespace fenmevan
 					result.open = new int[] { 6, 6, 6, 6, 6, 6, 6, 6 };
 					result.allopen = 1;
 					result.Build = Ranges.UpDown;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -9241,7 +9241,7 @@ namespace fenmevan
 					result.open = new int[] { 5, 5, 5, 5, 5, 5, 5 };
 					result.allopen = 1;
 					result.Build = Ranges.UpDown;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.draw = 1;
@@ -9672,7 +9672,7 @@ namespace fenmevan
 					break;
 				case Games.METTERNICH:
 					result.basecard = 1;
-					result.targetsequence = new SequenceChk[] { SequenceChk.NoSuit };
+					result.targetsequence = new SequenceChk[] { SequenceChk.Any };
 					result.redeal = 2;
 					result.dif = 3;
 					result.skillluck = 3;
@@ -9954,7 +9954,7 @@ namespace fenmevan
 					result.deal = new int[] { 1, 1 };
 					result.open = new int[] { 1, 1 };
 					result.ct = 1;
-					result.targetsequence = new SequenceChk[] { SequenceChk.NoSuit };
+					result.targetsequence = new SequenceChk[] { SequenceChk.Any };
 					result.AceOverKing = 1;
 					result.Build = Ranges.None;
 					result.NoMovesToEmpty = 1;
@@ -10029,7 +10029,7 @@ namespace fenmevan
 					result.deal = new int[] { 5, 5, 5, 5, 5, 5 };
 					result.open = new int[] { 5, 5, 5, 5, 5, 5 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.redeal = 0;
 					result.dif = 3;
@@ -10101,7 +10101,7 @@ namespace fenmevan
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.dealtowaste = 0;
@@ -10391,7 +10391,7 @@ namespace fenmevan
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.allopen = 1;
 					result.Build = Ranges.UpDown;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -10409,7 +10409,7 @@ namespace fenmevan
 					result.open = new int[] { 1, 1, 1, 1, 1, 1 };
 					result.allopen = 1;
 					result.Build = Ranges.UpDown;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -10514,7 +10514,7 @@ namespace fenmevan
 					result.deal = new int[] { 6, 6, 6, 6, 6, 6, 6, 5, 5 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -10676,7 +10676,7 @@ namespace fenmevan
 					result.deal = new int[] { 3, 3, 3, 3, 3, 3, 3, 3 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.redeal = 0;
@@ -10709,7 +10709,7 @@ namespace fenmevan
 					result.open = new int[] { 5, 5, 5, 5, 5, 5, 5, 5, 5, 5 };
 					result.allopen = 1;
 					result.ct = 8;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.redeal = 0;
@@ -11266,7 +11266,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.dealtowaste = 0;
@@ -11442,7 +11442,7 @@ namespace fenmevan
 					result.deal = new int[] { 7, 7, 7, 7, 6, 6, 6, 6 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -11581,7 +11581,7 @@ namespace fenmevan
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.NoMovesToEmpty = 1;
 					result.NoMainDeck = 1;
@@ -11613,7 +11613,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.FillEmptySpaces = 1;
 					result.dealtowaste = 0;
@@ -11685,7 +11685,7 @@ namespace fenmevan
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.allopen = 1;
 					result.ct = 8;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -12240,7 +12240,7 @@ namespace fenmevan
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.redeal = 0;
 					result.dif = 2;
@@ -12711,7 +12711,7 @@ namespace fenmevan
 					result.deal = new int[] { 3, 3, 3, 3, 3, 3, 3, 3 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.redeal = 2;
 					result.dif = 2;
@@ -12887,7 +12887,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.redeal = 0;
 					result.dif = 2;
@@ -12964,7 +12964,7 @@ namespace fenmevan
 					result.deal = new int[] { 1, 2, 3, 4, 5, 6, 7 };
 					result.open = new int[] { 1, 2, 2, 2, 2, 2, 2 };
 					result.xaoc = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.dif = 2;
 					result.skillluck = 3;
 					break;
@@ -13087,7 +13087,7 @@ namespace fenmevan
 					break;
 				case Games.SHRED:
 					result.basecard = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.redeal = 0;
 					result.dif = 3;
 					result.skillluck = 3;
@@ -13183,7 +13183,7 @@ namespace fenmevan
 					result.ct = 7;
 					result.targetorcell = new int[] { 0, 0, 0, 0, -1, -1, -1 };
 					result.TSpec = new Special[] { Special.None, Special.None, Special.None, Special.None, Special.Waste, Special.Waste, Special.Waste };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.redeal = 0;
 					result.HelpAddon = mUtils.Res.ByName("BRISTOL_C");
@@ -13231,7 +13231,7 @@ namespace fenmevan
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -13249,7 +13249,7 @@ namespace fenmevan
 					result.allopen = 1;
 					result.ct = 6;
 					result.targetorcell = new int[] { 0, 0, 0, 0, 1, 1 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -13330,7 +13330,7 @@ namespace fenmevan
 				case Games.TWIST:
 				case Games.PRIMER:
 					result.basecard = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.dif = 1;
 					result.skillluck = 3;
@@ -13361,7 +13361,7 @@ namespace fenmevan
 					result.deal = new int[] { 6, 6, 5, 5, 5, 5, 5, 5, 5, 5 };
 					result.open = new int[] { 6, 6, 6, 6, 6, 6, 6, 6, 6, 6 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -13411,7 +13411,7 @@ namespace fenmevan
 					result.open = new int[] { 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13 };
 					result.allopen = 1;
 					result.basecard = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoMainDeck = 1;
 					result.redeal = 0;
 					result.CustomHelp = mUtils.Res.ByName("INVERSIONOFSEQUENCE_C");
@@ -13446,7 +13446,7 @@ namespace fenmevan
 					result.ct = 5;
 					result.targetorcell = new int[] { 0, 0, 0, 0, 1 };
 					result.firsttofoundation = 2;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -13784,7 +13784,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.dealtowaste = 0;
 					result.redeal = 0;
@@ -13849,7 +13849,7 @@ namespace fenmevan
 					result.open = new int[] { 3, 3, 3 };
 					result.allopen = 1;
 					result.ct = 0;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -13900,7 +13900,7 @@ namespace fenmevan
 					result.deal = new int[] { 6, 6, 5, 5, 5, 5, 5, 5, 5, 5 };
 					result.open = new int[] { 6, 6, 6, 6, 6, 6, 6, 6, 6, 6 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.NoMovesToEmpty = 1;
 					result.NoMainDeck = 1;
@@ -13958,7 +13958,7 @@ namespace fenmevan
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3 };
 					result.allopen = 1;
 					result.Build = Ranges.UpDown;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.redeal = 1;
 					result.dif = 2;
@@ -14040,7 +14040,7 @@ namespace fenmevan
 					result.allopen = 1;
 					result.ct = 8;
 					result.targetorcell = new int[] { 0, 0, 0, 0, 1, 1, 1, 1 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -14087,7 +14087,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 1, 2, 3, 4, 5, 6, 7, 8 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.draw = 3;
 					result.dif = 2;
 					result.skillluck = 3;
@@ -16535,7 +16535,7 @@ namespace fenmevan
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.NoMovesToEmpty = 1;
 					result.NoMainDeck = 1;
@@ -16551,7 +16551,7 @@ namespace fenmevan
 					result.deal = new int[] { 6, 6, 6, 6, 6, 6 };
 					result.open = new int[] { 6, 6, 6, 6, 6, 6 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.dif = 3;
 					result.skillluck = 4;
@@ -16562,7 +16562,7 @@ namespace fenmevan
 					result.TargetBase = new int[] { 1, 2, 3, 4 };
 					result.targetadder = new int[] { 1, 2, 3, 4 };
 					result.TargetBuild = new Ranges[] { Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation };
-					result.targetsequence = new SequenceChk[] { SequenceChk.NoSuit };
+					result.targetsequence = new SequenceChk[] { SequenceChk.Any };
 					result.ca = 4;
 					result.all = new int[] { 200, 200, 200, 200 };
 					result.deal = new int[] { 0, 0, 0, 0 };
@@ -16673,7 +16673,7 @@ namespace fenmevan
 					result.redeal = 0;
 					result.ct = 6;
 					result.targetorcell = new int[] { 0, 0, 0, 0, 1, 1 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.dif = 2;
 					result.skillluck = 5;
 					break;
@@ -16860,7 +16860,7 @@ namespace fenmevan
 					result.deal = new int[] { 8, 8, 8, 8, 8, 8 };
 					result.open = new int[] { 8, 8, 8, 8, 8, 8 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.redeal = 0;
 					result.dif = 3;
 					result.skillluck = 4;
@@ -16913,7 +16913,7 @@ namespace fenmevan
 					result.deal = new int[] { 0, 0, 0, 0 };
 					result.open = new int[] { 1, 1, 1, 1 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
 					result.redeal = 0;
@@ -16993,7 +16993,7 @@ namespace fenmevan
 					result.open = new int[] { 9, 9, 9, 9, 9, 9, 9, 9, 9, 9, 9, 9 };
 					result.allopen = 1;
 					result.ct = 8;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
@@ -17496,7 +17496,7 @@ namespace fenmevan
 					break;
 				case Games.SCHOLASTIC:
 					result.basecard = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.redeal = 0;
 					result.dif = 2;
 					result.skillluck = 3;
@@ -17552,7 +17552,7 @@ namespace fenmevan
 					result.open = new int[] { 11, 11, 11, 11, 11, 11, 11, 11, 11, 11 };
 					result.allopen = 1;
 					result.ct = 8;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoGroupMoves = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -17814,7 +17814,7 @@ namespace fenmevan
 					result.deal = new int[] { 5, 5, 5, 5, 5, 5, 5, 5 };
 					result.open = new int[] { 5, 5, 5, 5, 5, 5, 5, 5 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.redeal = 0;
 					result.dif = 3;
@@ -18031,7 +18031,7 @@ namespace fenmevan
 					result.deal = new int[] { 5, 5, 5, 5, 5, 5, 5, 5 };
 					result.open = new int[] { 5, 5, 5, 5, 5, 5, 5, 5 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
@@ -18228,7 +18228,7 @@ namespace fenmevan
 					result.deal = new int[] { 6, 6, 6, 6, 6, 6 };
 					result.open = new int[] { 6, 6, 6, 6, 6, 6 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.redeal = 0;
 					result.dif = 3;
@@ -18271,7 +18271,7 @@ namespace fenmevan
 					result.deal = new int[] { 6, 6, 5, 5, 5, 5, 5, 5, 5, 5 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.xaoc = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
@@ -18704,7 +18704,7 @@ namespace fenmevan
 					result.allopen = 1;
 					result.ct = 8;
 					result.targetorcell = new int[] { 1, 1, 1, 1, 0, 0, 0, 0 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
@@ -18781,7 +18781,7 @@ namespace fenmevan
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.dealtowaste = 0;
 					result.redeal = 0;
@@ -18990,7 +18990,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.redeal = 0;
 					result.dif = 3;
 					result.skillluck = 3;
@@ -19136,7 +19136,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 5, 5, 5, 5, 5, 5, 5, 5 };
 					result.open = new int[] { 5, 5, 5, 5, 5, 5, 5, 5 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.allopen = 1;
 					result.redeal = 0;
 					result.dif = 3;
@@ -19177,7 +19177,7 @@ namespace fenmevan
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
 					result.redeal = 0;
@@ -19297,7 +19297,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.allopen = 1;
 					result.NoGroupMoves = 1;
 					result.redeal = 0;
@@ -19340,7 +19340,7 @@ namespace fenmevan
 					result.deal = new int[] { 8, 8, 8, 8, 8, 8, 8, 8, 8, 8, 8, 8, 8 };
 					result.open = new int[] { 8, 8, 8, 8, 8, 8, 8, 8, 8, 8, 8, 8, 8 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
 					result.redeal = 0;
@@ -19374,7 +19374,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 1, 2, 3, 4, 5 };
 					result.open = new int[] { 1, 1, 1, 1, 1 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.dif = 2;
 					result.skillluck = 3;
 					break;
@@ -19402,7 +19402,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 6, 6, 6, 6, 6, 6, 6, 6 };
 					result.open = new int[] { 6, 6, 6, 6, 6, 6, 6, 6 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.allopen = 1;
 					result.anytoempty = 1;
 					result.redeal = 0;
@@ -19877,7 +19877,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.redeal = 0;
 					result.dif = 3;
 					result.skillluck = 3;
@@ -19938,7 +19938,7 @@ namespace fenmevan
 					result.deal = new int[] { 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.ct = 8;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.dealtowaste = 0;
 					result.redeal = 0;
@@ -20101,7 +20101,7 @@ namespace fenmevan
 					result.deal = new int[] { 6, 6, 6, 6, 6, 6, 6, 6 };
 					result.open = new int[] { 6, 6, 6, 6, 6, 6, 6, 6 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
@@ -20238,7 +20238,7 @@ namespace fenmevan
 					result.allopen = 1;
 					result.ct = 5;
 					result.targetorcell = new int[] { 1, 0, 0, 0, 0 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
@@ -20264,7 +20264,7 @@ namespace fenmevan
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.sequence = SequenceChk.NoSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
 					result.dealtowaste = 0;

@@ -168,6 +168,27 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void ARegardlessOfSuitGameBuildsOnTheCardsOwnSuitAndSwedishPatienceBuildsOnlyInOtherSuits()
+		{
+			foreach (var (g, takes) in new[] { (Games.BELEAGUEREDCASTLE, true), (Games.SWEDISH, false) })
+			{
+				(Card c, Deck2 to) move = default;
+				for (int i = 0; i < 20 && move.c == null; i++)
+				{
+					App.Start(g);
+					move = (from d in Tableau where d.Count > 0 from t in Tableau where t.Count > 0 && t.Last().Suit == d.Last().Suit && t.Last().Range == d.Last().Range + 1 select (d.Last(), t)).FirstOrDefault();
+				}
+				string before = Layout();
+
+				Drag(move.c, move.to.view);
+
+				Assert.True(takes == (move.c.pd == move.to), g.ToString());
+				if (!takes)
+					Assert.Equal(before, Layout());
+			}
+		}
+
+		[Fact]
 		public void GamesWithoutAStockDealEveryCardOntoTheBoard()
 		{
 			foreach (var g in new[] { Games.NOUMEA, Games.SCARAB, Games.TWINFLOWER, Games.FORT, Games.THEOLDCASTLE, Games.FULLMOON,
