@@ -241,7 +241,7 @@ namespace fenmevan
 					}
 					else { T_sr.Disabled = false; dm(BoardState.DealGolf); }
 				}
-				else { fromcoloda(); }
+				else if(!fromcoloda()) { Data.stop = 0; chk(); }
 			}
 			else
 			{
@@ -521,7 +521,7 @@ namespace fenmevan
 					}
 				}
 			}
-			if(m_cards.Count > 0) { dm(BoardState.DealGolf); }
+			if(m_cards.Count > 0) { dm(BoardState.DealGolf); } else { chk(); }
 		}
 
 		private void SpecialButton2()

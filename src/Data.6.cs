@@ -18733,6 +18733,7 @@ namespace fenmevan
 					break;
 				case Games.YARD:
 					result.engine = GameEngine.dominopyramid;
+					result.PyramidSpace = new int[] { 0, 0, 0, 0, 0, 1, 1 };
 					result.dif = 3;
 					result.skillluck = 3;
 					break;

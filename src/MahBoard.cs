@@ -728,7 +728,7 @@ namespace fenmevan
             for (int i = 0; i < tiles.Count; i++)
                 if (!tiles[i].Equals(c) && !tiles[i].Disabled)
                 {
-                    if (tiles[i].zpos == c.zpos + 1 && mRect.IsIntersectRect(tiles[i].rect, c.rect))
+                    if (tiles[i].zpos > c.zpos && mRect.IsIntersectRect(tiles[i].rect, c.rect))
                         return false;
 
                     if (tiles[i].zpos == c.zpos)

@@ -194,6 +194,42 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void UpAndDownChainsTakesTapsOnceItsStockIsUsedUpAndIsWonWhenTheGridIsCleared()
+		{
+			var b = Start(Games.DLPG);
+			// a grid empty but for a 2 and a 3 in the bottom row and a 9 above the 2; one face-up card left, the stock used up
+			var ms = new MemoryStream();
+			Data.ToStream(ms);
+			void pile(byte tag, int i, params (int s, int r)[] cards)
+			{
+				var p = new Cards();
+				foreach (var c in cards)
+					p.Add(new Card(c.s, c.r));
+				p.SaveToStream(new byte[] { tag, tag, tag, (byte)i }, ms);
+			}
+			var e = (0, 0);
+			for (int i = 0; i < 5; i++)
+				pile(211, i, i == 4 ? new[] { (0, 2), (1, 3), e, e, e } : i == 3 ? new[] { (2, 9), e, e, e, e } : new[] { e, e, e, e, e });
+			pile(212, 0, (3, 10));
+			pile(213, 1);
+			Assert.True(b.LoadState(ms.ToArray()));
+			Host.Settle();
+			var grid = App.Pile<DeckMT[]>("deck");
+			void take(params Card[] chain)
+			{
+				foreach (var c in chain)
+					Tap(c);
+				Tap(Host.FindByText("<"));
+			}
+
+			take(grid[4][0], grid[4][1]);
+			Assert.Equal((3, 10), (grid[4][0].Suit, grid[4][0].Range));
+			take(grid[3][0], grid[4][0]);
+			Assert.All(grid, row => Assert.All(row, c => Assert.Equal(0, c.Range)));
+			Assert.True(Won);
+		}
+
+		[Fact]
 		public void DominoMahjongRemovesTwoFreeTilesOfTwelvePips()
 		{
 			var b = Start(Games.DOMINOP);
@@ -227,6 +263,31 @@ namespace fenmevan.Tests
 				Assert.Equal(26, tiles().Count);
 				Assert.DoesNotContain(a, tiles());
 			});
+		}
+
+		[Fact]
+		public void YardTakesItsThirteenYardDominoesAndNothingLiesOnADominoItTakes()
+		{
+			Start(Games.YARD);
+			var work = App.Pile<DominoDeckH>("work");
+			Assert.Equal(28, work.Count);
+			// d lies on the lower side of on: beside it and starting less than a third of its height below it
+			bool lies(Domino d, Domino on)
+			{
+				var (a, o) = (Host.ScreenBounds(d), Host.ScreenBounds(on));
+				return a.Left < o.Right && o.Left < a.Right && a.Top >= o.Bottom && a.Top - o.Bottom < o.Height() / 3;
+			}
+			// the dominoes a tap selects are the ones the board takes
+			var taken = work.Where(d =>
+			{
+				Tap(d);
+				bool s = d.IsSelected;
+				if (s)
+					Tap(d);
+				return s;
+			}).ToList();
+			Assert.Empty(work.Skip(15).Except(taken));
+			Assert.All(taken, d => Assert.DoesNotContain(work, u => lies(u, d)));
 		}
 
 		static List<DominoDeck2> Columns => App.Pile<DominoDeck2[]>("deck").ToList();

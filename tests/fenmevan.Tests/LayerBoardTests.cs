@@ -163,6 +163,40 @@ namespace fenmevan.Tests
 			Assert.DoesNotContain(z, tiles());
 		}
 
+		[Fact]
+		public void MahjongArrayKeepsABottomTileThatTilesTwoOrMoreLayersUpLieOn()
+		{
+			var b = App.StartBoard(Games.TRUEMAHJONGARRAY);
+			List<Mah> tiles() => Board.OfType<Mah>().ToList();
+			// a bottom tile with an open side, on which tiles lie from two or more layers up only, and a free tile of its kind
+			(Mah, Mah) pick()
+			{
+				var t = tiles();
+				var f = Free(t);
+				return (from c in Free(t.Where(u => u.zpos <= 1).ToList()) where c.zpos == 0 && !f.Contains(c)
+					from x in f where x.Value == c.Value select (c, x)).FirstOrDefault();
+			}
+			var (covered, free) = pick();
+			for (int k = 0; k < 20 && covered == null; k++)
+			{
+				b.newgame(false);
+				Host.Settle();
+				(covered, free) = pick();
+			}
+			Assert.NotNull(covered);
+			// a point of it that no other tile hides
+			var r = Host.ScreenBounds(covered);
+			var others = tiles().Where(u => u != covered).Select(u => Host.ScreenBounds(u)).ToList();
+			var (x, y) = (from px in Enumerable.Range(r.Left, r.Width()) from py in Enumerable.Range(r.Top, r.Height())
+				where px % 4 == 0 && py % 4 == 0 && !others.Any(o => o.Left <= px && px < o.Right && o.Top <= py && py < o.Bottom) select (px, py)).First();
+
+			Tap(free);
+			Looper.Advance(300);
+			Host.Tap(x, y);
+			Assert.Equal(144, tiles().Count);
+			Assert.Contains(covered, tiles());
+		}
+
 		// ---- entries of the game table that their boards read, and Shisen-Sho's rows (issues 29, 31)
 
 		[Fact]
