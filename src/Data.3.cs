@@ -635,7 +635,7 @@ namespace fenmevan {
                 if (FreeCellRestrict == 1 && gData.IgnoreFreeCellRestriction==0) {
                     redealsNo = redealsNo + " " + mUtils.Res.ByName("FREECELLRESTRQ");
                 }
-                if (FreeCellRestrict == 0 && gData.IgnoreFreeCellRestriction==0) {
+                if (FreeCellRestrict == 0 && gData.IgnoreFreeCellRestriction==0 && gData.NoGroupMoves==0) {
                     redealsNo = redealsNo + " " + mUtils.Res.ByName("FREECELLRESTRA");
                 }
             }

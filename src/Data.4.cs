@@ -133,8 +133,6 @@ namespace fenmevan
 				usdeal += " " + string.Format(mUtils.Res.ByName("FREECELLNUM"), gData.FreeCellNum);
 				if (FreeCellRestrict == 1 && gData.IgnoreFreeCellRestriction == 0)
 					usdeal += " " + mUtils.Res.ByName("FREECELLRESTRQ");
-				if (FreeCellRestrict == 0 && gData.IgnoreFreeCellRestriction == 0)
-					usdeal += " " + mUtils.Res.ByName("FREECELLRESTRA");
 			}
 			if (gData.dealtowaste < 1) redeals = "";
 			else redeals = string.Format(mUtils.Res.ByName("WASTE"), gData.draw);

@@ -20308,7 +20308,7 @@ namespace fenmevan
 					result.ca = 6;
 					result.basecard = 6;
 					result.draw = 0;
-					result.bonus = new int[] { 25 };
+					result.bonus = new int[] { 50 };
 					result.NoRandMode = true;
 					result.dif = 4;
 					result.skillluck = 5;

@@ -126,6 +126,57 @@ namespace fenmevan.Tests
 			}
 		}
 
+		static string Help(Games g)
+		{
+			App.Start(g);
+			App.Tap("?");
+			return ((TextView)Host.FindByText(mUtils.Res.ByName(g.ToString()))).Text;
+		}
+
+		[Fact]
+		public void AHelpThatMovesOneCardAtATimeDoesNotSayGroupsMove()
+		{
+			// the fan template and the standard one
+			foreach (var g in new[] { Games.DEMONFAN, Games.TICK })
+			{
+				string text = Help(g);
+				Assert.Contains("Only one card can be moved at a time.", text);
+				Assert.DoesNotContain("Groups of any size can be moved.", text);
+			}
+		}
+
+		[Fact]
+		public void TheSpiderTemplateSaysHowTheTableauIsBuilt()
+		{
+			Assert.Contains("Cards on the tableau are built down in suit.", Help(Games.SCORPION));
+		}
+
+		[Fact]
+		public void TheOneRankUpOrDownRuleSaysKingAndAcePair()
+		{
+			Assert.Contains("Remove cards one rank up or down; King and Ace are one rank apart.", Help(Games.UPANDDOWN));
+		}
+
+		[Fact]
+		public void StandardScoringSaysACardPlayedOutOfAFreeCellCosts15()
+		{
+			Assert.Contains("minus 15 points for each card moved back from a foundation or a free cell.", Help(Games.FREECELL));
+		}
+
+		[Fact]
+		public void NumbrixTwoShowsFewerCardsAtTheStartThanNumbrixAsItsHelpSays()
+		{
+			double shown(Games g)
+			{
+				App.Start(g);
+				var rows = App.Pile<DeckMT[]>("deck");
+				return rows.Sum(r => r.Count(c => c.Range != 0)) / (double)rows.Sum(r => r.Count);
+			}
+			Assert.Contains("Fewer cards are shown at the start.", Help(Games.NUMBRIX2));
+			double two = shown(Games.NUMBRIX2), one = shown(Games.NUMBRIX);
+			Assert.True(two < one, two + " of Numbrix II's cards shown, " + one + " of Numbrix's");
+		}
+
 		[Fact]
 		public void TheRunningGameAndItsUndoHistoryComeBackAfterARestart()
 		{
