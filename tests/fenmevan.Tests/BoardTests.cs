@@ -83,7 +83,7 @@ namespace fenmevan.Tests
 		}
 
 		// loads a position written in the board's own save format (Data.ToStream, then the piles the test names)
-		static void Load(params (byte tag, int i, (int s, int r)[] cards)[] piles)
+		internal static void Load(params (byte tag, int i, (int s, int r)[] cards)[] piles)
 		{
 			var ms = new MemoryStream();
 			Data.ToStream(ms);

@@ -196,24 +196,11 @@ namespace fenmevan.Tests
 		[Fact]
 		public void UpAndDownChainsTakesTapsOnceItsStockIsUsedUpAndIsWonWhenTheGridIsCleared()
 		{
-			var b = Start(Games.DLPG);
+			Start(Games.DLPG);
 			// a grid empty but for a 2 and a 3 in the bottom row and a 9 above the 2; one face-up card left, the stock used up
-			var ms = new MemoryStream();
-			Data.ToStream(ms);
-			void pile(byte tag, int i, params (int s, int r)[] cards)
-			{
-				var p = new Cards();
-				foreach (var c in cards)
-					p.Add(new Card(c.s, c.r));
-				p.SaveToStream(new byte[] { tag, tag, tag, (byte)i }, ms);
-			}
 			var e = (0, 0);
-			for (int i = 0; i < 5; i++)
-				pile(211, i, i == 4 ? new[] { (0, 2), (1, 3), e, e, e } : i == 3 ? new[] { (2, 9), e, e, e, e } : new[] { e, e, e, e, e });
-			pile(212, 0, (3, 10));
-			pile(213, 1);
-			Assert.True(b.LoadState(ms.ToArray()));
-			Host.Settle();
+			BoardTests.Load(Enumerable.Range(0, 5).Select(i => ((byte)211, i, i == 4 ? new[] { (0, 2), (1, 3), e, e, e } : i == 3 ? new[] { (2, 9), e, e, e, e } : new[] { e, e, e, e, e }))
+				.Append(((byte)212, 0, new[] { (3, 10) })).Append(((byte)213, 1, new (int, int)[0])).ToArray());
 			var grid = App.Pile<DeckMT[]>("deck");
 			void take(params Card[] chain)
 			{

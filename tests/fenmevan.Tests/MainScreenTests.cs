@@ -119,10 +119,7 @@ namespace fenmevan.Tests
 		{
 			foreach (var g in new[] { Games.FOURTEEN, Games.INDIGO, Games.MONTECARLO, Games.HEXOKLOND, Games.BROKENCHAIN, Games.ARRANGEMENT })
 			{
-				App.Start(g);
-				App.Tap("?");
-				string text = ((TextView)Host.FindByText(mUtils.Res.ByName(g.ToString()))).Text;
-				Assert.DoesNotMatch(@"\.\.|\.[A-Z]|\. [a-z]|\d [A-Z]", text);
+				Assert.DoesNotMatch(@"\.\.|\.[A-Z]|\. [a-z]|\d [A-Z]", Help(g));
 			}
 		}
 
