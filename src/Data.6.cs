@@ -4527,7 +4527,6 @@ namespace fenmevan
 					result.allopen = 1;
 					result.sequence = SequenceChk.SameSuit;
 					result.NoMovesToEmpty = 1;
-					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
 					result.ReShuffle = 1;
 					result.redeal = 2;
@@ -5819,7 +5818,6 @@ namespace fenmevan
 					result.allopen = 1;
 					result.sequence = SequenceChk.SameSuit;
 					result.NoMovesToEmpty = 1;
-					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
 					result.ReShuffle = 1;
 					result.redeal = 2;
@@ -5916,7 +5914,6 @@ namespace fenmevan
 					result.dzx = 2;
 					result.allopen = 1;
 					result.NoMovesToEmpty = 1;
-					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
 					result.ReShuffle = 1;
 					result.redeal = 2;
@@ -5992,7 +5989,6 @@ namespace fenmevan
 					result.Build = Ranges.UpDown;
 					result.sequence = SequenceChk.SameSuit;
 					result.NoMovesToEmpty = 1;
-					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
 					result.ReShuffle = 1;
 					result.redeal = 3;
@@ -6063,7 +6059,6 @@ namespace fenmevan
 					result.Build = Ranges.Same;
 					result.sequence = SequenceChk.Any;
 					result.NoMovesToEmpty = 1;
-					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
 					result.ReShuffle = 1;
 					result.redeal = 2;
@@ -6096,7 +6091,6 @@ namespace fenmevan
 					result.Build = Ranges.Same;
 					result.sequence = SequenceChk.Any;
 					result.NoMovesToEmpty = 1;
-					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
 					result.ReShuffle = 1;
 					result.redeal = 2;
@@ -6114,7 +6108,6 @@ namespace fenmevan
 					result.allopen = 1;
 					result.sequence = SequenceChk.SameSuit;
 					result.anytoempty = 1;
-					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
 					result.ReShuffle = 1;
 					result.redeal = 4;
@@ -6132,7 +6125,6 @@ namespace fenmevan
 					result.allopen = 1;
 					result.sequence = SequenceChk.Any;
 					result.NoMovesToEmpty = 1;
-					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
 					result.ReShuffle = 1;
 					result.redeal = 2;
@@ -6356,7 +6348,6 @@ namespace fenmevan
 					result.allopen = 1;
 					result.sequence = SequenceChk.SameSuit;
 					result.NoMovesToEmpty = 1;
-					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
 					result.ReShuffle = 1;
 					result.redeal = 2;
@@ -6612,7 +6603,6 @@ namespace fenmevan
 					result.TargetBuild = new Ranges[] { Ranges.Down, Ranges.Down, Ranges.Down, Ranges.Down };
 					result.Build = Ranges.Up;
 					result.anytoempty = 1;
-					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
 					result.ReShuffle = 1;
 					result.redeal = 1;
@@ -6632,7 +6622,6 @@ namespace fenmevan
 					result.TargetBuild = new Ranges[] { Ranges.Down, Ranges.Down, Ranges.Down, Ranges.Down };
 					result.Build = Ranges.Up;
 					result.anytoempty = 1;
-					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
 					result.ReShuffle = 1;
 					result.redeal = 3;
@@ -7929,6 +7918,7 @@ namespace fenmevan
 					result.Pairs = PairsChk.Range;
 					result.ct = 20;
 					result.FillEmptySpaces = 1;
+					result.dealtowaste = 0;
 					result.dif = 2;
 					result.skillluck = 2;
 					break;
@@ -8218,6 +8208,7 @@ namespace fenmevan
 					result.TargetBuild = new Ranges[] { Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Down, Ranges.Down, Ranges.Down, Ranges.Down };
 					result.Build = Ranges.None;
 					result.dealtowaste = 0;
+					result.ReShuffle = 4;
 					result.redeal = 3;
 					result.dif = 2;
 					result.skillluck = 2;
@@ -11207,7 +11198,7 @@ namespace fenmevan
 					result.sequence = SequenceChk.SameSuit;
 					result.NoGroupMoves = 1;
 					result.NoMovesToEmpty = 1;
-					result.NoMainDeck = 1;
+					result.ReShuffle = 1;
 					result.dealtowaste = 0;
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.deal = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
@@ -11225,7 +11216,7 @@ namespace fenmevan
 					result.sequence = SequenceChk.SameSuit;
 					result.NoGroupMoves = 1;
 					result.NoMovesToEmpty = 1;
-					result.NoMainDeck = 1;
+					result.ReShuffle = 1;
 					result.dealtowaste = 0;
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
 					result.deal = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 1 };
@@ -12857,6 +12848,7 @@ namespace fenmevan
 					result.TargetBuild = new Ranges[] { Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Down, Ranges.Down, Ranges.Down, Ranges.Down, Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Up };
 					result.Build = Ranges.None;
 					result.dealtowaste = 0;
+					result.ReShuffle = 4;
 					result.redeal = 2;
 					result.dif = 3;
 					result.skillluck = 2;
@@ -14585,6 +14577,7 @@ namespace fenmevan
 					result.ct = 25;
 					result.Pairs = PairsChk.Range;
 					result.FillEmptySpaces = 1;
+					result.dealtowaste = 0;
 					result.dif = 2;
 					result.skillluck = 2;
 					break;
@@ -14593,6 +14586,7 @@ namespace fenmevan
 					result.ct = 25;
 					result.Pairs = PairsChk.Pairs13;
 					result.FillEmptySpaces = 1;
+					result.dealtowaste = 0;
 					result.dif = 3;
 					result.skillluck = 2;
 					break;
@@ -15065,7 +15059,6 @@ namespace fenmevan
 					result.xaoc = 1;
 					result.sequence = SequenceChk.SameSuit;
 					result.NoMovesToEmpty = 1;
-					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
 					result.redeal = 2;
 					result.dif = 3;
@@ -16126,7 +16119,7 @@ namespace fenmevan
 					result.allopen = 1;
 					result.sequence = SequenceChk.SameSuit;
 					result.NoMovesToEmpty = 1;
-					result.NoMainDeck = 1;
+					result.dealtowaste = 0;
 					result.redeal = 2;
 					result.dif = 3;
 					result.skillluck = 4;
@@ -16228,7 +16221,7 @@ namespace fenmevan
 					result.dzx = 2;
 					result.allopen = 1;
 					result.NoMovesToEmpty = 1;
-					result.NoMainDeck = 1;
+					result.dealtowaste = 0;
 					result.redeal = 2;
 					result.dif = 3;
 					result.skillluck = 4;

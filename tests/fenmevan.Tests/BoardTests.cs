@@ -133,6 +133,26 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void ParisienneGathersItsPilesInOrderIntoTheEmptyStockForEachOfItsThreeRedealsThenRefuses()
+		{
+			App.Start(Games.PARISIENNE);
+			for (int redeal = 0; redeal < 3; redeal++)
+			{
+				while (Stock.Count > 0)
+					App.Tap(Stock.view);
+				var piles = Tableau.SelectMany(d => d).ToList();
+				App.Tap(Stock.view);
+				Assert.Equal(piles, Stock.ToList());
+				Assert.Empty(Tableau.SelectMany(d => d));
+			}
+			while (Stock.Count > 0)
+				App.Tap(Stock.view);
+			string end = Layout();
+			App.Tap(Stock.view);
+			Assert.Equal(end, Layout());
+		}
+
+		[Fact]
 		public void YukonMovesAnOpenCardWithAllCardsOnItOffTheClosedOnes()
 		{
 			App.Start(Games.YUKON);

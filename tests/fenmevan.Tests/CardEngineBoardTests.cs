@@ -540,6 +540,22 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void LaBelleLucieRedealsFromATapOnItsStockAsOftenAsItsTextSaysThenRefuses()
+		{
+			Start(Games.LABELLELUCIE);
+			var stock = App.Pile<Deck>("coloda");
+			string dealt = Position();
+			for (int redeal = 0; redeal < 2; redeal++)
+			{
+				Tap(stock.view);
+				Assert.NotEqual(dealt, Position());
+				dealt = Position();
+			}
+			Tap(stock.view);
+			Assert.Equal(dealt, Position());
+		}
+
+		[Fact]
 		public void ArrangementDragsAFansTopCardOntoATopOfItsRankAndOtherColour()
 		{
 			Start(Games.ARRANGEMENT);
