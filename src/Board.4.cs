@@ -1074,6 +1074,7 @@ namespace fenmevan
                                     if (CanMoveToEmpty (cd, d2) && CanMoveToTableau (d2, cd)) {
 									makeundo ();
 									df.Extract (d2, -1);
+									Score (-15);
 									d2.DeselectAll ();
 							chkempty ();
 								}

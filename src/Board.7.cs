@@ -92,6 +92,7 @@ namespace fenmevan
 												}
 
 												dp.clear(false);
+												Score(-15);
 												chkempty();
 												chk();
 												return;
@@ -112,6 +113,7 @@ namespace fenmevan
 											}
 
 											dp.clear(false);
+											Score(-15);
 											chkempty();
 											chk();
 											return;
@@ -165,6 +167,7 @@ namespace fenmevan
 
 										ds.Remove(e.Card, false);
 										d.Add(e.Card);
+										Score(-15);
 										d.DeselectAll();
 									}
 									break;
@@ -371,6 +374,16 @@ namespace fenmevan
 										}
 										break;
 									}
+								}
+								else if (Data.ggd.NoMovesToEmpty == 0 && CanMoveToEmpty(e.Card, d) && CanMoveToTableau(d, e.Card))
+								{
+									makeundo();
+
+									(sender as Deck).Remove(e.Card, false);
+									d.Add(e.Card);
+									Score(-15);
+									d.DeselectAll();
+									break;
 								}
 							}
 						}

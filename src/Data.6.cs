@@ -4725,7 +4725,7 @@ namespace fenmevan
 					result.open = new int[] { 4, 4, 4, 4, 7, 7, 7 };
 					result.xaoc = 1;
 					result.Spider = 1;
-					result.sequence = SequenceChk.AnyButMoveSuit;
+					result.sequence = SequenceChk.Any;
 					result.anytoempty = 1;
 					result.dealtowaste = 0;
 					result.redeal = 0;
@@ -6903,7 +6903,7 @@ namespace fenmevan
 					result.deal = new int[] { 13, 13, 13, 13 };
 					result.open = new int[] { 1, 1, 1, 1 };
 					result.allopen = 1;
-					result.sequence = SequenceChk.AnyButMoveSuit;
+					result.sequence = SequenceChk.Any;
 					result.xaoc = 1;
 					result.anytoempty = 1;
 					result.NoMainDeck = 1;
@@ -9215,7 +9215,7 @@ namespace fenmevan
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.ct = 4;
 					result.Spider = 1;
-					result.sequence = SequenceChk.AnyButMoveSuit;
+					result.sequence = SequenceChk.Any;
 					result.xaoc = 1;
 					result.anytoempty = 1;
 					result.NoDrawIfEmpty = 1;

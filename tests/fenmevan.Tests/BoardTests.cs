@@ -263,6 +263,31 @@ namespace fenmevan.Tests
 			Assert.Equal(4, Tableau[1].Count);
 		}
 
+		// standard scoring: minus 15 points for each card moved back from a foundation or a free cell
+		[Fact]
+		public void AlbatrossTakesACardDraggedFromAFoundationOntoAnEmptyWingForFifteenPoints()
+		{
+			App.Start(Games.ALBATROS);
+			Load((Found, 0, new[] { (1, 9) }), (Col, 1, new (int, int)[0]));
+			var nine = Foundations[0][0];
+			Data.s4et = 100;
+			Drag(nine, Tableau[1].view);
+			Assert.Same(Tableau[1], nine.pd);
+			Assert.Equal(85, Data.s4et);
+		}
+
+		[Fact]
+		public void EngineerSendsADoubleTappedFreeCellCardOntoTheTableauForFifteenPoints()
+		{
+			App.Start(Games.ENGINEER);
+			Load(Enumerable.Range(0, 8).Select(i => (Col, i, new[] { i == 1 ? (0, 9) : (1, 13) })).Append((Found, 0, new[] { (0, 8) })).ToArray());
+			Data.s4et = 100;
+			DoubleTap(Foundations[0][0]);
+			Assert.Empty(Foundations[0]);
+			Assert.Equal(8, Tableau[1].Last().Range);
+			Assert.Equal(85, Data.s4et);
+		}
+
 		[Fact]
 		public void GolfPlaysARankNextToTheFoundationAndTurnsTheStock()
 		{
