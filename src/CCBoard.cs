@@ -1432,7 +1432,7 @@ namespace fenmevan
                         {
                             if (o is Deck3)
                             {
-                                if (coloda3.Count > 0)
+                                if ((coloda3.Count > 0) && (Data.ggd.playtowaste > 0))
                                 {
                                     Card c = coloda3[coloda3.Count - 1];
                                     if (IsNext(e.Card, c, true) || IsNext(c, e.Card, true))

@@ -439,6 +439,9 @@ namespace fenmevan {
             string withSuitOrColor;
             string sequenceCol;
             string noGroupMoves=gData.NoGroupMoves==0?(gData.xaoc==0?mUtils.Res.ByName("CCORRECT1"):mUtils.Res.ByName("CCORRECT2")):mUtils.Res.ByName("ONECARDMOVED");
+            if (gData.AceOverKing == 1) {
+                noGroupMoves = mUtils.Res.ByName("ACEOVERKING")+" "+noGroupMoves;
+            }
             if (gData.AnyOnFoundation > 0) {
                 rangesRequ = mUtils.Res.ByName("ANYCARD");
             } else if (tBaseCard() == 0) {

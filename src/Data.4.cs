@@ -348,6 +348,7 @@ namespace fenmevan
 			if (gData.firsttofoundation == 1025) foundType = mUtils.Res.ByName("PKRN25");
 			if (gData.firsttofoundation == 1026) foundType = mUtils.Res.ByName("PKRN26");
 			if (gData.firsttofoundation == 21) foundType = mUtils.Res.ByName("PKRN21");
+			if (gData.AceOverKing == 1) foundation = mUtils.Res.ByName("ACEOVERKING") + " " + foundation;
 			String cardspermove = mUtils.Res.ByName("MAYBEMOVED");
 			String buildup = mUtils.Res.ByName("AREBUILD");
 			String emptycell;
@@ -498,7 +499,7 @@ namespace fenmevan
 				usdeal += "\n\n" + gData.HelpAddon;
 			uses = string.Format(template, deck,
 				gData.TableauNum, buildup, befoudation, golf, ece,
-				usdeal, mUtils.Res.ByName("HELPTEXT"), suit,
+				usdeal, gData.NoMainDeck == 0 ? mUtils.Res.ByName("HELPTEXT") : "", suit,
 				base1, move2, rangetext,
 				gData.FullHouse
 			);

@@ -16562,6 +16562,8 @@ namespace fenmevan
 					result.open = new int[] { 1, 1, 1, 1 };
 					result.Build = Ranges.Any;
 					result.sequence = SequenceChk.Any;
+					result.NoGroupMoves = 1;
+					result.anytoempty = 1;
 					result.redeal = 0;
 					result.dif = 4;
 					result.skillluck = 4;
@@ -17516,6 +17518,8 @@ namespace fenmevan
 					break;
 				case Games.TWOWAYS3:
 					result.TargetBuild = new Ranges[] { Ranges.UpDown, Ranges.UpDown, Ranges.UpDown, Ranges.UpDown };
+					result.AnyOnFoundation = 1;
+					result.anytoempty = 1;
 					result.redeal = 1;
 					result.dif = 3;
 					result.skillluck = 3;

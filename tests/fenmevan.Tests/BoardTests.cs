@@ -153,6 +153,20 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void TwoWays3FillsAnEmptyPileWithAnyCardBeforeAndAfterAFirstMove()
+		{
+			App.Start(Games.TWOWAYS3);
+			Load((Found, 0, new[] { (3, 13) }), (Found, 1, new[] { (1, 1) }), (Found, 2, new[] { (3, 9) }), (Found, 3, new[] { (1, 9) }),
+				(Col, 1, new[] { (0, 10) }), (Col, 2, new[] { (2, 12) }));
+			var (ten, queen) = (Tableau[1].Last(), Tableau[2].Last());
+
+			Drag(ten, Tableau[0].view);
+			Assert.Same(Tableau[0], ten.pd);
+			Drag(queen, Tableau[1].view);
+			Assert.Same(Tableau[1], queen.pd);
+		}
+
+		[Fact]
 		public void YukonMovesAnOpenCardWithAllCardsOnItOffTheClosedOnes()
 		{
 			App.Start(Games.YUKON);

@@ -985,5 +985,22 @@ namespace fenmevan.Tests
 			Drag(w, found[w.Range - 1].view);
 			Assert.Equal((w.Suit, w.Range), (found[w.Range - 1][0].Suit, found[w.Range - 1][0].Range));
 		}
+
+		[Fact]
+		public void LeakyQuiltRefusesAQuiltCardDraggedOntoTheWasteAsATapRefusesIt()
+		{
+			Start(Games.LEAKYQUILT);
+			var quilt = App.Pile<List<DeckCC[]>>("deck").SelectMany(r => r).Where(d => d.Count > 0 && !d[0].Back).Select(d => d[0]).ToList();
+			var waste = App.Pile<Deck3>("coloda3");
+			bool next(Card c) => waste.Count > 0 && c.Suit == waste.Last().Suit && Math.Abs(c.Range - waste.Last().Range) == 1;
+			for (int i = 0; i < 40 && !quilt.Any(next); i++)
+				Tap(App.Pile<Deck>("coloda").view);
+			var (c, w) = (quilt.First(next), waste.Last());
+			Tap(c);
+			Tap(w);
+			Assert.Same(w, waste.Last());
+			Drag(c, w);
+			Assert.Same(w, waste.Last());
+		}
 	}
 }
