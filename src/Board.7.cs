@@ -161,7 +161,7 @@ namespace fenmevan
 								Deck ds = sender as Deck;
 								if (ds != null)
 								{
-									if (CanMoveToEmpty(e.Card, d) && CanMoveToTableau(d, e.Card))
+									if (Data.ggd.NoMovesToEmpty == 0 && CanMoveToEmpty(e.Card, d) && CanMoveToTableau(d, e.Card))
 									{
 										makeundo();
 

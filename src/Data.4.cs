@@ -455,7 +455,7 @@ namespace fenmevan
 			String buildup;
 			if (gData.xaoc != 1)
 				golf = string.Format(mUtils.Res.ByName("SEQGROUP"), TRanges[(int)gData.Build],
-					TSeq[gData.sequence == SequenceChk.AnyButMoveSuit ? 4 : (int)gData.sequence]);
+					TSeq[gData.sequence == SequenceChk.AnyButMoveSuit || gData.sequence == SequenceChk.SameColorButMoveSuit ? 4 : (int)gData.sequence]);
 			else //xacoc
 				golf = mUtils.Res.ByName("XAOCGROUP");
 			if (gData.NoGroupMoves > 0)

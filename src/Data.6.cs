@@ -15081,6 +15081,7 @@ namespace fenmevan
 				case Games.BJKLONDIKE:
 					result.basecard = 1;
 					result.Build = Ranges.UpDown;
+					result.sequence = SequenceChk.Any;
 					result.redeal = 0;
 					result.dif = 3;
 					result.skillluck = 3;
@@ -15295,6 +15296,7 @@ namespace fenmevan
 					result.ct = 1;
 					result.TargetBuild = new Ranges[] { Ranges.UpDown };
 					result.AnyOnFoundation = 1;
+					result.targetsequence = new SequenceChk[] { SequenceChk.Any };
 					result.Build = Ranges.None;
 					result.NoMovesToEmpty = 1;
 					result.redeal = 0;
@@ -17866,6 +17868,7 @@ namespace fenmevan
 					result.cards = new int[] { 0, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.PrefCT = 16;
 					result.basecard = 1;
+					result.SpiderBase = 12;
 					result.ct = 8;
 					result.ca = 10;
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };

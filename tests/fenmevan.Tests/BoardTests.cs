@@ -340,6 +340,20 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void EightLegionsRemovesAFullSuitRunOfItsTwelveRanksAndIsWon()
+		{
+			App.Start(Games.EIGHTLEGIONS);
+			// seven suits removed, the eighth on the tableau
+			Load(Enumerable.Range(0, 7).Select(s => (Found, s, Run(s, 12, 1))).Append((Col, 0, Run(7, 12, 1))).ToArray());
+
+			DoubleTap(Tableau[0][0]);
+
+			Assert.Empty(Tableau[0]);
+			Assert.All(Foundations, f => Assert.Equal(12, f.Count));
+			Assert.NotNull(Host.FindByText("You won!"));
+		}
+
+		[Fact]
 		public void PyramidRemovesFreeCardsThatMakeThirteen()
 		{
 			App.Start(Games.PYRAMID);
