@@ -19956,10 +19956,12 @@ namespace fenmevan
 				case Games.LONGBRAID:
 					result.basecard = 1;
 					result.numdeck = 1;
-					result.ca = 8;
-					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
-					result.deal = new int[] { 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1 };
+					result.ca = 9;
+					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200 };
+					result.deal = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, ID == Games.LONGBRAID ? 24 : 20 };
+					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, ID == Games.LONGBRAID ? 24 : 20 };
+					result.NoBuild = new int[] { 0, 0, 0, 0, 0, 0, 0, 0, 1 };
+					result.FillEmptySpaces = 3;
 					result.ct = 8;
 					result.anytoempty = 1;
 					result.redeal = 2;
