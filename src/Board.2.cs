@@ -1275,10 +1275,21 @@ namespace fenmevan
 				}
 				break;
 			}
+			dealtbases ();
 			Data.redeal2 = Data.ggd.redeal;
 			coloda.State ();
 			infoupdate ();
 			PanelState ();
+		}
+
+		// foundations dealt a card each in a game with no base rank of its own start from the ranks dealt to them
+		void dealtbases ()
+		{
+			if (Data.ggd.basecard == 0 && Data.ggd.TargetBase == null && Data.ggd.AnyOnFoundation == 0 && target.Any (t => t.FreeCell == 0) && target.All (t => t.FreeCell != 0 || t.Count > 0)) {
+				Data.ggd.TargetBase = target.Select (t => t.FreeCell != 0 ? 0 : t[t.Count - 1].Range).ToArray ();
+				for (int i = 0; i < target.Length; i++)
+					target[i].TargetBase = Data.ggd.TargetBase[i];
+			}
 		}
 	}
 }

@@ -569,7 +569,7 @@ namespace fenmevan {
 				return false;
 			if (Data.time == 0)
 				StartTimer();
-			if (Data.ggd.basecard == 0) {
+			if (Data.ggd.basecard == 0 && Data.ggd.TargetBase == null) {
 				Data.ggd.basecard = c.Range;
 				setbaseimages();
 			}
@@ -637,7 +637,7 @@ namespace fenmevan {
 				return false;
 			if (Data.time == 0)
 				StartTimer();
-			if (Data.ggd.basecard == 0) {
+			if (Data.ggd.basecard == 0 && Data.ggd.TargetBase == null) {
 				Data.ggd.basecard = c.Range;
 				setbaseimages();
 			}

@@ -44,6 +44,7 @@ namespace fenmevan
 						target [i].     State ();
 					
 					}
+					dealtbases ();
 					if (Data.ggd.rdeal != null) {
 
 						for (int i=0; i<Data.ggd.rdeal.Count(); i++) {

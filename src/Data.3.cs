@@ -324,6 +324,9 @@ namespace fenmevan {
                 if (gData.basecard == 0) {
                     gData.basecard = ggd.basecard;
                 }
+                if (gData.TargetBase == null) {
+                    gData.TargetBase = ggd.TargetBase;
+                }
             } else {
                 isRealHelp = false;
                 gData = creategd(ttID);

@@ -167,6 +167,22 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void FormicFillsAGapWithACardOneRankBelowADealtFoundationWhicheverCardIsTouchedFirst()
+		{
+			App.Start(Games.FORMIC);
+			Load((Found, 0, new[] { (0, 9) }), (Found, 1, new[] { (1, 8) }), (Found, 2, new[] { (2, 3) }), (Found, 3, new[] { (3, 2) }),
+				(Col, 1, new[] { (0, 6) }), (Col, 2, new[] { (1, 5) }), (Col, 3, new[] { (2, 7) }));
+			var (six, five, seven) = (Tableau[1].Last(), Tableau[2].Last(), Tableau[3].Last());
+
+			Drag(six, Tableau[0].view);
+			Assert.Same(Tableau[1], six.pd);
+			Drag(five, Tableau[0].view);
+			Assert.Same(Tableau[2], five.pd);
+			Drag(seven, Tableau[0].view);
+			Assert.Same(Tableau[0], seven.pd);
+		}
+
+		[Fact]
 		public void YukonMovesAnOpenCardWithAllCardsOnItOffTheClosedOnes()
 		{
 			App.Start(Games.YUKON);
