@@ -19616,13 +19616,14 @@ namespace fenmevan
 					result.Pairs = PairsChk.Durak;
 					result.ca = 12;
 					result.all = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.deal = new int[] { 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0 };
+					result.deal = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.allopen = 1;
+					result.dealtowaste = 0;
 					result.ct = 1;
 					result.FillEmptySpaces = 1;
 					result.Build = Ranges.None;
-					result.bonus = new int[] { 2, 4, 0 };
+					result.bonus = new int[] { 2, 4, 4 };
 					result.redeal = 0;
 					result.dzl = 4;
 					result.dzp = 4;

@@ -168,6 +168,29 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void DurakRefillsTheGapsOfAPairFromTheStockAndIsWonWhenOneCardOfEachSuitIsLeft()
+		{
+			Start(Games.DURAK);
+			var grid = App.Pile<DeckFan[]>("work");
+			var stock = App.Pile<Deck>("coloda");
+			int n = stock.Count;
+			var (a, z) = (from x in grid from y in grid where x != y && x[0].Suit == y[0].Suit select (x, y)).First();
+			var (ca, cz) = (a[0], z[0]);
+			Tap(ca);
+			Tap(cz);
+			Assert.NotSame(ca, Assert.Single(a));
+			Assert.NotSame(cz, Assert.Single(z));
+			Assert.Equal(n - 2, stock.Count);
+			// the stock used up, a pair and one card of each suit left on the grid
+			BoardTests.Load(Enumerable.Range(0, 12).Select(i => ((byte)211, i, i < 6 ? new[] { new[] { (0, 2), (0, 9), (0, 5), (1, 3), (2, 4), (3, 5) }[i] } : new (int, int)[0]))
+				.Append(((byte)213, 1, new (int, int)[0])).ToArray());
+			grid = App.Pile<DeckFan[]>("work");
+			Tap(grid[0][0]);
+			Tap(grid[1][0]);
+			Assert.True(Won);
+		}
+
+		[Fact]
 		public void CardMahjongRemovesTwoFreeCardsOfOneRankAndColour()
 		{
 			var b = Start(Games.MAHJONG);
