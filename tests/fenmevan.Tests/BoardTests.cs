@@ -98,7 +98,7 @@ namespace fenmevan.Tests
 			Host.Settle();
 		}
 
-		const byte Col = 211, Found = 212, WastePile = 214;
+		internal const byte Col = 211, Found = 212, StockPile = 213, WastePile = 214;
 		static (int, int)[] Run(int suit, int from, int to) => Enumerable.Range(to, from - to + 1).Reverse().Select(r => (suit, r)).ToArray();
 
 		[Fact]

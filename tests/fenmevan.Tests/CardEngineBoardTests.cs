@@ -182,8 +182,8 @@ namespace fenmevan.Tests
 			Assert.NotSame(cz, Assert.Single(z));
 			Assert.Equal(n - 2, stock.Count);
 			// the stock used up, a pair and one card of each suit left on the grid
-			BoardTests.Load(Enumerable.Range(0, 12).Select(i => ((byte)211, i, i < 6 ? new[] { new[] { (0, 2), (0, 9), (0, 5), (1, 3), (2, 4), (3, 5) }[i] } : new (int, int)[0]))
-				.Append(((byte)213, 1, new (int, int)[0])).ToArray());
+			var left = new[] { (0, 2), (0, 9), (0, 5), (1, 3), (2, 4), (3, 5) };
+			BoardTests.Load(left.Select((c, i) => (BoardTests.Col, i, new[] { c })).Append((BoardTests.StockPile, 1, new (int, int)[0])).ToArray());
 			grid = App.Pile<DeckFan[]>("work");
 			Tap(grid[0][0]);
 			Tap(grid[1][0]);
