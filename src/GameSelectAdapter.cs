@@ -150,7 +150,7 @@ namespace fenmevan
             {
                 return mUtils.Res.ByName(ID.ToString() + "_C");
             }
-            if (gData.engine == GameEngine.dec)
+            if (gData.engine == GameEngine.dec || gData.engine == GameEngine.clean)
             {
                 return mUtils.Res.ByName(ID.ToString() + "_C");
             }
