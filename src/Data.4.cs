@@ -657,7 +657,7 @@ namespace fenmevan
 			var nd = (gData.numdeck + 1) * gData.NumSuits;
 			if (gData.HelpAddon != null)
 				nextdeal = gData.HelpAddon;
-			return string.Format(mUtils.Res.ByName("TEMPLATEMONTANA"),
+			return string.Format(mUtils.Res.ByName(gData.anytoempty == 1 ? "TEMPLATEGALLERY" : "TEMPLATEMONTANA"),
 				gData.ca * nd, gData.ca, 
 				gData.TdF > 0  ? mUtils.Res.ByName("MTACESONE") : 
 				gData.draw < 1 ? "" : mUtils.Res.ByName("REMOVEDACES"),
