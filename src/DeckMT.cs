@@ -83,7 +83,7 @@ namespace fenmevan
             {
                 for (int i = 0; i < this.Count - 1; i++)
                 {
-                    if (this[i + 1].Range != Data.NextRange(this[i].Range, 1, 3) || this[i].Suit != S) break;
+                    if (this[i + 1].Range != Data.NextRange(this[i].Range, 1, 3) || this[i].Range == Card.HiddenRange || this[i + 1].Range == Card.HiddenRange || this[i].Suit != S) break;
                     H++;
                 }
                 H++;
