@@ -8421,6 +8421,7 @@ namespace fenmevan
 					result.open = new int[] { 13, 13, 13, 13 };
 					result.allopen = 1;
 					result.Build = Ranges.None;
+					result.NoMovesToEmpty = 1;
 					result.ct = 6;
 					result.AnyOnFoundation = 1;
 					result.TargetBuild = new Ranges[] { Ranges.UpDown, Ranges.UpDown, Ranges.UpDown, Ranges.UpDown, Ranges.UpDown, Ranges.UpDown };
