@@ -537,10 +537,10 @@ namespace fenmevan
 				break;
 			case Games.PONYTAIL: // Pony Tail
 				for (i = 0; i < 4; i++) {
-					target[i].Insert (dealer.GetRange (1), 0);
+					target[i].Insert (dealer.Get (i, 1), 0);
 				}
 				for (i = 4; i < Data.ggd.ct; i++) {
-					target[i].Insert (dealer.GetRange (13), 0);
+					target[i].Insert (dealer.Get (i - 4, 13), 0);
 				}
 				i = 0;
 				c = dealer.GetRange (Card.RangeQ);
@@ -555,10 +555,10 @@ namespace fenmevan
 				break;
 			case Games.PONYTAILRELAXED: // Pony Tail Relaxed
 				for (i = 0; i < 4; i++) {
-					target[i].Insert (dealer.GetRange (1), 0);
+					target[i].Insert (dealer.Get (i, 1), 0);
 				}
 				for (i = 4; i < Data.ggd.ct; i++) {
-					target[i].Insert (dealer.GetRange (13), 0);
+					target[i].Insert (dealer.Get (i - 4, 13), 0);
 				}
 				i = 1;
 				c = dealer.GetRange (Card.RangeQ);

@@ -183,6 +183,21 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void PonyTailDealsItsEightFoundationsAnAceAndAKingOfEachSuitInEveryDeal()
+		{
+			foreach (var g in new[] { Games.PONYTAIL, Games.PONYTAILRELAXED })
+			{
+				App.Start(g);
+				for (int deal = 0; deal < 5; deal++)
+				{
+					Assert.Equal(new[] { (0, 1), (1, 1), (2, 1), (3, 1), (0, 13), (1, 13), (2, 13), (3, 13) }, Foundations.Select(f => (f.Single().Suit, f.Single().Range)));
+					App.Tap("E");
+					App.Tap("New game");
+				}
+			}
+		}
+
+		[Fact]
 		public void YukonMovesAnOpenCardWithAllCardsOnItOffTheClosedOnes()
 		{
 			App.Start(Games.YUKON);
