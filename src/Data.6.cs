@@ -11878,7 +11878,7 @@ namespace fenmevan
 					result.TargetBase = new int[] { 1, 1, 1, 1 };
 					result.TargetBuild = new Ranges[] { Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Up };
 					result.tocoloda = new int[] { 1, 1, 1, 1, 4, 1, 1, 1, 1 };
-					result.sequence = SequenceChk.Any;
+					result.sequence = SequenceChk.SameSuit;
 					result.anytoempty = 1;
 					result.redeal = 2;
 					result.CustomHelp = mUtils.Res.ByName("PROPELLER_C");
@@ -11922,7 +11922,7 @@ namespace fenmevan
 					result.TargetBase = new int[] { 1, 1, 1, 1 };
 					result.TargetBuild = new Ranges[] { Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Up };
 					result.tocoloda = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.sequence = SequenceChk.Any;
+					result.sequence = SequenceChk.SameSuit;
 					result.anytoempty = 1;
 					result.redeal = 2;
 					result.CustomHelp = mUtils.Res.ByName("KYOTO_C");
@@ -11942,7 +11942,7 @@ namespace fenmevan
 					result.TargetBase = new int[] { 1, 1, 1, 1 };
 					result.TargetBuild = new Ranges[] { Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Up };
 					result.tocoloda = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.sequence = SequenceChk.Any;
+					result.sequence = SequenceChk.SameSuit;
 					result.anytoempty = 1;
 					result.redeal = 2;
 					result.CustomHelp = mUtils.Res.ByName("SLANT_C");
@@ -11963,7 +11963,7 @@ namespace fenmevan
 					result.TargetBase = new int[] { 1, 1, 1, 1, 13, 13, 13, 13 };
 					result.TargetBuild = new Ranges[] { Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Down, Ranges.Down, Ranges.Down, Ranges.Down };
 					result.tocoloda = new int[] { 2, 2, 2, 2, 2, 2, 2, 2 };
-					result.sequence = SequenceChk.Any;
+					result.sequence = SequenceChk.SameSuit;
 					result.anytoempty = 1;
 					result.redeal = 1;
 					result.CustomHelp = mUtils.Res.ByName("ALCAZAR_C");
@@ -11983,7 +11983,7 @@ namespace fenmevan
 					result.TargetBase = new int[] { 1, 1, 1, 1 };
 					result.TargetBuild = new Ranges[] { Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Up };
 					result.tocoloda = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.sequence = SequenceChk.Any;
+					result.sequence = SequenceChk.SameSuit;
 					result.anytoempty = 1;
 					result.redeal = 2;
 					result.CustomHelp = mUtils.Res.ByName("PYTHAGOR_C");
@@ -12027,7 +12027,7 @@ namespace fenmevan
 					result.TargetBase = new int[] { 1, 1, 1, 1 };
 					result.TargetBuild = new Ranges[] { Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Up };
 					result.tocoloda = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.sequence = SequenceChk.Any;
+					result.sequence = SequenceChk.SameSuit;
 					result.anytoempty = 1;
 					result.redeal = 2;
 					result.CustomHelp = mUtils.Res.ByName("HOURGLASS_C");
@@ -12047,7 +12047,7 @@ namespace fenmevan
 					result.TargetBase = new int[] { 1, 1, 1, 1 };
 					result.TargetBuild = new Ranges[] { Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Up };
 					result.tocoloda = new int[] { 2, 2, 2, 2, 2, 2, 2, 2 };
-					result.sequence = SequenceChk.Any;
+					result.sequence = SequenceChk.SameSuit;
 					result.anytoempty = 1;
 					result.redeal = 1;
 					result.CustomHelp = mUtils.Res.ByName("BUTTJOINT_C");
@@ -12067,7 +12067,7 @@ namespace fenmevan
 					result.TargetBase = new int[] { 1, 1, 1, 1 };
 					result.TargetBuild = new Ranges[] { Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Up };
 					result.tocoloda = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-					result.sequence = SequenceChk.Any;
+					result.sequence = SequenceChk.SameSuit;
 					result.anytoempty = 1;
 					result.redeal = 2;
 					result.CustomHelp = mUtils.Res.ByName("CASABLANCO_C");

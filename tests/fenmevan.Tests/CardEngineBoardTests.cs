@@ -1025,5 +1025,20 @@ namespace fenmevan.Tests
 			Drag(c, w);
 			Assert.Same(w, waste.Last());
 		}
+
+		[Fact]
+		public void SlantsFoundationRefusesACardOfAnotherSuitAndTakesOneOfItsOwn()
+		{
+			Start(Games.SLANT);
+			BoardTests.Load((BoardTests.Found, 0, new[] { (1, 1) }), (BoardTests.Col, 0, new[] { (2, 2) }), (BoardTests.Col, 1, new[] { (1, 2) }));
+			var cells = App.Pile<Deck[]>("deck");
+			var ace = App.Pile<Deck[]>("target")[0];
+			var (other, own) = (cells[0][0], cells[1][0]);
+			Drag(other, ace.view);
+			Assert.Same(cells[0], other.pd);
+			Assert.Single(ace);
+			Drag(own, ace.view);
+			Assert.Same(ace, own.pd);
+		}
 	}
 }
