@@ -8,7 +8,7 @@ namespace fenmevan
 	{
 		public Random r = null;
 		public int[] suits = null;	// suit of each pack part, negative: left out; null: 0..3
-		public int[] ranges = null;	// ranges[k] > 0: range k is in the pack, Card.Joker: two jokers a deck; null: 1..13
+		public int[] ranges = null;	// ranges[k] > 0: range k is in the pack, Card.Joker: two jokers a deck (suit 0 red, suit 2 black); null: 1..13
 		public int Decs = 1;
 		public int From = 1;		// 0: range 0 cards (the gaps) are dealt too
 		public bool Back = false;
@@ -81,7 +81,7 @@ namespace fenmevan
 			if (joker)
 			{
 				l.Add(ToByte(0, Card.Joker));
-				l.Add(ToByte(1, Card.Joker));
+				l.Add(ToByte(2, Card.Joker));
 			}
 			return l;
 		}

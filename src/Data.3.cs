@@ -667,6 +667,8 @@ namespace fenmevan {
                 }
                 if (gData.xaoc > 0) {
                     wasteRedeal += " "+mUtils.Res.ByName("JOKERT");
+                } else {
+                    wasteRedeal += " "+mUtils.Res.ByName("JOKERN");
                 }
             }
             philo = gData.FillEmptySpaces==1?mUtils.Res.ByName("EMPTYFILLED"):(gData.FillEmptySpaces==3||gData.FillEmptySpaces==4?mUtils.Res.ByName("EMPTYFILLED"+gData.FillEmptySpaces):"");

@@ -308,6 +308,22 @@ namespace fenmevan.Tests
 			Assert.Equal(4, Tableau[1].Count);
 		}
 
+		// a joker goes on a foundation of its own colour (suits 0 and 1 red, 2 and 3 black), so one of the dealt pair is black
+		[Fact]
+		public void JokerCellDealsOneJokerOfEachColourSoABlackFoundationTakesAJoker()
+		{
+			App.Start(Games.JOKERCELL);
+			var jokers = Tableau.SelectMany(d => d).Where(c => c.Range == Card.Joker).Select(c => c.Suit).ToArray();
+			Assert.Equal(2, jokers.Length);
+			// a King in a free cell keeps the board from finishing itself
+			Load((Found, 0, new[] { (0, 13) }), (Found, 4, new[] { (0, 1) }), (Found, 5, new[] { (1, 1) }), (Found, 6, new[] { (2, 1) }), (Found, 7, new[] { (3, 1) }),
+				(Col, 0, new[] { (jokers[0], Card.Joker) }), (Col, 1, new[] { (jokers[1], Card.Joker) }));
+			Drag(Tableau[0][0], Foundations[6].view);
+			Drag(Tableau[1][0], Foundations[6].view);
+			Assert.Equal(2, Foundations[6].Count);
+			Assert.Equal(Card.Joker, Foundations[6][0].Range);
+		}
+
 		// standard scoring: minus 15 points for each card moved back from a foundation or a free cell
 		[Fact]
 		public void AlbatrossTakesACardDraggedFromAFoundationOntoAnEmptyWingForFifteenPoints()
