@@ -12253,10 +12253,10 @@ namespace fenmevan
 					break;
 				case Games.ARRANGEMENT:
 					result.engine = GameEngine.ord;
-					result.ca = 13;
-					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
-					result.deal = new int[] { 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7 };
-					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
+					result.ca = 14;
+					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 0 };
+					result.deal = new int[] { 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7 };
+					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.ct = 13;
 					result.draw = 4;
 					result.Build = Ranges.Same;
@@ -12269,10 +12269,10 @@ namespace fenmevan
 				case Games.ARRANGEMENT2:
 					result.engine = GameEngine.ord;
 					result.numdeck = 1;
-					result.ca = 13;
-					result.all = new int[] { 8, 8, 8, 8, 8, 8, 8, 8, 8, 8, 8, 8, 8 };
-					result.deal = new int[] { 15, 15, 15, 15, 15, 15, 15, 15, 15, 15, 15, 15, 15 };
-					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
+					result.ca = 14;
+					result.all = new int[] { 8, 8, 8, 8, 8, 8, 8, 8, 8, 8, 8, 8, 8, 0 };
+					result.deal = new int[] { 15, 15, 15, 15, 15, 15, 15, 15, 15, 15, 15, 15, 15, 15 };
+					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.ct = 13;
 					result.draw = 8;
 					result.Build = Ranges.Same;
@@ -12284,10 +12284,10 @@ namespace fenmevan
 					break;
 				case Games.ARRANGEMENTB3:
 					result.engine = GameEngine.ord;
-					result.ca = 13;
-					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
-					result.deal = new int[] { 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7 };
-					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.ca = 14;
+					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 0 };
+					result.deal = new int[] { 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7 };
+					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
 					result.ct = 13;
 					result.draw = 4;
 					result.Build = Ranges.Same;
@@ -12300,10 +12300,10 @@ namespace fenmevan
 				case Games.ARRANGEMENT36:
 					result.engine = GameEngine.ord;
 					result.cards = new int[] { 0, 1, 0, 0, 0, 0, 6, 7, 8, 9, 10, 11, 12, 13, 0 };
-					result.ca = 9;
-					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4 };
-					result.deal = new int[] { 7, 7, 7, 7, 7, 7, 7, 7, 7 };
-					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1 };
+					result.ca = 10;
+					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 0 };
+					result.deal = new int[] { 7, 7, 7, 7, 7, 7, 7, 7, 7, 7 };
+					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.ct = 9;
 					result.draw = 4;
 					result.Build = Ranges.Same;
@@ -16743,11 +16743,11 @@ namespace fenmevan
 					break;
 				case Games.ORDER:
 					result.engine = GameEngine.ord;
-					result.ca = 13;
+					result.ca = 14;
 					result.ct = 13;
-					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
-					result.deal = new int[] { 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7 };
-					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
+					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 0 };
+					result.deal = new int[] { 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7 };
+					result.open = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
 					result.allopen = 1;
 					result.draw = 4;
 					result.Build = Ranges.Same;
@@ -16759,11 +16759,11 @@ namespace fenmevan
 					break;
 				case Games.ORDERR:
 					result.engine = GameEngine.ord;
-					result.ca = 13;
+					result.ca = 14;
 					result.ct = 13;
-					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4 };
-					result.deal = new int[] { 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7 };
-					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
+					result.all = new int[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 0 };
+					result.deal = new int[] { 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7 };
+					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
 					result.draw = 4;
 					result.Build = Ranges.Same;
 					result.anytoempty = 1;

@@ -590,6 +590,22 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void ArrangementDealsThirteenFansAndAnEmptyOneAndIsWonWhenEveryOtherFanHoldsTheFourCardsOfOneRank()
+		{
+			Start(Games.ARRANGEMENT);
+			var fans = App.Pile<DeckFan[]>("work");
+			Assert.Equal(new[] { 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 0 }, fans.Select(f => f.Count));
+			// Aces to Queens gathered in fans 0-11, three Kings in fan 12 and the red King of suit 3 alone in fan 13
+			(int, int)[] rank(int r, int n) => new[] { (0, r), (2, r), (1, r), (3, r) }.Take(n).ToArray();
+			BoardTests.Load(Enumerable.Range(0, 14).Select(i => (BoardTests.Col, i, i < 12 ? rank(i + 1, 4) : i == 12 ? rank(13, 3) : new[] { (3, 13) })).ToArray());
+			fans = App.Pile<DeckFan[]>("work");
+			Assert.False(Won);
+			Drag(fans[13].Last(), fans[12].view);
+			Assert.Empty(fans[13]);
+			Assert.True(Won);
+		}
+
+		[Fact]
 		public void OonsooMovesATopCardOntoTheSameRankOfTheNextSuit()
 		{
 			Start(Games.OONSOO);
