@@ -15984,6 +15984,7 @@ namespace fenmevan
 					break;
 				case Games.BUSYFIVES:
 					result.basecard = 5;
+					result.AceOverKing = 1;
 					result.numdeck = 1;
 					result.ca = 12;
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };

@@ -167,6 +167,18 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void BusyFivesUpFoundationTurnsFromKingToAceSoAllHundredAndFourCardsGoHome()
+		{
+			App.Start(Games.BUSYFIVES);
+			Load((Found, 0, Run(0, 13, 5)), (Col, 0, new[] { (0, 1) }));
+			var ace = Tableau[0].Last();
+
+			Drag(ace, Foundations[0].view);
+
+			Assert.Same(Foundations[0], ace.pd);
+		}
+
+		[Fact]
 		public void FormicFillsAGapWithACardOneRankBelowADealtFoundationWhicheverCardIsTouchedFirst()
 		{
 			App.Start(Games.FORMIC);
