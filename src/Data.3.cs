@@ -442,7 +442,7 @@ namespace fenmevan {
             string withSuitOrColor;
             string sequenceCol;
             string noGroupMoves=gData.NoGroupMoves==0?(gData.xaoc==0?mUtils.Res.ByName("CCORRECT1"):mUtils.Res.ByName("CCORRECT2")):mUtils.Res.ByName("ONECARDMOVED");
-            if (gData.AceOverKing == 1) {
+            if (gData.AceOverKing == 1 || (tBaseCard() != 1 && (gData.Build == Ranges.Down || gData.Build == Ranges.SameAndDown || gData.Build == Ranges.DownButSameLast))) {
                 noGroupMoves = mUtils.Res.ByName("ACEOVERKING")+" "+noGroupMoves;
             }
             if (gData.AnyOnFoundation > 0) {
