@@ -370,6 +370,7 @@ namespace fenmevan
         {
             if (e.Action == CardAction.Tap) { coloda_PointerPressed(sender); return; }
             if (e.Action == CardAction.Drop) { coloda_PointerPressed(sender); }
+            if (e.Action == CardAction.None) { coloda_PointerPressed(sender); }
         }
         public override void newgame(bool regenerate=false)
         {

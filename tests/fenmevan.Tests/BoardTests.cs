@@ -450,6 +450,40 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void PyramidTurnsItsWasteBackIntoTheEmptyStockOnATapForEachOfItsTwoRedealsThenRefuses()
+		{
+			App.Start(Games.PYRAMID);
+			var stock = App.Pile<DeckC>("coloda");
+			var waste = App.Pile<Deck3[]>("coloda3")[0];
+			var passed = App.Pile<Cards[]>("list")[0];
+			// a tap at a player's pace: two quick taps on one card are a double tap
+			void tapStock()
+			{
+				Looper.Advance(300);
+				App.Tap(stock.view);
+			}
+			string shown() => ((ViewGroup)stock.view).GetChildAt(0) is BaseStack b ? b.Text : null;
+			foreach (var left in new[] { "2", "1", "<" })
+			{
+				while (stock.Count > 0)
+					tapStock();
+				Assert.Equal(left, shown());
+				var cards = passed.Concat(waste).ToList();
+				tapStock();
+				if (left == "<")
+				{
+					Assert.Empty(stock);
+					Assert.Equal(cards, passed.Concat(waste));
+				}
+				else
+				{
+					Assert.Equal(cards.Count, stock.Count);
+					Assert.Empty(waste);
+				}
+			}
+		}
+
+		[Fact]
 		public void LogicPlacesTheDrawnCardOnlyBesideARankOneApart()
 		{
 			App.Start(Games.LOGIC);
