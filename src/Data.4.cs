@@ -431,6 +431,8 @@ namespace fenmevan
 			String PU;
 			PU = gData.allcards == 1 ? mUtils.Res.ByName("PYRAMIDONLYMAIN") : mUtils.Res.ByName("PYRAMIDALL");
 			uses = PU + " " + seq + " " + firstf + " " + mUtils.Res.ByName("PYRAMIDRULES");
+			if (gData.targetorcell != null && gData.targetorcell.Contains(1))
+				uses += " " + mUtils.Res.ByName("PYRAMIDCELL");
 			return uses;
 		}
 		static String RulesSpider()

@@ -94,6 +94,7 @@ namespace fenmevan
 
         bool IsCardFree(Card c, bool chkback = true)
         {
+            if (c.pd is Deck) return (c.pd as Deck).FreeCell > 0;
             if (c.pd is DeckH)
             {
                 int i = 0;
@@ -329,6 +330,7 @@ namespace fenmevan
                 target[i].DropZone= true;
                 if (Data.ggd.targetorcell != null) target[i].FreeCell = Data.ggd.targetorcell[i];
                 else target[i].FreeCell = 0;
+                if (target[i].FreeCell > 0) target[i].Back = false;
                 main2.AddView(target[i].bsw);
                 target[i].cHandler += (target_cHandler);
             }
@@ -496,6 +498,11 @@ namespace fenmevan
         Card Selected()
         {
             Card ca = null;
+            for (int i = 0; i < target.Length; i++)
+            {
+                ca = target[i].FirstSelected();
+                if (ca != null) return ca;
+            }
             if (coloda3 != null)
                 for (int i = 0; i < coloda3.Length; i++)
                 {
@@ -521,16 +528,16 @@ namespace fenmevan
                 if (!work[i].Disabled)
                     return false;
             }
-            if (Data.ggd.allcards == 1) return true;
-            if (coloda3 != null)
-                for (i = 0; i < coloda3.Length; i++)
-                    if (coloda3[i].Count > 0) return false;
-            if (coloda.Count > 0) return false;
             for (i = 0; i < Data.ggd.ct; i++)
             {
                 if (target[i].Count > 0)
                     if (target[i].FreeCell > 0) return false;
             }
+            if (Data.ggd.allcards == 1) return true;
+            if (coloda3 != null)
+                for (i = 0; i < coloda3.Length; i++)
+                    if (coloda3[i].Count > 0) return false;
+            if (coloda.Count > 0) return false;
             return true;
         }
 
@@ -659,6 +666,59 @@ namespace fenmevan
                     }
                 }
         }
+        // свободная карта в пустую ячейку резерва
+        bool ToCell(Card c, Deck d)
+        {
+            if (c == null || d == null || d.FreeCell == 0 || d.Count > 0) return false;
+            if (!(c.pd is DeckH) && !(c.pd is Deck3)) return false;
+            makeundo();
+            c.Deselect();
+            if (c.pd is DeckH)
+            {
+                c.Disabled = true;
+                c = new Card(c.Suit, c.Range);
+            }
+            else coloda3Remove(c);
+            d.Add(c);
+            Deselect();
+            return true;
+        }
+
+        // карта из ячейки резерва: король один или пара со свободной картой
+        void CellPair(Card c, Card c2)
+        {
+            makeundo();
+            tomove = new List<Card>();
+            tomovebase = new List<View>();
+            foreach (Card a in c2 == null ? new[] { c } : new[] { c, c2 })
+            {
+                tomove.Add(a);
+                if (a.pd is DeckH)
+                {
+                    tomovebase.Add(a);
+                    a.Disabled = true;
+                }
+                else if (a.pd is Deck3)
+                {
+                    tomovebase.Add((a.pd as Deck3).sw);
+                    coloda3Remove(a);
+                }
+                else if (a.pd is DeckC)
+                {
+                    tomovebase.Add(coloda.sw);
+                    coloda.Remove(a, false);
+                }
+                else
+                {
+                    tomovebase.Add((a.pd as Deck).bsw);
+                    (a.pd as Deck).Remove(a, false);
+                }
+            }
+            T_td = target[0];
+            Score(c2 == null ? 10 : 20);
+            Deselect();
+            DealNext();
+        }
         #endregion
         #region Изображения столбцов основная колода число колодунами со стеками
         void setbaseimages(bool empty=false)
@@ -753,7 +813,9 @@ namespace fenmevan
                                     Score(20);
                                     DealNext();
                             }
+                            else if (c2.pd is Deck) CellPair(c2, e.Card);
                         }
+                        else if (c2 == null) ToCell(e.Card, e.obj as Deck);
                         break;
                     }
             }
@@ -862,6 +924,11 @@ namespace fenmevan
                             Score(20);
                             Deselect();
                             DealNext();
+                            return;
+                        }
+                        else if (c1.pd is Deck)
+                        {
+                            CellPair(c1, c2);
                             return;
                         }
                     }else
@@ -1156,6 +1223,14 @@ namespace fenmevan
                                         return;
                                     }
                                 }
+                                else if (c.pd is Deck)
+                                {
+                                    if (IsPair(c, s[s.Count - 1]))
+                                    {
+                                        CellPair(c, s[s.Count - 1]);
+                                        return;
+                                    }
+                                }
                             }
                             
                             Deselect();
@@ -1207,7 +1282,7 @@ namespace fenmevan
                         Card c2=e.obj2!=null ? e.obj2 as Card : null;
                         if(c2==null)
                         {
-                            Deselect();
+                            if (!ToCell(e.Card, e.obj as Deck)) Deselect();
                             break;
                         }
                         if (IsPair(e.Card, c2))
@@ -1271,6 +1346,7 @@ namespace fenmevan
                                 Deselect();
                                 DealNext();
                             }
+                            else if (c2.pd is Deck) CellPair(c2, e.Card);
                             else Deselect();
                         }
                         else Deselect();
@@ -1348,6 +1424,7 @@ namespace fenmevan
                                     Deselect();
                                     DealNext();
                                 }
+                                else if (c1.pd is Deck) CellPair(c1, e.Card);
                                 
                             }
                             else
@@ -1367,15 +1444,40 @@ namespace fenmevan
             switch (e.Action)
             {
                 case CardAction.None:
-                    Deselect();
+                    if (!ToCell(Selected(), sender as Deck)) Deselect();
                     break;
                 case CardAction.Drop:
-                    Deselect();
-                    break;
+                    {
+                        Card c2 = e.obj2 != null ? e.obj2 as Card : null;
+                        if (c2 != null && IsCardFree(e.Card) && IsPair(e.Card, c2))
+                        {
+                            CellPair(e.Card, c2);
+                            return;
+                        }
+                        Deselect();
+                        break;
+                    }
                 case CardAction.DTap:
                     Deselect();
                     break;
                 case CardAction.Tap:
+                    if (IsCardFree(e.Card))
+                    {
+                        Card c1 = Selected();
+                        if (IsPair(e.Card, null))
+                        {
+                            CellPair(e.Card, null);
+                            return;
+                        }
+                        if (c1 != null && !c1.Equals(e.Card) && IsPair(e.Card, c1))
+                        {
+                            CellPair(e.Card, c1);
+                            return;
+                        }
+                        if (c1 != null && c1.Equals(e.Card)) c1.Deselect();
+                        else Select(e.Card);
+                        break;
+                    }
                     Deselect();
 
                     break;
@@ -1596,7 +1698,7 @@ namespace fenmevan
         }
         public override bool IsTarget(Card c, Cards d)
         {
-            
+            if (d is Deck && d.FreeCell > 0 && d.Count == 0 && (c.pd is DeckH || c.pd is Deck3)) return true;
             return false;
         }
         public override bool IsTarget(Card c, Card z)
@@ -1604,7 +1706,7 @@ namespace fenmevan
             int i;
             if (z.Disabled) return false;
             if (c.Disabled) return false;
-            if (z.pd is DeckH)
+            if (z.pd is DeckH || z.pd is Deck)
             {
                 if (IsCardFree(z) && IsPair(c, z)) return true;
             }else if (z.pd is Deck3)

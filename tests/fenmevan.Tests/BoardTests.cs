@@ -484,6 +484,33 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void PyramidWithReserveTakesAFreeCardIntoItsCellAndPairsItFromThereAndUndoPutsItBack()
+		{
+			App.Start(Games.RESERVEDPYRAMID);
+			// a pyramid whose bottom row starts with an Eight and a Five
+			var rest = Enumerable.Range(0, 4).SelectMany(s => Enumerable.Range(1, 13).Select(r => (s, r))).Where(c => c != (0, 8) && c != (1, 5)).ToList();
+			Load((Col, 1, rest.Take(21).Append((0, 8)).Append((1, 5)).Concat(rest.Skip(21).Take(5)).ToArray()));
+			var work = App.Pile<DeckH>("work");
+			var (discard, cell) = (Foundations[0], Foundations[1]);
+			var (eight, five) = (work[21], work[22]);
+
+			Tap(eight);
+			App.Tap(cell.view);
+			Assert.True(eight.Disabled);
+			Assert.Equal((0, 8, false), (cell.Single().Suit, cell.Single().Range, cell.Single().Back));
+
+			Drag(five, cell[0]);
+			Assert.Empty(cell);
+			Assert.True(five.Disabled);
+			Assert.Equal(13, discard.Sum(c => c.Range));
+
+			// undo loads the piles anew
+			TapUndo();
+			Assert.Equal((0, 8), (Foundations[1].Single().Suit, Foundations[1].Single().Range));
+			Assert.False(App.Pile<DeckH>("work")[22].Disabled);
+		}
+
+		[Fact]
 		public void LogicPlacesTheDrawnCardOnlyBesideARankOneApart()
 		{
 			App.Start(Games.LOGIC);
