@@ -587,7 +587,9 @@ namespace fenmevan {
                     }
                     if (good) {
                         if (i < gData.TargetBuild.Length) {
-                            kcSeq=kcSeq+(i+1).ToString()+" : "+TRanges[(int)gData.TargetBuild[i]]+(i!=gData.TargetBuild.Length-1?", ":"");
+                            // the first foundation has none to its left: it takes any rank (Osmosis)
+                            Ranges tb = (i == 0 && gData.TargetBuild[i] == Ranges.AnyButExist) ? Ranges.Any : gData.TargetBuild[i];
+                            kcSeq=kcSeq+(i+1).ToString()+" : "+TRanges[(int)tb]+(i!=gData.TargetBuild.Length-1?", ":"");
                         }
                     }
                 }
