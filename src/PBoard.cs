@@ -669,8 +669,7 @@ namespace fenmevan
         // свободная карта в пустую ячейку резерва
         bool ToCell(Card c, Deck d)
         {
-            if (c == null || d == null || d.FreeCell == 0 || d.Count > 0) return false;
-            if (!(c.pd is DeckH) && !(c.pd is Deck3)) return false;
+            if (c == null || !IsTarget(c, d)) return false;
             makeundo();
             c.Deselect();
             if (c.pd is DeckH)
