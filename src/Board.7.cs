@@ -201,7 +201,6 @@ namespace fenmevan
 										e.Card.Deselect();
 										d.Insert(e.Card, 0);
 										Score(10);
-										chk();
 									}
 							}
 							else
@@ -216,7 +215,6 @@ namespace fenmevan
 									e.Card.Deselect();
 									d.Insert(e.Card, 0);
 									Score(10);
-									chk();
 								}
 							}
 						}

@@ -320,6 +320,25 @@ namespace fenmevan.Tests
 			Assert.Equal(4, Tableau[1].Count);
 		}
 
+		// the drop is checked once, so one auto-finish carries the other cards home
+		[Fact]
+		public void FreeCellCardDraggedOntoItsFoundationStartsTheAutoFinishThatEndsInAWin()
+		{
+			App.Start(Games.FREECELL);
+			var states = new List<BoardState>();
+			Data.board.statechanged += (s, e) => states.Add(e.Type);
+			Load((Found, 0, new[] { (2, 3) }), (Found, 4, Run(0, 13, 1)), (Found, 5, Run(1, 13, 1)), (Found, 6, Run(2, 2, 1)), (Found, 7, Run(3, 13, 1)),
+				(Col, 0, Run(2, 13, 4)));
+
+			Drag(Foundations[0][0], Foundations[6].view);
+			Host.Settle();
+
+			Assert.Contains(BoardState.AutoFinish, states);
+			Assert.Equal(BoardState.Win, states.Last());
+			Assert.Equal(13, Foundations[6].Count);
+			Assert.NotNull(Host.FindByText("You won!"));
+		}
+
 		// a joker goes on a foundation of its own colour (suits 0 and 1 red, 2 and 3 black), so one of the dealt pair is black
 		[Fact]
 		public void JokerCellDealsOneJokerOfEachColourSoABlackFoundationTakesAJoker()
