@@ -302,7 +302,7 @@ namespace fenmevan
 							ShiftRight(e.Card);
 							break;
 						}
-					chk();
+					Card._Handler.PostDelayed(chk, 350);
 					break;
 
 				case CardAction.None:

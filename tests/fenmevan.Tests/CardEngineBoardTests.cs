@@ -167,6 +167,24 @@ namespace fenmevan.Tests
 			});
 		}
 
+		// a shifted card takes its new value when its move ends; the rows are checked after that
+		[Fact]
+		public void CubeRowsIsWonByTheSwipeThatPutsItsRowsInOrder()
+		{
+			Start(Games.CUBER);
+			var grid = App.Pile<DeckCube>("deck");
+			// each row a run of one suit, but the first column one row low
+			for (int i = 0; i < 4; i++)
+				for (int j = 0; j < 4; j++)
+					grid.GetYX(i, j).set(j == 0 ? (i + 3) % 4 : i, j + 1);
+			var r = Host.ScreenBounds(grid.GetYX(2, 0));
+			Looper.Advance(300);
+			Host.Drag(r.CenterX(), r.CenterY(), r.CenterX(), r.CenterY() - r.Height());
+
+			Assert.Equal(new[] { 0, 1, 2, 3 }, Enumerable.Range(0, 4).Select(i => grid.GetYX(i, 0).Suit));
+			Assert.True(Won);
+		}
+
 		[Fact]
 		public void DurakRefillsTheGapsOfAPairFromTheStockAndIsWonWhenOneCardOfEachSuitIsLeft()
 		{
