@@ -504,6 +504,8 @@ namespace fenmevan
 									makeundo ();
 									o.Remove (selected, false);
 										deck [i].Add (cd);
+										if (IsCell (o))
+											Score (-15);
 									chk();
 									return;
 										
@@ -518,6 +520,8 @@ namespace fenmevan
 										o.Remove(selected, false);
 										
 										deck [i].Add (cd);
+										if (IsCell (o))
+											Score (-15);
 										chk();
 										return;
 									}
@@ -686,7 +690,7 @@ namespace fenmevan
                                         cd2.Deselect();
 										
 										d.Add (cd2);
-										Score (5);
+										Score (IsCell (o) ? -15 : 5);
 									}
 								
 									o.Deselect ();
@@ -700,7 +704,7 @@ namespace fenmevan
 							if (CanMoveToEmpty (cd, d) && CanMoveToTableau (d, cd)) {
 							    makeundo();
 								o.Remove (cd, false);
-								Score (5);
+								Score (IsCell (o) ? -15 : 5);
 							cd.Deselect ();
 							d.Add (cd);
 						}
@@ -1115,7 +1119,7 @@ namespace fenmevan
 										makeundo ();
 										du.Remove (cd, false);
 
-										Score (5);
+										Score (IsCell (du) ? -15 : 5);
 										cd.Deselect ();
 										d2.Add (cd);
 										chkempty ();

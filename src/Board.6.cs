@@ -678,7 +678,7 @@ namespace fenmevan
 														d1.Remove(selectedCard, false); // удаляем выбранную карту из рабочей кучи
 														selectedCard.Deselect(); // убираем выбор с карты
 														d.Add(selectedCard); // добавляем выбранную карту к полю
-														Score(5); // прибавляем 5 очков, заход карты из колоды на поле
+														Score(IsCell(d1) ? -15 : 5); // прибавляем 5 очков, заход карты из колоды на поле
 													}
 													break;
 												}

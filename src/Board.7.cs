@@ -577,6 +577,9 @@ namespace fenmevan
 		protected DeckUniversal[] Reserves => reserve;
 		protected Deck[] Targets => target;
 
+		// a reserve that takes a card back (rhold, King Albert and Sign) serves as a free cell: a card moved from it to the tableau costs 15, as from a free cell
+		static bool IsCell(DeckUniversal d) => d.Storage > 0 && d.Storage < 200;
+
 		protected virtual void chk()
 		{
 			if (Data.af == 1 && chkauto() > 0)

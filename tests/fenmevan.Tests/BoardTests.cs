@@ -368,6 +368,21 @@ namespace fenmevan.Tests
 			Assert.Equal(85, Data.s4et);
 		}
 
+		// King Albert's reserves take a card back, as free cells, so a card parked in one and taken back scores nothing
+		[Fact]
+		public void KingAlbertChargesFifteenPointsForACardMovedFromAReserveCellToTheTableau()
+		{
+			App.Start(Games.KINGALBERT);
+			Load((Col, 0, new[] { (0, 13) }), (Col, 1, new[] { (3, 12) }), (217, 0, new (int, int)[0]));
+			var reserve = App.Pile<DeckUniversal[]>("reserve");
+			Data.s4et = 100;
+			Drag(Tableau[1][0], reserve[0].view);
+			Assert.Single(reserve[0]);
+			Drag(reserve[0][0], Tableau[0].view);
+			Assert.Equal(2, Tableau[0].Count);
+			Assert.Equal(85, Data.s4et);
+		}
+
 		[Fact]
 		public void EngineerSendsADoubleTappedFreeCellCardOntoTheTableauForFifteenPoints()
 		{
