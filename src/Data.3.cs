@@ -443,7 +443,7 @@ namespace fenmevan {
             string sequenceCol;
             string noGroupMoves=gData.NoGroupMoves==0?(gData.xaoc==0?mUtils.Res.ByName("CCORRECT1"):mUtils.Res.ByName("CCORRECT2")):mUtils.Res.ByName("ONECARDMOVED");
             if (gData.AceOverKing == 1 || (tBaseCard() != 1 && (gData.Build == Ranges.Down || gData.Build == Ranges.SameAndDown || gData.Build == Ranges.DownButSameLast))) {
-                noGroupMoves = mUtils.Res.ByName("ACEOVERKING")+" "+noGroupMoves;
+                noGroupMoves = substlastfirst(mUtils.Res.ByName("ACEOVERKING"), gData)+" "+noGroupMoves;
             }
             if (gData.AnyOnFoundation > 0) {
                 rangesRequ = mUtils.Res.ByName("ANYCARD");

@@ -348,7 +348,7 @@ namespace fenmevan
 			if (gData.firsttofoundation == 1025) foundType = mUtils.Res.ByName("PKRN25");
 			if (gData.firsttofoundation == 1026) foundType = mUtils.Res.ByName("PKRN26");
 			if (gData.firsttofoundation == 21) foundType = mUtils.Res.ByName("PKRN21");
-			if (gData.AceOverKing == 1) foundation = mUtils.Res.ByName("ACEOVERKING") + " " + foundation;
+			if (gData.AceOverKing == 1) foundation = substlastfirst(mUtils.Res.ByName("ACEOVERKING"), gData) + " " + foundation;
 			String cardspermove = mUtils.Res.ByName("MAYBEMOVED");
 			String buildup = mUtils.Res.ByName("AREBUILD");
 			String emptycell;
