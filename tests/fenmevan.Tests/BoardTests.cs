@@ -98,7 +98,7 @@ namespace fenmevan.Tests
 			Host.Settle();
 		}
 
-		internal const byte Col = 211, Found = 212, StockPile = 213, WastePile = 214;
+		internal const byte Col = 211, Found = 212, StockPile = 213, WastePile = 214, ReservePile = 217;
 		static (int, int)[] Run(int suit, int from, int to) => Enumerable.Range(to, from - to + 1).Reverse().Select(r => (suit, r)).ToArray();
 
 		[Fact]
@@ -373,7 +373,7 @@ namespace fenmevan.Tests
 		public void KingAlbertChargesFifteenPointsForACardMovedFromAReserveCellToTheTableau()
 		{
 			App.Start(Games.KINGALBERT);
-			Load((Col, 0, new[] { (0, 13) }), (Col, 1, new[] { (3, 12) }), (217, 0, new (int, int)[0]));
+			Load((Col, 0, new[] { (0, 13) }), (Col, 1, new[] { (3, 12) }), (ReservePile, 0, new (int, int)[0]));
 			var reserve = App.Pile<DeckUniversal[]>("reserve");
 			Data.s4et = 100;
 			Drag(Tableau[1][0], reserve[0].view);
