@@ -372,8 +372,9 @@ namespace fenmevan {
 						for (int j = 0; j < Data.ggd.ct && j < target.Count(); j++) {
 							if (target[j].FreeCell == 0) {
 								Card tf = target[j][0];
-								if (IsNext(T_sr, tf, true, false)) {
-									if (Data.IsTargetColor(tf, T_sr, coloda.Count == 0 && coloda3.Count == 0)) {
+								Card jk = Data.ggd.Joker ? target[j].WorkJoker(T_sr) : null;
+								if (jk != null || IsNext(T_sr, tf, true, false)) {
+									if (jk != null || Data.IsTargetColor(tf, T_sr, coloda.Count == 0 && coloda3.Count == 0)) {
 										T_sd = deck[i];
 										T_td = target[j];
 										T_cont = true;
@@ -382,7 +383,12 @@ namespace fenmevan {
 										Card._Handler.PostDelayed(() => {
 											T_sd.Remove(T_sr, false);
 											T_sr.Hidden = false;
-											T_td.Insert(T_sr);
+											if (jk != null) {
+												T_td.Insert(T_sr, jk.posY);
+												T_td.Remove(jk, false);
+												T_td.Insert(jk, 0);
+											} else
+												T_td.Insert(T_sr);
 											fakecardremove();
 											if (chkend()) {
 												dm(BoardState.Win);

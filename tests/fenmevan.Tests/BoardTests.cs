@@ -339,6 +339,23 @@ namespace fenmevan.Tests
 			Assert.NotNull(Host.FindByText("You won!"));
 		}
 
+		// JOKERH: the card a foundation joker stands for may still be played there, taking the joker's place
+		[Fact]
+		public void JokerCellAutoFinishPlaysTheCardThatAFoundationJokerStandsForIntoItsPlaceAndWins()
+		{
+			App.Start(Games.JOKERCELL);
+			var states = new List<BoardState>();
+			Data.board.statechanged += (s, e) => states.Add(e.Type);
+			Load((Found, 0, new[] { (0, Card.Joker) }), (Found, 4, Run(0, 2, 1)), (Found, 5, Run(1, 13, 1)), (Found, 6, Run(2, 13, 1)), (Found, 7, Run(3, 13, 1)),
+				(Col, 0, Run(0, 13, 4)), (Col, 1, new[] { (0, 3) }));
+
+			Drag(Foundations[0][0], Foundations[4].view);
+			Host.Settle();
+
+			Assert.Equal(BoardState.Win, states.Last());
+			Assert.Equal(14, Foundations[4].Count);
+		}
+
 		// a joker goes on a foundation of its own colour (suits 0 and 1 red, 2 and 3 black), so one of the dealt pair is black
 		[Fact]
 		public void JokerCellDealsOneJokerOfEachColourSoABlackFoundationTakesAJoker()
