@@ -9553,7 +9553,8 @@ namespace fenmevan
 					result.dealtowaste = 0;
 					result.redeal = 0;
 					result.NoGroupMoves = 1;
-					result.HelpAddon = "The twelve foundations are laid out like a clock face, and each is built up to the rank of its hour.";
+					result.TargetBase = new int[] { 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13 };
+					result.HelpAddon = "The twelve foundations are dealt Two to King, the suits taking turns (Two, Six and Ten of the first suit, Three, Seven and Jack of the second, and so on); each is built up in suit until it reaches the base of the next foundation of its suit, turning from King to Ace.";
 					result.dif = 2;
 					result.skillluck = 4;
 					break;
