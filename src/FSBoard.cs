@@ -857,6 +857,7 @@ namespace fenmevan
                         }
                     }
                     Deselect();
+                    if (targetDeck != null && targetDeck.Type == DeckType.Foundation) chk();
                     break;
                 case CardAction.Tap:
                     if (e.Card.IsSelected)
@@ -936,13 +937,13 @@ namespace fenmevan
                     coloda3.Insert(move, 0);
                 }
             }
-            else if (Data.ggd.redeal == 0) // Не осталось ходов
+            else if (Data.redeal2 == 0) // Не осталось ходов
             {
                 mUtils.mSound.PlayEffect("/Sound/Error.mp3");
             }
             else // Делаем редил карт
             {
-                Data.ggd.redeal--;
+                Data.redeal2--;
                 if (coloda3.Count > 0)
                 {
                     mUtils.mSound.PlayEffect("/Sound/Shuffle_Cards.mp3");
@@ -1110,6 +1111,7 @@ namespace fenmevan
                             }
                         }
                         Deselect();
+                        if (targetDeck != null && targetDeck.Type == DeckType.Foundation) chk();
                     }
                     break;
                 case CardAction.Tap:
@@ -1191,6 +1193,14 @@ namespace fenmevan
                     }
                     break;
             }
+            chk();
+        }
+
+        /// <summary>
+        /// Проверка автофиниша и выигрыша после хода в цель
+        /// </summary>
+        private void chk()
+        {
             if (Data.af == 1 && chkauto() > 0) {
                 dm(BoardState.AutoFinish);
             }

@@ -1074,5 +1074,53 @@ namespace fenmevan.Tests
 			Drag(own, ace.view);
 			Assert.Same(ace, own.pd);
 		}
-	}
+
+		// the Four Seasons board checks the end after a drop on a foundation, as after a tap there
+		[Fact]
+		public void CornersIsWonByTheLastCardDraggedHome()
+		{
+			var b = Start(Games.CORNERS);
+			var (deck, target) = (App.Pile<DeckUniversal[]>("deck"), App.Pile<DeckUniversal[]>("target"));
+			var piles = deck.Concat(target).Append(App.Pile<DeckUniversal>("coloda")).Append(App.Pile<DeckUniversal>("coloda3")).ToList();
+			var pool = piles.SelectMany(d => d).ToList();
+			var suits = target.Select(t => t[t.Count - 1].Suit).ToArray();
+			piles.ForEach(d => d.ToList().ForEach(c => d.Remove(c, false)));
+			// each suit home from its foundation's base, the first one's last card left on the first column
+			for (int k = 0; k < 4; k++)
+				for (int i = 0, r = target[k].TargetBase; i < 13; i++, r = Data.NextRange(r, 1, null))
+				{
+					var c = pool.First(x => x.Suit == suits[k] && x.Range == r);
+					c.Back = false;
+					(k == 0 && i == 12 ? deck[0] : target[k]).Insert(c, 0);
+				}
+			var ms = new MemoryStream();
+			Assert.True(b.SaveStateToStream(ms, false));
+			Assert.True(b.LoadState(ms.ToArray()));
+			Host.Settle();
+
+			Drag(App.Pile<DeckUniversal[]>("deck")[0][0], App.Pile<DeckUniversal[]>("target")[0].view);
+			Assert.True(Won);
+		}
+
+		// the redeals are counted in the saved game, so a reopened game takes no more than the row's two
+		[Fact]
+		public void CornersTakesItsTwoRedealsAndNoThirdOnceReopened()
+		{
+			Start(Games.CORNERS);
+			DeckUniversal stock() => App.Pile<DeckUniversal>("coloda");
+			void turnAll() { while (stock().Count > 0) Tap(stock().view); Host.Settle(); }
+			turnAll();
+			Tap(stock().view);
+			turnAll();
+			Assert.Contains("1", Host.Dump().Split('\n').Where(l => l.Contains("BaseStack")).Select(l => l.Split('"').ElementAtOrDefault(1)));
+			Tap(stock().view);
+			turnAll();
+			App.Restart();
+			Host.Settle();
+			int waste = App.Pile<DeckUniversal>("coloda3").Count;
+			Tap(stock().view);
+			Assert.Empty(stock());
+			Assert.Equal(waste, App.Pile<DeckUniversal>("coloda3").Count);
+		}
+}
 }
