@@ -1098,6 +1098,7 @@ namespace fenmevan.Tests
 			Assert.True(b.LoadState(ms.ToArray()));
 			Host.Settle();
 
+			// the load makes the piles anew
 			Drag(App.Pile<DeckUniversal[]>("deck")[0][0], App.Pile<DeckUniversal[]>("target")[0].view);
 			Assert.True(Won);
 		}
@@ -1122,5 +1123,5 @@ namespace fenmevan.Tests
 			Assert.Empty(stock());
 			Assert.Equal(waste, App.Pile<DeckUniversal>("coloda3").Count);
 		}
-}
+	}
 }
