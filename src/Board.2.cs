@@ -1044,7 +1044,7 @@ namespace fenmevan
 			case Games.CITADEL: // Citadel
 			case Games.FULLMOON:
 				for (i = 0; i < Data.ggd.ct; i++) {
-					target[i].Insert (dealer.GetRange (1), 0);
+					target[i].Insert (dealer.Get (i % 4, 1), 0);
 				}
 				break;
 			case Games.UPORDOWN: // Up Or Down

@@ -210,6 +210,22 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void CitadelDealsEachCardHomeOnlyOntoTheAceOfItsSuit()
+		{
+			App.Start(Games.CITADEL);
+			for (int deal = 0; deal < 5; deal++)
+			{
+				foreach (var f in Foundations)
+				{
+					Assert.All(f, c => Assert.Equal(f.Single(a => a.Range == 1).Suit, c.Suit));
+					Assert.Equal(Enumerable.Range(1, f.Count), f.Select(c => c.Range).OrderBy(r => r));
+				}
+				App.Tap("E");
+				App.Tap("New game");
+			}
+		}
+
+		[Fact]
 		public void YukonMovesAnOpenCardWithAllCardsOnItOffTheClosedOnes()
 		{
 			App.Start(Games.YUKON);
