@@ -419,7 +419,7 @@ namespace fenmevan
                         {
                             if (Spec[i].HasBitFlag(Special.Free)) nofree = true;
                         }
-                        if (deal[i] > 0 && NSpec(i) && NNoBuil(i) && !nofree)
+                        if (deal[i] > 0 && NSpec(i) && !nofree)
                         {
                             dealc++;
                         }
