@@ -2222,6 +2222,7 @@ namespace fenmevan
 					result.open = new int[] { 0 };
 					result.ct = 1;
 					result.Golf = 1;
+					result.CustomHelp = mUtils.Res.ByName("ROBERT_H") + " " + mUtils.Res.ByName("ROBERT_C");
 					result.Build = Ranges.None;
 					result.NoMovesToEmpty = 1;
 					result.redeal = 2;
