@@ -6832,6 +6832,7 @@ namespace fenmevan
 					result.ct = 8;
 					result.TargetBase = new int[] { 1, 2, 3, 4, 5, 6, 7, 8 };
 					result.targetadder = new int[] { 1, 2, 3, 4, 5, 6, 7, 8 };
+					result.targetcap = new int[] { 13, 13, 13, 13, 13, 13, 13, 13 };
 					result.TargetBuild = new Ranges[] { Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation };
 					result.targetsequence = new SequenceChk[] { SequenceChk.Any };
 					result.redeal = 0;
@@ -11342,6 +11343,7 @@ namespace fenmevan
 					result.TargetBase = new int[] { 1, 2, 3, 4 };
 					result.TargetBuild = new Ranges[] { Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation };
 					result.targetadder = new int[] { 1, 2, 3, 4 };
+					result.targetcap = new int[] { 13, 13, 13, 13 };
 					result.targetsequence = new SequenceChk[] { SequenceChk.Any };
 					result.ca = 4;
 					result.all = new int[] { 200, 200, 200, 200 };
@@ -11360,6 +11362,7 @@ namespace fenmevan
 					result.TargetBase = new int[] { 1, 2, 3, 4 };
 					result.TargetBuild = new Ranges[] { Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation };
 					result.targetadder = new int[] { 1, 2, 3, 4 };
+					result.targetcap = new int[] { 13, 13, 13, 13 };
 					result.targetsequence = new SequenceChk[] { SequenceChk.Any };
 					result.basecard = 1;
 					result.redeal = 2;
@@ -11370,6 +11373,7 @@ namespace fenmevan
 					result.TargetBase = new int[] { 0, 0, 0, 0 };
 					result.TargetBuild = new Ranges[] { Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation };
 					result.targetadder = new int[] { 1, 2, 3, 4 };
+					result.targetcap = new int[] { 13, 13, 13, 13 };
 					result.targetsequence = new SequenceChk[] { SequenceChk.Any };
 					result.ca = 4;
 					result.all = new int[] { 200, 200, 200, 200 };
@@ -11389,6 +11393,7 @@ namespace fenmevan
 					result.TargetBase = new int[] { 0, 0, 0, 0, 1, 2, 3, 4 };
 					result.TargetBuild = new Ranges[] { Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Up, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation };
 					result.targetadder = new int[] { 0, 0, 0, 0, 1, 2, 3, 4 };
+					result.targetcap = new int[] { 200, 200, 200, 200, 13, 13, 13, 13 };
 					result.targetsequence = new SequenceChk[] { SequenceChk.Any };
 					result.ca = 8;
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
@@ -16141,6 +16146,7 @@ namespace fenmevan
 					result.ct = 8;
 					result.TargetBase = new int[] { 1, 1, 1, 1, 2, 2, 2, 2 };
 					result.targetadder = new int[] { 2, 2, 2, 2, 2, 2, 2, 2 };
+					result.targetcap = new int[] { 13, 13, 13, 13, 13, 13, 13, 13 };
 					result.TargetBuild = new Ranges[] { Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation };
 					result.Build = Ranges.None;
 					result.anytoempty = 1;

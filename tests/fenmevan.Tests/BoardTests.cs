@@ -226,6 +226,19 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void CalculationsFoundationHoldingItsThirteenCardsRefusesTheCardItsStepWrapsTo()
+		{
+			App.Start(Games.CALCULATION);
+			Load((Found, 2, new[] { 13, 10, 7, 4, 1, 11, 8, 5, 2, 12, 9, 6, 3 }.Select((r, i) => (i % 4, r)).ToArray()), (Col, 0, new[] { (2, 3) }));
+			var three = Tableau[0].Last();
+
+			Drag(three, Foundations[2].view);
+			Assert.Same(Tableau[0], three.pd);
+			DoubleTap(three);
+			Assert.Equal(13, Foundations[2].Count);
+		}
+
+		[Fact]
 		public void YukonMovesAnOpenCardWithAllCardsOnItOffTheClosedOnes()
 		{
 			App.Start(Games.YUKON);
