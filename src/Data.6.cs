@@ -10262,6 +10262,7 @@ namespace fenmevan
 					break;
 				case Games.DDMM:
 					result.basecard = 2;
+					result.TargetBase = new int[] { 2, 10, 2, 8 };
 					result.AceOverKing = 1;
 					result.ca = 8;
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
