@@ -464,10 +464,12 @@ namespace fenmevan {
             string wasteRedeal;
             if (gData.TargetBase != null) {
                 string foundtn0="";
-                int same2 = gData.TargetBase[0];
+                int f0 = 0;
+                while (gData.targetorcell != null && f0 < gData.targetorcell.Length - 1 && gData.targetorcell[f0] > 0) f0++;
+                int same2 = gData.TargetBase[f0];
                 int s2 = 1;
-                foundtn0 = allranges[gData.TargetBase[0]];
-                for (int i = 1; i < gData.TargetBase.Count(); i++) {
+                foundtn0 = allranges[gData.TargetBase[f0]];
+                for (int i = f0 + 1; i < gData.TargetBase.Count(); i++) {
                     if (gData.targetorcell == null || gData.targetorcell[i]<=0) {
                         foundtn0 = foundtn0 + "," + allranges[gData.TargetBase[i]];
                         if (same2 != gData.TargetBase[i]) {
@@ -476,7 +478,7 @@ namespace fenmevan {
                     }
                 }
                 if (s2 == 1) {
-                    foundtn0 = allranges[gData.TargetBase[0]];
+                    foundtn0 = same2 == 0 ? mUtils.Res.ByName("ANYCARD") : allranges[same2];
                 }
                 rangesRequ = foundtn0;
             }
