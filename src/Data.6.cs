@@ -5833,6 +5833,7 @@ namespace fenmevan
 					result.all = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
 					result.deal = new int[] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.open = new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+					result.NoBuild = new int[] { 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13, 13 };
 					result.dzx = 2;
 					result.allopen = 1;
 					result.TargetBase = new int[] { 1, 1, 13, 13 };
