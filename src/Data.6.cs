@@ -10276,7 +10276,7 @@ namespace fenmevan
 					result.NoMainDeck = 1;
 					result.dealtowaste = 0;
 					result.redeal = 0;
-					result.HelpAddon = "The four foundations start with a Two, a Ten, a Two and an Eight, and turn from King to Ace.";
+					result.HelpAddon = "The foundations turn from King to Ace.";
 					result.dif = 3;
 					result.skillluck = 5;
 					break;
