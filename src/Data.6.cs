@@ -16570,6 +16570,7 @@ namespace fenmevan
 					result.TargetBase = new int[] { 1, 2, 3, 4 };
 					result.targetadder = new int[] { 1, 2, 3, 4 };
 					result.TargetBuild = new Ranges[] { Ranges.Calculation, Ranges.Calculation, Ranges.Calculation, Ranges.Calculation };
+					result.targetcap = new int[] { 13, 13, 13, 13 };
 					result.targetsequence = new SequenceChk[] { SequenceChk.Any };
 					result.ca = 4;
 					result.all = new int[] { 200, 200, 200, 200 };

@@ -1006,6 +1006,21 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void HogatzasFoundationHoldingItsThirteenCardsRefusesTheCardItsStepWrapsTo()
+		{
+			Start(Games.HOGATZA);
+			BoardTests.Load((BoardTests.Found, 2, new[] { 13, 10, 7, 4, 1, 11, 8, 5, 2, 12, 9, 6, 3 }.Select((r, i) => (i % 4, r)).ToArray()), (BoardTests.Col, 0, new[] { (2, 3) }));
+			var (tableau, found) = (App.Pile<Deck2[]>("deck"), App.Pile<Deck[]>("target"));
+			var three = tableau[0].Last();
+
+			Drag(three, found[2].view);
+			Assert.Same(tableau[0], three.pd);
+			Tap(three);
+			App.Tap(three);
+			Assert.Equal(13, found[2].Count);
+		}
+
+		[Fact]
 		public void ButtsPlaysAStockCardOntoAFoundationOfAnySuit()
 		{
 			Start(Games.BUTTS);
