@@ -166,7 +166,7 @@ namespace fenmevan
                 else red = string.Format(mUtils.Res.ByName("REDEALS2"), gData.redeal);
                 return mUtils.Res.ByName(ID.ToString() + "_C") + " " +(gData.Golf > 0 ? mUtils.Res.ByName("GOLFRULES1") : red);
             }
-            if (gData.engine == GameEngine.mt)
+            if (gData.engine == GameEngine.mt || gData.engine == GameEngine.montana8)
             {
                 return
                     string.Format(mUtils.Res.ByName("TEMPLATEMONTANAS"), mUtils.Res.ByName(ID.ToString() + "_C"),
