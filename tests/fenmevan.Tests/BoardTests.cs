@@ -99,6 +99,8 @@ namespace fenmevan.Tests
 		}
 
 		internal const byte Col = 211, Found = 212, StockPile = 213, WastePile = 214, ReservePile = 217;
+		// Calculation's Three foundation holding its thirteen cards, King on top (index 0 is the top card)
+		internal static readonly (int, int)[] CalculationsFullThreePile = new[] { 13, 10, 7, 4, 1, 11, 8, 5, 2, 12, 9, 6, 3 }.Select((r, i) => (i % 4, r)).ToArray();
 		static (int, int)[] Run(int suit, int from, int to) => Enumerable.Range(to, from - to + 1).Reverse().Select(r => (suit, r)).ToArray();
 
 		[Fact]
@@ -229,7 +231,7 @@ namespace fenmevan.Tests
 		public void CalculationsFoundationHoldingItsThirteenCardsRefusesTheCardItsStepWrapsTo()
 		{
 			App.Start(Games.CALCULATION);
-			Load((Found, 2, new[] { 13, 10, 7, 4, 1, 11, 8, 5, 2, 12, 9, 6, 3 }.Select((r, i) => (i % 4, r)).ToArray()), (Col, 0, new[] { (2, 3) }));
+			Load((Found, 2, CalculationsFullThreePile), (Col, 0, new[] { (2, 3) }));
 			var three = Tableau[0].Last();
 
 			Drag(three, Foundations[2].view);

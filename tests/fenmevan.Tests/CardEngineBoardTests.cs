@@ -1009,7 +1009,7 @@ namespace fenmevan.Tests
 		public void HogatzasFoundationHoldingItsThirteenCardsRefusesTheCardItsStepWrapsTo()
 		{
 			Start(Games.HOGATZA);
-			BoardTests.Load((BoardTests.Found, 2, new[] { 13, 10, 7, 4, 1, 11, 8, 5, 2, 12, 9, 6, 3 }.Select((r, i) => (i % 4, r)).ToArray()), (BoardTests.Col, 0, new[] { (2, 3) }));
+			BoardTests.Load((BoardTests.Found, 2, BoardTests.CalculationsFullThreePile), (BoardTests.Col, 0, new[] { (2, 3) }));
 			var (tableau, found) = (App.Pile<Deck2[]>("deck"), App.Pile<Deck[]>("target"));
 			var three = tableau[0].Last();
 
