@@ -274,6 +274,7 @@ namespace fenmevan
 			if (gData.rdeal[0] == 1004) P1 = mUtils.Res.ByName("TENH");
 			if (gData.rdeal[0] == 1010) P1 = mUtils.Res.ByName("CLOVERH");
 			PU = gData.allcards == 1 ? mUtils.Res.ByName("PYRAMIDONLYMAIN") : mUtils.Res.ByName("PYRAMIDALL");
+			if (gData.allcards == 1 && gData.deal.Distinct().Count() == 1) PU = mUtils.Res.ByName("GRIDONLYMAIN");
 			uses = deck + " " + PU + " " + string.Format(mUtils.Res.ByName("P1H"), P1);
 			return uses;
 		}

@@ -13055,6 +13055,7 @@ namespace fenmevan
 					result.deal = new int[] { 5, 5, 5, 5, 5 };
 					result.open = new int[] { 1, 1, 1, 1, 1 };
 					result.allopen = 1;
+					result.allcards = 1;
 					result.ct = 1;
 					result.redeal = 0;
 					result.dif = 3;
@@ -13585,6 +13586,7 @@ namespace fenmevan
 					result.deal = new int[] { 1, 2, 3, 4, 5, 6, 7 };
 					result.open = new int[] { 1, 1, 1, 1, 1, 1, 1 };
 					result.allopen = 1;
+					result.allcards = 1;
 					result.ct = 1;
 					result.redeal = 2;
 					result.dif = 3;
@@ -13619,6 +13621,7 @@ namespace fenmevan
 					result.deal = new int[] { 3, 3, 3 };
 					result.open = new int[] { 1, 1, 1 };
 					result.allopen = 1;
+					result.allcards = 1;
 					result.ct = 1;
 					result.redeal = 0;
 					result.dif = 2;
@@ -13631,6 +13634,7 @@ namespace fenmevan
 					result.deal = new int[] { 4, 4, 4, 4 };
 					result.open = new int[] { 1, 1, 1, 1 };
 					result.allopen = 1;
+					result.allcards = 1;
 					result.ct = 1;
 					result.redeal = 0;
 					result.dif = 3;
@@ -13643,6 +13647,9 @@ namespace fenmevan
 					result.deal = new int[] { 4, 4, 4 };
 					result.open = new int[] { 1, 1, 1 };
 					result.allopen = 1;
+					result.ActiveTalon = 0;
+					result.FillEmptySpaces = 1;
+					result.firsttofoundation = 14;
 					result.ct = 1;
 					result.redeal = 0;
 					result.dif = 2;
@@ -13655,6 +13662,7 @@ namespace fenmevan
 					result.deal = new int[] { 4, 4, 4, 4 };
 					result.open = new int[] { 1, 1, 1, 1 };
 					result.allopen = 1;
+					result.allcards = 1;
 					result.ct = 1;
 					result.redeal = 0;
 					result.dif = 2;

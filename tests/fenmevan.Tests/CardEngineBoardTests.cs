@@ -693,6 +693,27 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void VingtEtUnIsWonByClearingItsGridWithCardsLeftInTheStock()
+		{
+			Start(Games.VINGTETUN);
+			// each King with an Ace (10 + 11), and 7 6 5 3 twice: every group adds up to 21
+			var groups = Enumerable.Range(0, 4).Select(s => new[] { (s, 13), (s, 1) }).Concat(Enumerable.Range(0, 2).Select(s => new[] { (s, 7), (s, 6), (s, 5), (s, 3) })).ToList();
+			var grid = groups.SelectMany(g => g).ToArray();
+			var rest = Enumerable.Range(0, 52).Select(i => (i / 13, i % 13 + 1)).Except(grid).ToArray();
+			BoardTests.Load((BoardTests.Col, 1, grid), (BoardTests.StockPile, 1, rest));
+			var work = App.Pile<DeckH>("work");
+			foreach (var g in groups)
+			{
+				foreach (var (s, r) in g)
+					Tap(work.First(c => c.Suit == s && c.Range == r));
+				Host.Settle();
+			}
+			Assert.True(work.All(c => c.Disabled));
+			Assert.Equal(36, App.Pile<DeckC>("coloda").Count);
+			Assert.True(Won);
+		}
+
+		[Fact]
 		public void SquareFillsItsFrameThenRemovesCardsAddingUpToTen()
 		{
 			Start(Games.SQUARE);
