@@ -558,8 +558,8 @@ namespace fenmevan {
 						lx = true;
 					if (r != -1 && deck[r].Count > 0)
 						rx = true;
-					if (d.Spec.HasBitFlag(Special.BlockL) && d.Spec.HasBitFlag(Special.BlockR) && lx && rx) {
-						return true;
+					if (d.Spec.HasBitFlag(Special.BlockL) && d.Spec.HasBitFlag(Special.BlockR)) {
+						return lx && rx;
 					} else if (d.Spec.HasBitFlag(Special.BlockL) && lx) {
 						return true;
 					} else if (d.Spec.HasBitFlag(Special.BlockR) && rx) {

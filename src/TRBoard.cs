@@ -1320,8 +1320,8 @@ namespace fenmevan
                     if (v != -1 && deck[v].Count > 0)
                         b2 = true;
 
-                    if (d.Spec.HasBitFlag(Special.BlockL) && d.Spec.HasBitFlag(Special.BlockR) && b1 && b2)
-                        return true;
+                    if (d.Spec.HasBitFlag(Special.BlockL) && d.Spec.HasBitFlag(Special.BlockR))
+                        return b1 && b2;
 
                     if (d.Spec.HasBitFlag(Special.BlockL) && b1)
                         return true;
