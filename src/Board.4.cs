@@ -746,6 +746,7 @@ namespace fenmevan
 										cd2.Deselect ();
 											d.Insert (cd2, 0);
 											Score (10);
+											chk ();
 									}
 									
 									
@@ -764,6 +765,7 @@ namespace fenmevan
 									cd.Deselect ();
 									d.Add (cd);
 									Score (10);
+									chk ();
 								}
 							}
 						}
@@ -1005,6 +1007,7 @@ namespace fenmevan
 											cd2.Deselect ();
 											d.Insert (cd2, 0);
 											Score (10);
+											chk ();
 									}
 									
 									
@@ -1023,6 +1026,7 @@ namespace fenmevan
 									cd.Deselect ();
 									d.Add (cd);
 									Score (10);
+									chk ();
 								}
 							}
 						}

@@ -1875,6 +1875,7 @@ namespace fenmevan
                                                 c.Deselect();
                                                 d.Insert(c, 0);
                                                 Score(10);
+                                                chk();
                                             }
                                     }
                                     coloda3.Deselect();
@@ -1893,6 +1894,7 @@ namespace fenmevan
                                             c.Deselect();
                                             d.Add(c);
                                             Score(10);
+                                            chk();
                                         }
                                 }
                             }

@@ -431,6 +431,34 @@ namespace fenmevan.Tests
 			Assert.Equal(85, Data.s4et);
 		}
 
+		// the end is checked after a card dragged from a reserve cell onto a foundation, as after one dragged from the waste
+		[Fact]
+		public void KingAlbertIsWonByTheLastCardDraggedFromAReserveCellOntoItsFoundation()
+		{
+			App.Start(Games.KINGALBERT);
+			var states = new List<BoardState>();
+			Data.board.statechanged += (s, e) => states.Add(e.Type);
+			Load((Found, 0, Run(0, 12, 1)), (Found, 1, Run(1, 13, 1)), (Found, 2, Run(2, 13, 1)), (Found, 3, Run(3, 13, 1)), (ReservePile, 0, new[] { (0, 13) }));
+			var reserve = App.Pile<DeckUniversal[]>("reserve");
+			Drag(reserve[0][0], Foundations[0].view);
+			Assert.Equal(13, Foundations[0].Count);
+			Assert.Contains(BoardState.Win, states);
+		}
+
+		// the Ganjifa board (t8) checks the end after the waste card is dragged onto a foundation, as the standard board does
+		[Fact]
+		public void KlondikeSixIsWonByTheLastWasteCardDraggedOntoItsFoundation()
+		{
+			App.Start(Games.KLONDIKE6);
+			var states = new List<BoardState>();
+			Data.board.statechanged += (s, e) => states.Add(e.Type);
+			Load(Enumerable.Range(0, 6).Select(i => (Found, i, Run(i, i == 0 ? 11 : 12, 1))).Append((WastePile, 1, new[] { (0, 12) })).ToArray());
+			var found = App.Pile<Deck[]>("target");
+			Drag(App.Pile<Deck3>("coloda3").Last(), found[0].view);
+			Assert.Equal(12, found[0].Count);
+			Assert.Contains(BoardState.Win, states);
+		}
+
 		[Fact]
 		public void EngineerSendsADoubleTappedFreeCellCardOntoTheTableauForFifteenPoints()
 		{
