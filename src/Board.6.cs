@@ -604,7 +604,7 @@ namespace fenmevan
 									Card selectedCard = selTarget.FirstSelected(); // берем самую первую выделенную карту
 									if (selectedCard != null) // если карта не пуста
 									{
-										if (IsNext(e.Card, selectedCard) && !Data.IsColor(selectedCard, e.Card)) // проверяем совпадает ли масть и цвет карт
+										if (j && IsNext(e.Card, selectedCard) && !Data.IsColor(selectedCard, e.Card)) // проверяем совпадает ли масть и цвет карт
 										{
 											makeundo(); // создание идентификатора для отмены
 											selTarget.Remove(selectedCard, false); // удаляем выбранную карту из рабочей кучи
@@ -672,7 +672,7 @@ namespace fenmevan
 												if (selectedCard != null)
 												{
 													DeckUniversal d1 = (selectedCard.pd as DeckUniversal);
-													if (d1 != null && IsNext(e.Card, selectedCard) && !Data.IsColor(e.Card, selectedCard))
+													if (d1 != null && j && CanMoveToTableau(d, selectedCard) && IsNext(e.Card, selectedCard) && !Data.IsColor(e.Card, selectedCard))
 													{
 														makeundo(); // создание идентификатора для отмены
 														d1.Remove(selectedCard, false); // удаляем выбранную карту из рабочей кучи

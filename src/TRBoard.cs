@@ -3561,7 +3561,7 @@ namespace fenmevan
                         if (dt != null)
                         {
                             Card c = dt.FirstSelected();
-                            if (c != null && IsNext(e.Card, c) && !Data.IsColor(c, e.Card))
+                            if (c != null && b && IsNext(e.Card, c) && !Data.IsColor(c, e.Card))
                             {
                                 makeundo();
 

@@ -471,6 +471,24 @@ namespace fenmevan.Tests
 			Assert.Equal(85, Data.s4et);
 		}
 
+		// a selected card tapped into a column goes onto its last card only: a covered Nine it would fit does not take it
+		[Fact]
+		public void KingAlbertKeepsAReserveCardWhenACoveredCardItFitsIsTapped()
+		{
+			App.Start(Games.KINGALBERT);
+			Load((Col, 0, new[] { (1, 9), (1, 5) }), (Col, 1, new[] { (0, 9) }), (ReservePile, 0, new[] { (2, 8) }));
+			var reserve = App.Pile<DeckUniversal[]>("reserve");
+			var eight = reserve[0][0];
+			Tap(eight);
+			Tap(Tableau[0][0]);
+			Assert.Same(reserve[0], eight.pd);
+			Assert.Equal(2, Tableau[0].Count);
+			Tap(eight);
+			Tap(Tableau[1][0]);
+			Assert.Empty(reserve[0]);
+			Assert.Equal((2, 8), (Tableau[1].Last().Suit, Tableau[1].Last().Range));
+		}
+
 		[Fact]
 		public void GolfPlaysARankNextToTheFoundationAndTurnsTheStock()
 		{
