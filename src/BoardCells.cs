@@ -454,7 +454,8 @@ namespace fenmevan
                 {
                     for (int j = i + 1; j < numCells; j++)
                     {
-                        if (isSame(point,j)
+                        if (getCell(j).getRange() != BoardCell.CELL_EMPTY
+                            && isSame(point,j)
                             && existsPath(i, j))
                         {
                             return new Point[]{cellToPoint(i),cellToPoint(j)};
