@@ -66,8 +66,8 @@ namespace fenmevan
 					i++;
 					while (i < Data.ggd.SetBase) {
 						j = 0;
-						while ((target[j].FreeCell != 0 || target[j].Count > 0)
-							&& j < Data.ggd.ct) {
+						while (j < Data.ggd.ct
+							&& (target[j].FreeCell != 0 || target[j].Count > 0)) {
 							j++;
 						}
 						if (j >= Data.ggd.ct) {

@@ -302,7 +302,7 @@ namespace fenmevan
                         for (; n < Data.ggd.SetBase; n++)
                         {
                             i = 0;
-                            for (; ((target[i].FreeCell != 0) || (target[i].Count > 0)) && (i < Data.ggd.ct); i++) ;
+                            for (; (i < Data.ggd.ct) && ((target[i].FreeCell != 0) || (target[i].Count > 0)); i++) ;
                             if (i >= Data.ggd.ct)
                                 break;
                             s++;
@@ -961,6 +961,7 @@ namespace fenmevan
                                                 e.Card.Deselect();
                                                 t.Insert(e.Card, 0);
                                                 Score(10);
+                                                chk();
                                             }
                                         }
                                         coloda3.Deselect();
@@ -975,6 +976,7 @@ namespace fenmevan
                                             e.Card.Deselect();
                                             t.Add(e.Card);
                                             Score(10);
+                                            chk();
                                         }
                                     }
                                 }

@@ -355,7 +355,7 @@ namespace fenmevan
                     i++;
                     while (i < Data.ggd.SetBase) {
                         pos = 0;
-                        while ((target[pos].FreeCell > 0 || target[pos].Count > 0) && pos < Data.ggd.ct) ++pos;
+                        while (pos < Data.ggd.ct && (target[pos].FreeCell > 0 || target[pos].Count > 0)) ++pos;
                         if (pos >= Data.ggd.ct) break;
                         suitx++;
                         if (suitx >= 4) suitx = 0;

@@ -416,7 +416,7 @@ namespace fenmevan
                     for (; i4 < Data.ggd.SetBase; i4++)
                     {
                         j5 = 0;
-                        for (; (target[j5].FreeCell > 0 || target[j5].Count > 0) && j5 < Data.ggd.ct; j5++) ;
+                        for (; j5 < Data.ggd.ct && (target[j5].FreeCell > 0 || target[j5].Count > 0); j5++) ;
                         if (j5 >= Data.ggd.ct) break;
                         j4++;
                         if (j4 >= 4) j4 = 0;
