@@ -154,9 +154,16 @@ namespace fenmevan {
 
 		private int Pairs(HandCombinations hand) {
 			int count = 0;
+			int[] pertype = new int[14];
 
 			foreach(Cards c in hand) {
 				if(c.Count == 2 && c[0].Range == c[1].Range) {
+					pertype[c[0].Range]++;
+				}
+			}
+
+			foreach(Cards c in hand) {
+				if(c.Count == 2 && c[0].Range == c[1].Range && pertype[c[0].Range] == 1) {
 					count++;
 					Score1[2]++;
 					Score2[2] += 2;

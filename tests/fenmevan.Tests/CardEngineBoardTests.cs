@@ -692,6 +692,17 @@ namespace fenmevan.Tests
 			Assert.True(a.Disabled && b.Disabled);
 		}
 
+		// a pair royal (three of a rank) scores its three pairs, 6, and no bonus on top of them
+		[Fact]
+		public void CribbageCombinationScoresAPairRoyalAsSix()
+		{
+			Start(Games.CRIBBAGECOMB);
+			var e = (0, 0);
+			BoardTests.Load(Enumerable.Range(0, 5).Select(i => (BoardTests.Col, i, i == 0 ? new[] { (0, 7), (1, 7), (2, 7), (0, 13), (1, 12) } : new[] { e, e, e, e, e })).ToArray());
+			Assert.Equal("6", ((COMBBoard)Data.board).rtb[0].Text);
+			Assert.Equal(6, Data.s4et);
+		}
+
 		[Fact]
 		public void VingtEtUnIsWonByClearingItsGridWithCardsLeftInTheStock()
 		{
