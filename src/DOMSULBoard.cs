@@ -288,11 +288,12 @@ namespace fenmevan
             {
                 int w = mainWidth;
                 int h = mainHeight;
+                if (w < 7) return;
                 int wi = w/7;
                 int hi = Domino.hw(wi);
                 for (;;hi--, wi = Domino.wh(hi))
                 {
-                    if ((hi + 4) * ((28 / (w / wi)) + 1) < h) break;
+                    if (Domino.wh(hi - 1) <= 0 || (hi + 4) * ((28 / (w / wi)) + 1) < h) break;
                 }
 
                 Dominos._ch = hi;
