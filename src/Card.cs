@@ -846,7 +846,7 @@ namespace fenmevan
 
 		public void Clear()
 		{
-			marker = null;
+			marker = "";
 			trange = null;
 			trange2 = null;
 			tim = null;
