@@ -42,8 +42,11 @@ namespace fenmevan
 			if (o is string)
 				return Name.CompareTo(o as string);
 
+			if (o is CatItem)
+				return Name.CompareTo((o as CatItem).Name);
+
 			if (o is MenuItemT)
-				return Name.CompareTo((o as CatItem).ToString());
+				return Name.CompareTo(o.ToString());
 
 			return 0;
 		}
