@@ -335,7 +335,7 @@ namespace fenmevan
 			
 			if(tile > 0 && tile <= 5)
 			{			
-                if(tile == shift && bg <= 0)
+                if((tile == shift && bg <= 0) || selected == 1)
 				{					
 					mag = tiless[tile];
                     painter.Draw(mag,
