@@ -650,7 +650,7 @@ namespace fenmevan
 						{
 						if (deck[Data.ggd.ct].Count < Data.ggd.WasteCapasity)
 							{
-							DominoDeck2 from = deck[6];
+							DominoDeck2 from = deck[Data.ggd.ct];
 							DominoDeck2 to = e.Card.pd as DominoDeck2;
 							makeundo();
 							to.Remove(e.Card);

@@ -359,6 +359,20 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void CrissCrossTurnsUpADoubleTappedFaceDownTileAtTheEndOfTheFifthPile()
+		{
+			Start(Games.CRISSCROSS);
+			var t = Columns[1][0];
+			Assert.True(t.Back);
+			Looper.Advance(300);
+			App.Tap(t);
+			App.Tap(t);
+			Assert.False(t.Back);
+			Assert.Same(Columns[Data.ggd.ct], t.pd);
+			Assert.Same(t, Columns[Data.ggd.ct].Last());
+		}
+
+		[Fact]
 		public void ChordBuildsAFreeTileOntoAMatchingEnd()
 		{
 			Start(Games.CHORD);
