@@ -338,6 +338,11 @@ namespace fenmevan
             }
             if (fix == SequenceChk.SuitsUp)
             {
+                if (sele)
+                {
+                    if (c1.Suit == c2.Suit + 1) return false;
+                    return true;
+                }
                 if (c2.Suit == c1.Suit + 1) return false;
                 return true;
             }
