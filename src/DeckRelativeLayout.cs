@@ -29,7 +29,7 @@ namespace fenmevan
                 else if (i == childCount - 2)
                     return 1;
                 else
-                    return i;
+                    return i + 2;
             }
             else
             {
