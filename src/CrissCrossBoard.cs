@@ -461,13 +461,13 @@ namespace fenmevan
 			DominoDeck2 dd = c.pd as DominoDeck2;
 			if (dd != null)
 				{
-				for (int j = c.posY; j < dd.Count - 1; j++)
+				for (int j = c.posY; j < dd.Count; j++)
 					{
 					if (dd[j].Back == true)
 						{
 						return false;
 						}
-					if (!IsNext(dd[j], dd[j + 1]))
+					if (j + 1 < dd.Count && !IsNext(dd[j], dd[j + 1]))
 						{
 						return false;
 						}

@@ -460,13 +460,13 @@ namespace fenmevan
             DominoDeck2 d2 = c.pd as DominoDeck2;
             if (d2 != null)
             {
-                for (int i = c.posY; i < (d2.Count - 1); i++)
+                for (int i = c.posY; i < d2.Count; i++)
                 {
                     if (d2[i].Back)
                     {
                         return false;
                     }
-                    if (!IsNext(d2[i], d2[i + 1]))
+                    if (i + 1 < d2.Count && !IsNext(d2[i], d2[i + 1]))
                     {
                         return false;
                     }

@@ -384,6 +384,19 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void DominoClassicDragsATileOnlyWithTheChainBelowIt()
+		{
+			Start(Games.DOMCLASSIC2);
+			bool chain(Domino d) => Enumerable.Range(d.posY, d.pd.Count - d.posY - 1).All(i => d.pd[i].BOTTOM == d.pd[i + 1].TOP);
+			var (a, z) = (from x in Columns.SelectMany(d => d) from y in Ends where x.pd != y.pd && !chain(x) && y.BOTTOM == x.TOP select (x, y)).First();
+			var from = a.pd;
+			int n = from.Count;
+			Drag(a, z);
+			Assert.Same(from, a.pd);
+			Assert.Equal(n, from.Count);
+		}
+
+		[Fact]
 		public void PretzelsTimerTakesItsSixtyPointsOnlyFromAScoreThatHasThem()
 		{
 			var b = Start(Games.PRETZELSOLITAIRE);
