@@ -21,7 +21,7 @@ namespace fenmevan
         public int checkstate()
         {
             int z = 0;
-            int t = (Count > 0) ? this[0].Top : -1;
+            int t = (Count > 0) ? this[0].TOP : -1;
             for (int i = 0; i < Count; i++)
             {
                 if (this[i].BOTTOM != i + (Domino.HiddenRange + 1) || this[i].TOP != t)
