@@ -21,7 +21,7 @@ namespace fenmevan
             int t = (Count > 0) ? this[0].TOP : -1;
             for (int i = 0; i < Count; i++)
             {
-                if (this[i].Bottom != i + (Domino.HiddenRange + 1) || this[i].TOP != t)
+                if (this[i].BOTTOM != i + (Domino.HiddenRange + 1) || this[i].TOP != t)
                     break;
                 z++;
             }
