@@ -87,7 +87,7 @@ namespace fenmevan
 
         public bool BackActive
         {
-            get { return active; }
+            get { return bactive; }
             set
             {
                 bactive = value;
@@ -423,6 +423,7 @@ namespace fenmevan
 		{
 			get
 			{
+				if (Count == 0) return false;
 				int s = this[0].TOP;
 				for (int i = 1; i < Count; i++)
 					if (this[i].TOP != s) return false;
