@@ -54,10 +54,10 @@ namespace fenmevan
 
   public override void DealGolf()
   {
-   Card c = new Card(_fakecard);
+   Card c = T_td[0];
    c.Back = false;
+   c.Hidden = false;
    fakecardremove();
-   T_td.Insert(c, 0);
    dm(BoardState.DealNext);
   }
 

@@ -703,6 +703,17 @@ namespace fenmevan.Tests
 			Assert.Equal(n - 2, stock.Count);
 		}
 
+		// a stock card turned onto the foundation lies there once, not over a hidden copy of itself
+		[Fact]
+		public void SixPeaksTurnsOneStockCardOntoItsFoundation()
+		{
+			Start(Games.SIXPEAKS);
+			var found = App.Pile<Deck[]>("target")[0];
+			int n = found.Count;
+			Tap(App.Pile<DeckC>("coloda").sw);
+			Assert.Equal(n + 1, found.Count);
+		}
+
 		[Fact]
 		public void TwentyOneTakesTheStocksTopCardIntoTwentyOne()
 		{
