@@ -59,7 +59,7 @@ namespace fenmevan
                     for (int i = 0; i < Data.ggd.ca && (coloda.Count > 0 || coloda3.Count > 0); i++)
                     {
                         int cnt1 = work[i].Count == 0 ? cnt : 0;
-                        while (cnt1 > 0 && coloda.Count > 0 && Data.ggd.deal[i] > work[i].Count)
+                        while (cnt1 > 0 && (coloda.Count > 0 || coloda3.Count > 0) && Data.ggd.deal[i] > work[i].Count)
                         {
                             Card c;
                             if (coloda3.Count > 0)
@@ -91,7 +91,7 @@ namespace fenmevan
                     for (int i = 0; i < Data.ggd.ca && (coloda.Count > 0 || coloda3.Count > 0); i++)
                     {
                         int cnt1 = work[i].Count == 0 ? cnt : 0;
-                        while (cnt1 > 0 && coloda.Count > 0 && Data.ggd.deal[i] > work[i].Count)
+                        while (cnt1 > 0 && (coloda.Count > 0 || coloda3.Count > 0) && Data.ggd.deal[i] > work[i].Count)
                         {
                             Card c;
                             if (coloda3.Count > 0)
@@ -2212,7 +2212,8 @@ namespace fenmevan
                         break;
                     }
             }
-            chk();
+            if (e.Action != CardAction.Drop && e.Action != CardAction.Tap)
+                chk();
         }
 
         void chk()

@@ -2923,7 +2923,8 @@ namespace fenmevan
                     }
                     break;
             }
-            chk();
+            if (e.Action != CardAction.Drop && e.Action != CardAction.Tap)
+                chk();
         }
 
         public override bool IsTarget(Card c, Cards d)

@@ -1039,6 +1039,25 @@ namespace fenmevan.Tests
 			Assert.Same(to, t.pd);
 		}
 
+		// the last card dragged home from a free cell wins the game once (Fan and Universal boards)
+		[Fact]
+		public void ALastCardDraggedHomeFromAFreeCellWinsTheGameOnce()
+		{
+			foreach (var (game, cell, home) in new[] { (Games.FREEFAN, 4, 0), (Games.PRISONERII, 0, 3) })
+			{
+				events.Clear();
+				Start(game);
+				// the foundations full but for the King of the first suit, which lies in a cell
+				BoardTests.Load(Enumerable.Range(0, 4).Select(s => (BoardTests.Found, home + s, Enumerable.Range(1, s == 0 ? 12 : 13).Reverse().Select(r => (s, r)).ToArray()))
+					.Append((BoardTests.Found, cell, new[] { (0, 13) })).ToArray());
+				var piles = App.Pile<Cards[]>("target");
+				Drag(piles[cell][0], piles[home].view);
+				Assert.Equal(13, piles[home].Count);
+				Assert.Single(events, e => e.Type == BoardState.Win);
+				Assert.Equal(1, mUtils.Stat.w[(int)game]);
+			}
+		}
+
 		// ---- entries of the game table that their boards read (issue 29)
 
 		[Fact]
