@@ -97,7 +97,7 @@ namespace fenmevan
         /// <param name="s"></param>
         private void Score(int s)
         {
-            if(Data.score == 1) 
+            if(Data.score >= 1) 
             {
                 Data.s4et += s;
                 infoupdate();
@@ -191,7 +191,7 @@ namespace fenmevan
                 {
                     if (deck[d][j].Back) return 0;
                     if(j < deck[d].Count - 1)
-                        if (!IsNext(deck[d][j], deck[d][j + 1])) return 0;
+                        if (!IsNext(deck[d][j + 1], deck[d][j])) return 0;
                 }
                 manipulations = manipulations + deck[d].Count;
             }
@@ -225,7 +225,7 @@ namespace fenmevan
                 {
                     if (deck[i].Count > 0)
                     {
-                        Card source = deck[i][deck[i].Count - 1];
+                        Card source = deck[i][0];
                         for (int j = 0; j < 4; j++)
                         {
                             Card target2 = target[j][0];
@@ -588,6 +588,7 @@ namespace fenmevan
         { // Перемешиваем и сдаем карты, регенерируем новый набор карт
             Data.state = 0;
             if (Data.score > 1) Data.s4et = -52;
+            else if (Data.score == 1) Data.s4et = 0;
             Data.time = 0;
             Data.stop = 0;
             undo.Clear();

@@ -1252,5 +1252,39 @@ namespace fenmevan.Tests
 			Assert.Empty(stock());
 			Assert.Equal(waste, App.Pile<DeckUniversal>("coloda3").Count);
 		}
+
+		// Four Seasons offers the auto-finish over a column built down and plays it from the column's top card; Vegas scores each card home
+		[Fact]
+		public void FourSeasonsAutoFinishesAColumnBuiltDownAndScoresEachCardHomeInVegas()
+		{
+			var b = Start(Games.FOURSEASONS);
+			var (deck, target) = (App.Pile<DeckUniversal[]>("deck"), App.Pile<DeckUniversal[]>("target"));
+			var piles = deck.Concat(target).Append(App.Pile<DeckUniversal>("coloda")).Append(App.Pile<DeckUniversal>("coloda3")).ToList();
+			var pool = piles.SelectMany(d => d).ToList();
+			int first = target[0][0].Suit;
+			var suits = Enumerable.Range(0, 4).OrderBy(s => s != first).ToArray();
+			piles.ForEach(d => d.ToList().ForEach(c => d.Remove(c, false)));
+			// each suit home from the base, but the first one's eleventh card on the first column and its last two on the second, built down
+			for (int k = 0; k < 4; k++)
+				for (int i = 0, r = target[k].TargetBase; i < 13; i++, r = Data.NextRange(r, 1, null))
+				{
+					var c = pool.First(x => x.Suit == suits[k] && x.Range == r);
+					c.Back = false;
+					if (k == 0 && i >= 10)
+						deck[i == 10 ? 0 : 1].Add(c);
+					else
+						target[k].Insert(c, 0);
+				}
+			var ms = new MemoryStream();
+			Assert.True(b.SaveStateToStream(ms, false));
+			Assert.True(b.LoadState(ms.ToArray()));
+			Host.Settle();
+			Data.score = 2;
+			Data.s4et = 100;
+
+			Drag(App.Pile<DeckUniversal[]>("deck")[0][0], App.Pile<DeckUniversal[]>("target")[0].view);
+			Assert.True(Won);
+			Assert.Equal(115, mUtils.Stat.scorev[(int)Games.FOURSEASONS]);
+		}
 	}
 }
