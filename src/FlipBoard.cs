@@ -437,6 +437,7 @@ namespace fenmevan
                             coloda3Remove(c);
                             work[i].Insert(c, 0);
                         }
+                        chk();
                     }
                 }
             }

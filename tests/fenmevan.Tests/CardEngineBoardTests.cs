@@ -137,6 +137,20 @@ namespace fenmevan.Tests
 			Assert.Same(c, Assert.Single(cell));
 		}
 
+		// with animation off a deal from the waste is checked for the end, as the animated deal is
+		[Fact]
+		public void FlipEmIsWonByADealThatTurnsEveryCellToOneColourWithAnimationOff()
+		{
+			Start(Games.FLIPEM);
+			Card.SAnimation = false;
+			var waste = App.Pile<DeckFan>("coloda3");
+			// the eight cards dealt next, one onto each cell, all black
+			foreach (var c in waste.Skip(waste.Count - 8))
+				c.set(c.Suit % 2);
+			Tap(waste[4]);
+			Assert.True(Won);
+		}
+
 		[Fact]
 		public void PairRemovesTwoFreeCardsThatMakeThirteen()
 		{
