@@ -301,7 +301,7 @@ namespace fenmevan {
 			Invalidate ();
 		}
 		public override string ToString () {
-			StringBuilder s = new StringBuilder ();
+			System.Text.StringBuilder s = new System.Text.StringBuilder ();
 			s.AppendFormat ("{0}.{1}.{2}", row, col, tile);
             return s.ToString ();
 		}
