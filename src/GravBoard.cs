@@ -280,7 +280,8 @@ namespace fenmevan
 					}
 					return;
 				}
-				fromcoloda(false);
+				if (!fromcoloda(false))
+					Data.stop = 0;
 				return;
 			}
 			Data.stop = 0;

@@ -181,6 +181,22 @@ namespace fenmevan.Tests
 			});
 		}
 
+		// with animation off the gaps of a removed pair are refilled and the board takes the next tap
+		[Fact]
+		public void GravityTakesTapsAfterAPairIsRemovedWithAnimationOff()
+		{
+			Start(Games.GRAVITY);
+			Card.SAnimation = false;
+			var cards = App.Pile<DeckMT[]>("deck").SelectMany(d => d).ToList();
+			bool free(Card c) => c.Range > 0 && !c.Back && !Data.IsPair(c, null);
+			var (a, b) = (from x in cards from y in cards where x != y && free(x) && free(y) && Math.Abs(x.row - y.row) <= 1 && Math.Abs(x.col - y.col) <= 1 && Data.IsPair(x, y) select (x, y)).First();
+			Tap(a);
+			Tap(b);
+			var c = cards.First(free);
+			Tap(c);
+			Assert.True(c.IsSelected);
+		}
+
 		// a shifted card takes its new value when its move ends; the rows are checked after that
 		[Fact]
 		public void CubeRowsIsWonByTheSwipeThatPutsItsRowsInOrder()
