@@ -250,7 +250,7 @@ namespace fenmevan
         public override string ToString()
         {
             StringBuilder s = new StringBuilder();
-            s.AppendFormat("{0}.{1} : {2} ({3})", row, col, names[tile], bg);
+            s.AppendFormat("{0}.{1} : {2} ({3})", row, col, names != null ? names[tile] : tile.ToString(), bg);
             return s.ToString();
         }
     }
