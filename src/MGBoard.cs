@@ -91,7 +91,11 @@ namespace fenmevan
 					return;
 				}
 				else
+				{
+					Data.stop = 0;
 					chk();
+					return;
+				}
 			Data.stop = 0;
 		}
 
@@ -382,9 +386,9 @@ namespace fenmevan
 						mSound.PlayEffect("/Sound/Error.mp3");
 						return;
 					}
+					makeundo();
 					Data.User1++;
 					Data.User2 = 0;
-					makeundo();
 					tomove = new List<Card>();
 					tomovebase = new List<View>();
 					tomovetarget = new List<View>();

@@ -901,6 +901,18 @@ namespace fenmevan.Tests
 			Assert.All(cards.Take(code.Count), c => Assert.False(c.Back));
 		}
 
+		// the undo of a redeal gives back the redeal it used and the marks it counted
+		[Fact]
+		public void MiniGolfUndoOfARedealRestoresItsCounts()
+		{
+			Start(Games.MINIGOLF);
+			Tap(App.Pile<DeckUniversal[]>("deck")[0][0]);
+			Tap(App.Pile<DeckUniversal>("coloda").view);
+			Assert.Equal((1, 0), (Data.User1, Data.User2));
+			App.Tap("@");
+			Assert.Equal((0, 1), (Data.User1, Data.User2));
+		}
+
 		[Fact]
 		public void ParadeBuildsAFoundationUpByThreesInSuit()
 		{
