@@ -428,7 +428,7 @@ namespace fenmevan
 
         public void Clear()
         {
-            marker = null;
+            marker = "";
             tim = null;
         }
 
