@@ -482,7 +482,7 @@ namespace fenmevan
 							{
 								//detect cards to deal
 								if (Data.ggd.deal[i] <= work[i].Count || work[i].Spec.HasBitFlag(Special.NoDeal)) break;
-								if (coloda.Count <= 0) break;
+								if ((coloda.Count <= 0) && (coloda3.Count <= 0)) break;
 								Card c;
 								if (coloda3.Count > 0)
 								{
@@ -841,7 +841,7 @@ namespace fenmevan
 					while (cnt < Data.ggd.SetBase)
 					{
 						i2 = 0;
-						while ((target[i2].FreeCell > 0 || target[i2].Count > 0) && (i2 < Data.ggd.ct))
+						while ((i2 < Data.ggd.ct) && (target[i2].FreeCell > 0 || target[i2].Count > 0))
 							i2++;
 						if (i2 >= Data.ggd.ct)
 							break;
