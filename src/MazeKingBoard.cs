@@ -263,7 +263,7 @@ namespace fenmevan
             if (c1.Suit != c2.Suit)
                 return false;
             
-            if (Data.RangeNext(c1, c2, 1, true))
+            if (!Data.RangeNext(c1, c2, -1, false))
             {
 				return false;
             }

@@ -913,6 +913,28 @@ namespace fenmevan.Tests
 			Assert.Equal((0, 1), (Data.User1, Data.User2));
 		}
 
+		// a suit is linked card to card upwards: the King put after its Queen completes Ace to King and wins, while a suit in another order does not
+		[Fact]
+		public void MazeKingIsWonWhenEachSuitRunsFromAceToKing()
+		{
+			var orders = new[] { new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12 }, new[] { 1, 3, 5, 7, 9, 2, 4, 6, 8, 10, 11, 12 } };
+			for (int k = 0; k < 2; k++)
+			{
+				events.Clear();
+				Start(Games.MAZEKING);
+				var maze = App.Pile<DeckMaze>("deck");
+				// three suits in order, the fourth's Ace to Queen in the order given, a gap, and its King in the last place
+				for (int i = 0; i < maze.Count; i++)
+					maze[i].set(i / 13, i < 39 ? i % 13 + 1 : i < 51 ? orders[k][i - 39] : Card.EmptyRange);
+				maze[maze.Count - 1].set(3, 13);
+				Tap(maze[maze.Count - 1]);
+				Tap(maze[51]);
+				Looper.Advance(400);
+				Assert.Equal((3, 13), (maze[51].Suit, maze[51].Range));
+				Assert.Equal(k == 0, Won);
+			}
+		}
+
 		[Fact]
 		public void ParadeBuildsAFoundationUpByThreesInSuit()
 		{
