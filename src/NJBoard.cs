@@ -42,6 +42,8 @@ namespace fenmevan
 		int[] PScoreC=new int[]{2,4,3,5,5,5,4,5,5};
 		string[] PScoreT=new string[]{ Res.ByName("PAIR"),Res.ByName("TWOPAIR"),Res.ByName("THREEOFAKIND"),Res.ByName("STRAIGHT"),Res.ByName("FLUSH"),Res.ByName("FULLHOUSE"),Res.ByName("FOUROFAKIND"),Res.ByName("STRAIGHTFLUSH"),Res.ByName("ROYALFLUSH") };
 
+		int lastPJ;
+
 		string ScorePJ (Cards cc)
 		{
 		
@@ -67,7 +69,7 @@ namespace fenmevan
 
 				sc = r1 * cc.Count * mul;
 
-				Score (sc); 
+				lastPJ = sc;
 
 				s = sc.ToString () + " (" + s + ") = " + gsolver.Current.ToString ();
 			}
@@ -251,6 +253,7 @@ namespace fenmevan
 
 					mSound.PlayEffect ("/Sound/Dealing_Cards.mp3");								
 					makeundo ();
+					Score (lastPJ);
 
 					if (Card.SAnimation) {
 						tomove = new List<Card> ();	

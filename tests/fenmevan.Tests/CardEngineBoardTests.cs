@@ -874,6 +874,27 @@ namespace fenmevan.Tests
 			Assert.Equal(solvable, Lost);
 		}
 
+		// a hand scores once, when it is taken, and the undo of the take gives its points back; checking the free cards scores nothing
+		[Fact]
+		public void DraftScoresATakenHandOnceAndItsUndoTakesThePointsBack()
+		{
+			Start(Games.DRAFT);
+			BoardTests.Load((BoardTests.Col, 0, new[] { (0, 3) }), (BoardTests.Col, 1, new[] { (1, 8) }), (BoardTests.Col, 3, new[] { (2, 13) }));
+			var deck = App.Pile<DeckCP[]>("deck");
+			var (three, eight) = (deck[0][0], deck[1][0]);
+			int s = Data.s4et;
+			Tap(three);
+			Tap(eight);
+			Assert.Equal(s, Data.s4et);
+			Looper.Advance(300);
+			App.Tap("<");
+			Host.Settle();
+			Assert.Equal(s + (3 + 8) * 2 * 2, Data.s4et);
+			Looper.Advance(300);
+			App.Tap("@");
+			Assert.Equal(s, Data.s4et);
+		}
+
 		[Fact]
 		public void MaskMarksAGuessAndIsWonWhenTheCodeIsRead()
 		{
