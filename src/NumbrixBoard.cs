@@ -297,7 +297,7 @@ namespace fenmevan
 
         int HanafudaToInt(int range, int suit)
         {
-            return Data.ggd.RangeIndex(range) * (numsuits - 1) + suit;
+            return (Data.ggd.RangeIndex(range) - 1) * numsuits + suit + 1;
         }
 
         Card IntToHanafuda(int n)
