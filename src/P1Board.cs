@@ -466,7 +466,7 @@ namespace fenmevan
 					j++;
 					for (; j < Data.ggd.SetBase; j++)
 					{
-						for (s = 0; (target[s].FreeCell > 0 || target[s].Count > 0) && s < Data.ggd.ct; s++) ;
+						for (s = 0; s < Data.ggd.ct && (target[s].FreeCell > 0 || target[s].Count > 0); s++) ;
 						if (s >= Data.ggd.ct)
 						{
 							break;
@@ -963,7 +963,7 @@ namespace fenmevan
 							return;
 						case 9:
 							//предпоследний ряд 
-							for (int j = work.Count - 1; j >= work.Count - Data.ggd.deal[Data.ggd.deal.Count() - 1]; j--)
+							for (int j = work.Count - 1 - Data.ggd.deal[Data.ggd.deal.Count() - 1]; j >= work.Count - Data.ggd.deal[Data.ggd.deal.Count() - 1] - Data.ggd.deal[Data.ggd.deal.Count() - 2]; j--)
 							{
 								if (work[j].Disabled)
 								{
