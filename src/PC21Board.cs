@@ -81,27 +81,33 @@ namespace fenmevan
 			int[] t = new int[14];
 			int v = 0;
 			int n = hand.Count;
-			int sum = 0;
 			for (int i = 0; i < n; i++) {
 				t [hand [i].Range]++;
 			}
-			sum = t.Max ();
-			if (sum == 4) {
-				v = 12;
-				Score1 [0]++;
-				Score2 [0] += v;
-			} else if (sum == 3) {
-				v = 6;
-				Score1 [1]++;
-				Score2 [1] += v;
+			foreach (int k in t) {
+				if (k == 4) {
+					v += 12;
+					Score1 [0]++;
+					Score2 [0] += 12;
+				} else if (k == 3) {
+					v += 6;
+					Score1 [1]++;
+					Score2 [1] += 6;
+				}
 			}
 			return v;
 		}
 		int Pairs (HandCombinations hand)
 		{
 			int n = 0;
+			int[] t = new int[14];
 			foreach (Cards cc in hand) {
 				if (cc.Count == 2 && cc [0].Range == cc [1].Range) {
+					t [cc [0].Range]++;
+				}
+			}
+			foreach (Cards cc in hand) {
+				if (cc.Count == 2 && cc [0].Range == cc [1].Range && t [cc [0].Range] == 1) {
 					n++;
 					Score1 [2]++;
 					Score2 [2] += 2;

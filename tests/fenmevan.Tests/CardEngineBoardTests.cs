@@ -848,6 +848,21 @@ namespace fenmevan.Tests
 			Assert.Equal(total >= target, Won);
 		}
 
+		// a row is scored with the starter: each rank's pairs once, three of a rank 6 and two such ranks 12, as the breakdown shows them
+		[Fact]
+		public void CribbageSquareScoresEachPairRoyalAsItsThreePairs()
+		{
+			Start(Games.CRIBBAGESQUARE);
+			var e = (0, 0);
+			var rows = new[] { new[] { (0, 7), (1, 7), (2, 7), (0, 13), (1, 12) }, new[] { (0, 9), (1, 9), (2, 9), (0, 4), (1, 4) }, new[] { e, e, e, e, e } };
+			BoardTests.Load(Enumerable.Range(0, 5).Select(i => (BoardTests.Col, i, rows[Math.Min(i, 2)])).Append((BoardTests.Found, 0, new[] { (3, 4) })).ToArray());
+			var b = (PC21Board)Data.board;
+			Assert.Equal(new[] { "6", "12" }, b.rtb.Take(2).Select(t => t.Text));
+			Assert.Equal(22, Data.s4et);
+			Assert.Contains(Res("CSPR") + " 3(18)", b.TextScore.Text);
+			Assert.Contains(Res("CSP") + " 2(4)", b.TextScore.Text);
+		}
+
 		[Fact]
 		public void Game24CombinesTwoCardsByTheChosenOperationAndGivingUpASolvableHandLoses()
 		{
