@@ -490,7 +490,7 @@ namespace fenmevan
                                         dd.Insert(new Domino(e.Card.TOP, e.Card.BOTTOM), 0);
                                     }
                             }
-                            else if (dd.Count > 0 && !dd.Equals(dk))
+                            else if (dd.Count > 0 && !dd.Equals(dk) && CanSelect(e.Card))
                             {
                                 if (IsPair(e.Card, dd[dd.Count - 1]))
                                 {
@@ -510,7 +510,7 @@ namespace fenmevan
 
                     Domino s = Selected();
 
-                    if ((s != null) && !e.Card.Equals(s) && !e.Card.Back)
+                    if ((s != null) && !e.Card.Equals(s) && CanSelect(e.Card))
                     {
                         DominoDeck2 dk1 = e.Card.pd as DominoDeck2;
                         DominoDeck2 dk2 = s.pd as DominoDeck2;

@@ -377,6 +377,18 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void PolkaDotPairsATappedOrDraggedTileOnlyWhenItIsFree()
+		{
+			Start(Games.POLKADOT);
+			var (a, z) = (from x in Ends from y in Columns.SelectMany(d => d) where x.pd != y.pd && y.posY < y.pd.Count - 1 && Pips(x) + Pips(y) == 12 select (x, y)).First();
+			Tap(a);
+			Tap(z);
+			Assert.Equal(28, Columns.Sum(d => d.Count));
+			Drag(z, a);
+			Assert.Equal(28, Columns.Sum(d => d.Count));
+		}
+
+		[Fact]
 		public void MatadorPairsOnlyFaceUpTilesAtTheEndsOfAColumn()
 		{
 			Start(Games.MATADOR);
