@@ -322,7 +322,7 @@ private void makecolumns()
 			while (i < Data.ggd.SetBase)
 			{
 				j = 0;
-				while ((target[j].FreeCell != 0 || target[j].Count > 0) && j < Data.ggd.ct)
+				while (j < Data.ggd.ct && (target[j].FreeCell != 0 || target[j].Count > 0))
 				{
 					j++;
 				}
@@ -858,6 +858,7 @@ private void makecolumns()
                                                 sou.Deselect();
                                                 d.Insert(sou, 0);
                                                 Score(10);
+                                                chk();
                                             }
                                         }
                                     coloda3.Deselect();
@@ -1325,8 +1326,8 @@ private void makecolumns()
                             {
                                 if (ob is Deck3)
                                 {
-                                    Card C1 = coloda3[coloda3.Count - 1];
-                                    if (IsNext(e.Card, C1, true) | IsNext(C1, e.Card, true))
+                                    Card C1 = coloda3.Count > 0 ? coloda3[coloda3.Count - 1] : null;
+                                    if (C1 != null && (IsNext(e.Card, C1, true) | IsNext(C1, e.Card, true)))
                                     {
                                         if (Data.IsTargetColor(C1, e.Card, coloda.Count == 0 && coloda3.Count == 0))
                                         {

@@ -1291,29 +1291,33 @@ namespace fenmevan.Tests
 			Assert.Same(ace, own.pd);
 		}
 
-		// the end is checked after the waste card is dragged onto a foundation, as after one tapped there: the quilt played out,
-		// foundations 0-3 built up from the Ace and 4-7 down from the King in suit, the last King on the waste
+		// the end is checked after the waste card is dragged onto a foundation, as after one tapped there (Crazy Quilt's and
+		// Parallels' boards): the layout played out, foundations 0-3 built up from the Ace and 4-7 down from the King in suit, the last King on the waste
 		[Fact]
-		public void CrazyQuiltIsWonByTheLastWasteCardDraggedHome()
+		public void CrazyQuiltAndParallelsAreWonByTheLastWasteCardDraggedHome()
 		{
-			var b = Start(Games.CRAZYQUILT);
-			foreach (var c in App.Pile<List<DeckCC[]>>("deck").SelectMany(r => r).SelectMany(d => d))
-				c.setMC(0, Card.EmptyRange);
-			var (target, waste) = (App.Pile<Deck[]>("target"), App.Pile<Deck3>("coloda3"));
-			foreach (var p in target.Append<Cards>(App.Pile<Cards>("coloda")).Append(waste))
-				p.clear(false);
-			for (int i = 0; i < 8; i++)
-				foreach (int r in Enumerable.Range(1, 13).Select(r => i < 4 ? 14 - r : r).Where(r => i != 0 || r != 13))
-					target[i].Add(new Card(i % 4, r));
-			waste.Add(new Card(0, 13));
-			var ms = new MemoryStream();
-			Assert.True(b.SaveStateToStream(ms, false));
-			Assert.True(b.LoadState(ms.ToArray()));
-			Host.Settle();
+			foreach (var game in new[] { Games.CRAZYQUILT, Games.PARALLELS })
+			{
+				events.Clear();
+				var b = Start(game);
+				foreach (var c in App.Pile<List<DeckCC[]>>("deck").SelectMany(r => r).SelectMany(d => d))
+					c.setMC(0, Card.EmptyRange);
+				var (target, waste) = (App.Pile<Deck[]>("target"), App.Pile<Deck3>("coloda3"));
+				foreach (var p in target.Append<Cards>(App.Pile<Cards>("coloda")).Append(waste))
+					p.clear(false);
+				for (int i = 0; i < 8; i++)
+					foreach (int r in Enumerable.Range(1, 13).Select(r => i < 4 ? 14 - r : r).Where(r => i != 0 || r != 13))
+						target[i].Add(new Card(i % 4, r));
+				waste.Add(new Card(0, 13));
+				var ms = new MemoryStream();
+				Assert.True(b.SaveStateToStream(ms, false));
+				Assert.True(b.LoadState(ms.ToArray()));
+				Host.Settle();
 
-			Drag(App.Pile<Deck3>("coloda3").Last(), App.Pile<Deck[]>("target")[0].view);
-			Assert.Equal(13, App.Pile<Deck[]>("target")[0].Count);
-			Assert.True(Won);
+				Drag(App.Pile<Deck3>("coloda3").Last(), App.Pile<Deck[]>("target")[0].view);
+				Assert.Equal(13, App.Pile<Deck[]>("target")[0].Count);
+				Assert.True(Won);
+			}
 		}
 
 		// the Four Seasons board checks the end after a drop on a foundation, as after a tap there
@@ -1342,6 +1346,22 @@ namespace fenmevan.Tests
 			// the load makes the piles anew
 			Drag(App.Pile<DeckUniversal[]>("deck")[0][0], App.Pile<DeckUniversal[]>("target")[0].view);
 			Assert.True(Won);
+		}
+
+		// a row card dropped on the empty waste stays in its row
+		[Fact]
+		public void ParallelsLeavesARowCardDroppedOnTheEmptyWasteInItsRow()
+		{
+			Start(Games.PARALLELS);
+			var waste = App.Pile<Deck3>("coloda3");
+			Assert.Empty(waste);
+			var c = App.Pile<List<DeckCC[]>>("deck")[0][0][0];
+			Tap(c);
+			Assert.False(c.Back);
+			var (s, r) = (c.Suit, c.Range);
+			Drag(c, waste.view);
+			Assert.Empty(waste);
+			Assert.Equal((s, r), (c.Suit, c.Range));
 		}
 
 		// the redeals are counted in the saved game, so a reopened game takes no more than the row's two
