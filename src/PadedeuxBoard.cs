@@ -559,6 +559,8 @@ namespace fenmevan
 
         static bool CanInterchange(DeckUniversal d1, DeckUniversal d2)
         {
+            if (d2 == null || d2.Count == 0)
+                return false;
             return CanDrop(d1, d2[0]);
         }
         static bool CanInterchange(Card c1, Card c2)
