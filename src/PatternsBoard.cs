@@ -282,7 +282,7 @@ namespace fenmevan
                     if ((deck[i][j].Range != Data.ggd.draw) && deck[i][j].Disabled)
                         pl = true;
             }
-            if (pl && coloda.Count == 0 && target[0].Count == 0) end = 1;
+            if (pl && coloda.Count == 0 && target.All(t => t.Count == 0)) end = 1;
             return end;
         }
 
@@ -723,7 +723,7 @@ namespace fenmevan
                         c.set(e.Card.Suit, e.Card.Range);
                         d.Remove(e.Card, false);
                         Score(1);
-                        return;
+                        break;
                     }else
                         Deselect();
                     break;
