@@ -338,6 +338,7 @@ namespace fenmevan
             Data.User2 = 0;
 
             Data.setggd();
+            tcr = null;
             undo.Clear();
             dm(BoardState.Undo);
             StopTimer();

@@ -1054,6 +1054,27 @@ namespace fenmevan.Tests
 			Assert.True(Won);
 		}
 
+		// a card selected before a new deal is no longer selected: the first tap of the new deal selects, it swaps nothing
+		[Fact]
+		public void PureStartsANewDealWithNoCardSelected()
+		{
+			var b = Start(Games.PURE);
+			var old = App.Pile<DeckMT[]>("desk")[1][1];
+			old.set(1, 4);
+			Tap(old);
+			b.newgame(false);
+			Host.Settle();
+			var desk = App.Pile<DeckMT[]>("desk");
+			// each row a run of one suit, so the new card where the old one lay could take the old one's Four of its suit
+			for (int i = 0; i < desk.Length; i++)
+				for (int j = 0; j < desk[i].Count; j++)
+					desk[i][j].set(i, j + 1);
+			var c = desk[1][1];
+			Tap(c);
+			Assert.Equal((1, 2), (c.Suit, c.Range));
+			Assert.True(c.IsSelected);
+		}
+
 		[Fact]
 		public void SlidingPuzzleSlidesTheCardsBetweenATappedCardAndTheGap()
 		{
