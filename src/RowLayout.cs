@@ -124,9 +124,9 @@ namespace fenmevan
 			var current = rowIterator.Current;
 
 
-			if (current.Width < availableWidth && CenterHorizontal)
+			if (current.Width < availableWidth - PaddingLeft && CenterHorizontal)
 			{
-				   currentX += (availableWidth - current.Width) / 2;
+				   currentX += (availableWidth - PaddingLeft - current.Width) / 2;
 			}
 
 			foreach (var child in LayoutChildren)
@@ -146,9 +146,9 @@ namespace fenmevan
 					if (rowIterator.MoveNext())
 					{
 						current = rowIterator.Current;
-						if (current.Width < availableWidth && CenterHorizontal)
+						if (current.Width < availableWidth - PaddingLeft && CenterHorizontal)
 						{
-							currentX += (availableWidth - current.Width) / 2;
+							currentX += (availableWidth - PaddingLeft - current.Width) / 2;
 						}
 					}
 				}
