@@ -402,11 +402,14 @@ namespace fenmevan
                     else
                     {
                         T_sr.Disabled = false;
+                        m_cards.RemoveAt(0);
+                        m_target.RemoveAt(0);
+                        tomovebase.RemoveAt(0);
                         dm(BoardState.DealGolf);
                     }
                 }
-                else
-                    fromcoloda();
+                else if (!fromcoloda())
+                    Data.stop = 0;
             }
             else
                 Data.stop = 0;

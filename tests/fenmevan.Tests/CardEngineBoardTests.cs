@@ -238,6 +238,26 @@ namespace fenmevan.Tests
 			Assert.True(Won);
 		}
 
+		// a tap on the stock fills a gap from the foundation, with animation off, and with it on when the stock is used up, and the board takes the next tap
+		[Fact]
+		public void Cards2048FillsAGapAndTakesTheNextTapWithAnimationOffAndFromAnEmptyStock()
+		{
+			Start(Games.S2048S);
+			foreach (var animation in new[] { false, true })
+			{
+				Card.SAnimation = animation;
+				BoardTests.Load((BoardTests.Col, 0, new[] { (0, 0), (1, 2), (2, 3), (3, 4) }), (BoardTests.Col, 1, new[] { (0, 5), (1, 6), (2, 7), (3, 8) }),
+					(BoardTests.Col, 2, new[] { (0, 9), (1, 10), (2, 11), (3, 12) }), (BoardTests.Col, 3, new[] { (0, 2), (1, 3), (2, 4), (3, 5) }),
+					(BoardTests.Found, 0, new[] { (0, 6) }), (BoardTests.StockPile, 1, animation ? new (int, int)[0] : new[] { (1, 1) }));
+				var grid = App.Pile<DeckMT[]>("deck");
+				Tap(App.Pile<DeckUniversal>("coloda").view);
+				Assert.Equal((0, 6), (grid[0][0].Suit, grid[0][0].Range));
+				Tap(grid[1][1]);
+				Assert.True(grid[1][1].IsSelected);
+				Tap(grid[1][1]);
+			}
+		}
+
 		[Fact]
 		public void CardMahjongRemovesTwoFreeCardsOfOneRankAndColour()
 		{
