@@ -293,7 +293,8 @@ namespace fenmevan
                 }
                 else
                 {
-                    fromcoloda();
+                    if (!fromcoloda())
+                        Data.stop = 0;
 
 
                 }

@@ -343,6 +343,22 @@ namespace fenmevan.Tests
 			});
 		}
 
+		// with animation off the gaps of a removed run are refilled and the board takes the next tap
+		[Fact]
+		public void SwapTakesTapsAfterARunIsRemovedWithAnimationOff()
+		{
+			Start(Games.SWAP);
+			Card.SAnimation = false;
+			// sevens at the start of the first row and below its second card, the only rank side by side
+			BoardTests.Load(Enumerable.Range(0, 5).Select(i => (BoardTests.Col, i, Enumerable.Range(0, 5).Select(j => i == 0 && j < 3 ? (j, 7) : ((i * 5 + j) / 13, (i * 5 + j) % 13 + 1)).ToArray()))
+				.Append((BoardTests.Found, 0, new[] { (3, 1) })).Append((BoardTests.StockPile, 1, new[] { (3, 2), (3, 3), (3, 4) })).ToArray());
+			var grid = App.Pile<DeckMT[]>("deck");
+			Tap(grid[0][0]);
+			Assert.Single(grid.SelectMany(d => d), c => c.Range == 7);
+			Tap(grid[4][4]);
+			Assert.True(grid[4][4].IsSelected);
+		}
+
 		[Fact]
 		public void YardTakesItsThirteenYardDominoesAndNothingLiesOnADominoItTakes()
 		{
