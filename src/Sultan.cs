@@ -768,6 +768,7 @@ namespace fenmevan
 									my.Deselect ();
 									target.Insert (my, 0);
 									Score (10);
+									chk ();
 								}
 							}
 							coloda3.Deselect ();
@@ -1033,6 +1034,7 @@ namespace fenmevan
 									my.Deselect();
 									target.Insert(my, 0);
 									Score(10);
+									chk();
 								}
 							}
 							coloda3.Deselect();

@@ -1243,6 +1243,24 @@ namespace fenmevan.Tests
 			Assert.Contains(found, d => d.Count == 2 && d[0].Suit == ace.Suit && d[0].Range == 1 && d[1].Range == 13);
 		}
 
+		// the last card dragged home from a reserve pile or from the waste ends the game in a win
+		[Fact]
+		public void SultanIsWonByTheLastCardDraggedHome()
+		{
+			foreach (var waste in new[] { false, true })
+			{
+				events.Clear();
+				Start(Games.SULTAN);
+				var last = new[] { (0, 12) };
+				BoardTests.Load((BoardTests.Found, 0, new[] { (0, 11), (0, 10) }), (BoardTests.Col, 0, waste ? new (int, int)[0] : last), (BoardTests.StockPile, 1, new (int, int)[0]), (BoardTests.WastePile, 1, waste ? last : new (int, int)[0]));
+				var c = waste ? App.Pile<Deck3>("coloda3").Last() : App.Pile<Deck[]>("deck")[0][0];
+				var home = App.Pile<Deck[]>("target")[0];
+				Drag(c, home.view);
+				Assert.Same(home, c.pd);
+				Assert.True(Won);
+			}
+		}
+
 		[Fact]
 		public void MountOlympusBuildsByTwos()
 		{
