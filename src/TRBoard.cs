@@ -570,7 +570,7 @@ namespace fenmevan
                         while (i2 < Data.ggd.ca && c.Count > 0)
                         {
                             Card cv = c.Get();
-                            c.Back = false;
+                            cv.Back = false;
                             if (cv.Range == 12)
                                 i2++;
                             deck[i2].Add(cv);
@@ -590,7 +590,7 @@ namespace fenmevan
                         while (i2 < Data.ggd.ca && c.Count > 0)
                         {
                             Card cv = c.Get();
-                            c.Back = false;
+                            cv.Back = false;
                             if (cv.Range == 12)
                                 i2++;
                             deck[i2].Add(cv);
@@ -604,7 +604,7 @@ namespace fenmevan
                         while (i < Data.ggd.ca && c.Count > 0)
                         {
                             Card cv = c.Get();
-                            c.Back = false;
+                            cv.Back = false;
                             if (cv.Range == 1)
                                 i++;
                             deck[i].Add(cv);
