@@ -20,6 +20,7 @@ namespace fenmevan
 		_cdata size = new TextControl._cdata (0, 0, 1);
 
 		float textsize = -1;
+		int widthspec = 0;
 		static public int nMeasure, nDraw;
 
 		public TextControl (Context context) : base (context)
@@ -91,9 +92,10 @@ namespace fenmevan
 		protected override void OnMeasure (int widthMeasureSpec, int heightMeasureSpec)
 		{
 			base.OnMeasure (widthMeasureSpec, heightMeasureSpec);
-			if (TextSize != textsize) {
+			if (TextSize != textsize || widthMeasureSpec != widthspec) {
 				Rect bound = new Rect ();
 				textsize = TextSize;
+				widthspec = widthMeasureSpec;
 				Paint.TextSize = TextSize;
 				Paint.GetTextBounds (Text, 0, Text.Length, bound);
 				int t = LineCount;
