@@ -176,7 +176,7 @@ namespace fenmevan
             else
             {
                 Data.stop = 0;
-                chkempty();
+                chkempty(true);
                 chk();
             }
         }
@@ -1242,7 +1242,7 @@ namespace fenmevan
                                     if (d.Type == DeckType.Tableau)
                                         Score11(10);
                                     Deselect();
-                                    chkempty();
+                                    chkempty(true);
                                     chk();
                                 }
                             }
@@ -1526,7 +1526,8 @@ namespace fenmevan
                         tomovetarget = new List<View>();
 
                         for (int i = 0; i < Data.ggd.ct && coloda.Count > 0; i++)
-                        {
+                            if (target[i].FreeCell > target[i].Count)
+                            {
                                 Card c = coloda[0];
                                 coloda.Remove(c);
                                 tomove.Add(c);

@@ -1310,6 +1310,26 @@ namespace fenmevan.Tests
 			Assert.Contains(found, f => f[0] == w);
 		}
 
+		// a card dealt into a column emptied during an animated move is shown when the move is over
+		[Fact]
+		public void BeehiveShowsTheCardDealtIntoAColumnEmptiedByAMove()
+		{
+			Start(Games.BEEHIVE);
+			(byte, int, (int, int)[]) col(int i, params (int, int)[] cards) => (BoardTests.Col, i, cards);
+			var rest = new[] { col(1, (1, 3)), col(2, (2, 4)), col(3, (3, 5)), col(4, (0, 6)), col(5, (1, 7)), (BoardTests.StockPile, 1, new[] { (2, 9), (3, 10), (0, 11) }) };
+			// the first column's only card tapped into the empty cell
+			BoardTests.Load(rest.Append(col(0, (0, 2))).ToArray());
+			var work = App.Pile<DeckUniversal[]>("work");
+			Tap(work[0][0]);
+			Tap(App.Pile<DeckUniversal[]>("target")[0].view);
+			Assert.False(Assert.Single(work[0]).Hidden);
+			// the waste's Two dragged onto three Twos, which leave the column with it
+			BoardTests.Load(rest.Append(col(0, (0, 2), (1, 2), (2, 2))).Append((BoardTests.WastePile, 1, new[] { (3, 2) })).ToArray());
+			work = App.Pile<DeckUniversal[]>("work");
+			Drag(App.Pile<Deck3>("coloda3").Last(), work[0].view);
+			Assert.False(Assert.Single(work[0]).Hidden);
+		}
+
 		[Fact]
 		public void FourMarriagesPlaysAnAceFromACellOtherThanTheFirst()
 		{
