@@ -265,7 +265,7 @@ namespace fenmevan
 				dm(BoardState.DealGolf);
 				}
 			}
-			else fromcoloda(true);
+			else if(!fromcoloda(true)) Data.stop=0;
 		}
 		else Data.stop=0;	
 			

@@ -284,6 +284,21 @@ namespace fenmevan.Tests
 			});
 		}
 
+		// with animation off the gap of a played pair is refilled and the board takes the next tap
+		[Fact]
+		public void WifTakesTapsAfterAPairIsPlayedWithAnimationOff()
+		{
+			var b = Start(Games.WIF);
+			Card.SAnimation = false;
+			var cards = App.Pile<DeckMT[]>("deck").SelectMany(d => d).ToList();
+			var (x, y) = (from p in cards from q in cards where p != q && p.row > 0 && p.Range > 0 && !p.Back && b.IsTarget(p, q) select (p, q)).First();
+			Tap(x);
+			Tap(y);
+			var c = cards.First(p => p.row > 0 && p.Range > 0 && !p.Back && !p.IsSelected);
+			Tap(c);
+			Assert.True(c.IsSelected);
+		}
+
 		[Fact]
 		public void UpAndDownChainsTakesTapsOnceItsStockIsUsedUpAndIsWonWhenTheGridIsCleared()
 		{
