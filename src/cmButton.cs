@@ -184,6 +184,10 @@ namespace fenmevan
 		private string text = "";
 		public bool circle = true;
 
+		private int animCount = 0;
+		private string animText;
+		private Typeface animTypeface;
+
 		CardPainter painter;
 
 		public int lm = 0;
@@ -245,9 +249,12 @@ namespace fenmevan
 			ValueAnimator va = ValueAnimator.OfInt(new int[] { 0, atext.Length });
 			va.SetDuration(200);
 
-			string txt = Text;
+			string txt = animCount > 0 ? animText : Text;
 
-			var oldt = mtypeface;
+			var oldt = animCount > 0 ? animTypeface : mtypeface;
+			animText = txt;
+			animTypeface = oldt;
+			animCount++;
 			mtypeface = _typeface;
 
 			va.Update += (snd, ee) =>
@@ -255,6 +262,7 @@ namespace fenmevan
 				int a = (int)ee.Animation.AnimatedValue;
 				if (a == atext.Length)
 				{
+					animCount--;
 					mtypeface = oldt;
 					Text = txt;
 					cHandler?.Invoke(sender);
