@@ -18,6 +18,11 @@ namespace mUtils
 			Done();
 			ctx = context;
 			pool = new SoundPool.Builder().SetMaxStreams(8).Build();
+			pool.LoadComplete += (sender, e) =>
+			{
+				if (e.Status == 0 && volume > 0)
+					((SoundPool)sender).Play(e.SampleId, volume, volume, 1, 0, 1f);
+			};
 		}
 
 		public static void PlayEffect(string path)
@@ -36,6 +41,7 @@ namespace mUtils
 					id = 0;
 				}
 				sounds[path] = id;
+				return;
 			}
 			if (id != 0)
 				pool.Play(id, volume, volume, 1, 0, 1f);

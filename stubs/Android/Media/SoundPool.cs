@@ -24,6 +24,15 @@ namespace Android.Media
 			}
 		}
 
+		public class LoadCompleteEventArgs : System.EventArgs
+		{
+			public int SampleId { get; internal set; }
+			public int Status { get; internal set; }
+		}
+
+		/// <summary>Raised when a sample has loaded: here at once, as loading reads nothing.</summary>
+		public event System.EventHandler<LoadCompleteEventArgs> LoadComplete;
+
 		internal int MaxStreams { get; private set; }
 
 		internal bool Released { get; private set; }
@@ -37,7 +46,12 @@ namespace Android.Media
 			{
 				afd.Close();
 			}
-			return Released ? 0 : ++next;
+			if (Released)
+			{
+				return 0;
+			}
+			LoadComplete?.Invoke(this, new LoadCompleteEventArgs { SampleId = ++next });
+			return next;
 		}
 
 		public int Play(int soundID, float leftVolume, float rightVolume, int priority, int loop, float rate)
