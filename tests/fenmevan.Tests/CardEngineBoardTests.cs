@@ -1242,7 +1242,7 @@ namespace fenmevan.Tests
 			}
 		}
 
-		// ---- entries of the game table that their boards read (issue 29)
+		// ---- entries of the game table that their boards read
 
 		[Fact]
 		public void SultanPutsAnAceOnAKingFoundation()

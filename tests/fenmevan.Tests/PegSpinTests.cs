@@ -10,7 +10,7 @@ using Xunit;
 
 namespace fenmevan.Tests
 {
-	// The peg boards (LongPeg, FlipPeg), Circle and Spin (issue 7), played by taps on the screen.
+	// The peg boards (LongPeg, FlipPeg), Circle and Spin, played by taps on the screen.
 	public class PegSpinTests
 	{
 		readonly List<BoardEventArgs> events = new List<BoardEventArgs>();
