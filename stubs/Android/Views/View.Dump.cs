@@ -1,4 +1,4 @@
-// Stand-in helper (A2) for the host's screen dump: draws one view alone (its background, then OnDraw), not its children.
+// Stand-in helper for the host's screen dump: draws one view alone (its background, then OnDraw), not its children.
 using Android.Graphics;
 
 namespace Android.Views

@@ -1,4 +1,4 @@
-// Stand-in for AssetManager.OpenFd and AssetFileDescriptor (added by helper C for mUtils.mSound's SoundPool).
+// Stand-in for AssetManager.OpenFd and AssetFileDescriptor (for mUtils.mSound's SoundPool).
 using System.IO;
 
 namespace Android.Content.Res
