@@ -305,8 +305,8 @@ namespace fenmevan.Tests
 			Start(Games.DLPG);
 			// a grid empty but for a 2 and a 3 in the bottom row and a 9 above the 2; one face-up card left, the stock used up
 			var e = (0, 0);
-			BoardTests.Load(Enumerable.Range(0, 5).Select(i => ((byte)211, i, i == 4 ? new[] { (0, 2), (1, 3), e, e, e } : i == 3 ? new[] { (2, 9), e, e, e, e } : new[] { e, e, e, e, e }))
-				.Append(((byte)212, 0, new[] { (3, 10) })).Append(((byte)213, 1, new (int, int)[0])).ToArray());
+			BoardTests.Load(Enumerable.Range(0, 5).Select(i => (BoardTests.Col, i, i == 4 ? new[] { (0, 2), (1, 3), e, e, e } : i == 3 ? new[] { (2, 9), e, e, e, e } : new[] { e, e, e, e, e }))
+				.Append((BoardTests.Found, 0, new[] { (3, 10) })).Append((BoardTests.StockPile, 1, new (int, int)[0])).ToArray());
 			var grid = App.Pile<DeckMT[]>("deck");
 			void take(params Card[] chain)
 			{

@@ -197,7 +197,7 @@ namespace fenmevan.Tests
 			Assert.Contains(covered, tiles());
 		}
 
-		// ---- entries of the game table that their boards read, and Shisen-Sho's rows (issues 29, 31)
+		// ---- entries of the game table that their boards read, and Shisen-Sho's rows
 
 		[Fact]
 		public void ShisenShoDealsEveryCellATileWithItsPartnerAndKeepsTheThirteenthInItsRow()

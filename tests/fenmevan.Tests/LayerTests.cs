@@ -4,7 +4,7 @@ using Xunit;
 
 namespace fenmevan.Tests
 {
-	// The card layer and the mUtils rules the jobs rest on.
+	// The card layer and the mUtils rules the boards rest on.
 	public class LayerTests
 	{
 		static Deck2[] Tableau => App.Pile<Deck2[]>("deck");
