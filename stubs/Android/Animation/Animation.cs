@@ -156,7 +156,7 @@ namespace Android.Views.Animations
 		/// <summary>Applies the pass at the given fraction of its duration (0..1) and elapsed ms.</summary>
 		internal virtual void Step(float fraction, long elapsed)
 		{
-			IInterpolator ip = Interpolator ?? AccelerateDecelerate.Instance;
+			IInterpolator ip = Interpolator ?? AccelerateDecelerateInterpolator.Instance;
 			float t = fraction >= 1f ? 1f : ip.GetInterpolation(fraction);
 			transformation.Clear();
 			ApplyTransformation(t, transformation);
@@ -270,7 +270,7 @@ namespace Android.Views.Animations
 			{
 				long d = ChildDuration(a);
 				float f = d <= 0 ? 1f : Math.Min(1f, (float)elapsed / d);
-				IInterpolator ip = (shareInterpolator ? Interpolator : a.Interpolator) ?? AccelerateDecelerate.Instance;
+				IInterpolator ip = (shareInterpolator ? Interpolator : a.Interpolator) ?? AccelerateDecelerateInterpolator.Instance;
 				childTransformation.Clear();
 				a.ApplyAt(f >= 1f ? 1f : ip.GetInterpolation(f), childTransformation);
 			}

@@ -18,9 +18,9 @@ namespace Android.Views.Animations
 	}
 
 	/// <summary>Android's default interpolator (slow start and end).</summary>
-	internal sealed class AccelerateDecelerate : Java.Lang.Object, IInterpolator
+	internal sealed class AccelerateDecelerateInterpolator : Java.Lang.Object, IInterpolator
 	{
-		internal static readonly AccelerateDecelerate Instance = new AccelerateDecelerate();
+		internal static readonly AccelerateDecelerateInterpolator Instance = new AccelerateDecelerateInterpolator();
 
 		public float GetInterpolation(float input)
 		{

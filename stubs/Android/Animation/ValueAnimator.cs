@@ -89,7 +89,7 @@ namespace Android.Animation
 				k = n;
 			}
 			float fraction = (float)k / n;
-			var ip = Interpolator ?? Android.Views.Animations.AccelerateDecelerate.Instance;
+			var ip = Interpolator ?? Android.Views.Animations.AccelerateDecelerateInterpolator.Instance;
 			AnimatedFraction = k >= n ? 1f : ip.GetInterpolation(fraction);
 			AnimatedValue = ValueAt(AnimatedFraction);
 			Update?.Invoke(this, new AnimatorUpdateEventArgs(this));

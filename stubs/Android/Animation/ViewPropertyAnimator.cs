@@ -74,7 +74,7 @@ namespace Android.Views
 				{
 					return;
 				}
-				float f = k >= n ? 1f : Android.Views.Animations.AccelerateDecelerate.Instance.GetInterpolation((float)k / n);
+				float f = k >= n ? 1f : Android.Views.Animations.AccelerateDecelerateInterpolator.Instance.GetInterpolation((float)k / n);
 				foreach (Holder h in holders)
 				{
 					if (h.IsX)
