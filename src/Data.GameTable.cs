@@ -11326,7 +11326,7 @@ namespace fenmevan
 					result.ct = 0;
 					result.allcards = 1;
 					result.ca = 2;
-					result.basecard = 3;
+					result.basecard = BaseCard.BlackJack;
 					result.CustomHelp = "Remove any cards that add up to exactly 21, counting Aces as 1 or 11 and court cards as 10. Clear all the cards to win.";
 					result.dif = 2;
 					result.skillluck = 2;
@@ -11336,7 +11336,7 @@ namespace fenmevan
 					result.ct = 0;
 					result.allcards = 1;
 					result.ca = 0;
-					result.basecard = 1;
+					result.basecard = BaseCard.Five;
 					result.CustomHelp = "Remove runs of neighbouring cards that add up to a multiple of five (5 to 35). Court cards count 10. Clear all the cards to win.";
 					result.dif = 2;
 					result.skillluck = 2;
@@ -15010,7 +15010,7 @@ namespace fenmevan
 					break;
 				case Games.JOKERCELL:
 					result.basecard = 1;
-					result.cards = new int[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 15 };
+					result.cards = new int[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, Card.Joker };
 					result.ca = 8;
 					result.all = new int[] { 200, 200, 200, 200, 200, 200, 200, 200 };
 					result.deal = new int[] { 7, 7, 7, 7, 7, 7, 6, 6 };
