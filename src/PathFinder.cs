@@ -10,7 +10,7 @@ namespace fenmevan
 
         public PathFinder()
         {
-            this.dist = new int[60, 60];
+            this.dist = new int[SK.MAX_Y + 1, SK.MAX_X + 1];
         }
         private void BFS(int _x, int _y)
         {
@@ -25,7 +25,7 @@ namespace fenmevan
                 int num1 = queue_x.Dequeue(); 
                 int num2 = queue_y.Dequeue();
                 int num3 = queue_dist.Dequeue();
-                if (num1 >= 0 && num1 <= 59 && (num2 >= 0 && num2 <= 59) && this.dist[num2, num1] == 0)
+                if (num1 >= 0 && num1 <= SK.MAX_X && (num2 >= 0 && num2 <= SK.MAX_Y) && this.dist[num2, num1] == 0)
                 {
                     this.dist[num2, num1] = num3;
                     queue_x.Enqueue(num1);
@@ -49,14 +49,14 @@ namespace fenmevan
             int t_row = _map.TRow;
             if (t_col == _x && t_row == _y)
                 return false;
-            for (int index = 0; index <= 59; ++index)
+            for (int index = 0; index <= SK.MAX_Y; ++index)
             {
-                for (int c = 0; c <= 59; ++c)
+                for (int c = 0; c <= SK.MAX_X; ++c)
                 {
                     if (_map.IsEmpty(index, c) || t_col == c && t_row == index)
                         this.dist[index, c] = 0;
                     else
-                        this.dist[index, c] = (int)short.MaxValue;
+                        this.dist[index, c] = SK.PATH_WALL;
                 }
             }
             this.BFS(_x, _y);
@@ -74,7 +74,7 @@ namespace fenmevan
                 }
                 if (row != t_row)
                     continue;
-                while (t_row + 1 <= 59 && this.dist[t_row + 1, t_col] < num)
+                while (t_row + 1 <= SK.MAX_Y && this.dist[t_row + 1, t_col] < num)
                 {
                     ++t_row;
                     num = this.dist[t_row, t_col];
@@ -88,7 +88,7 @@ namespace fenmevan
                 }
                 if (col != t_col)
                     continue;
-                while (t_col + 1 <= 59 && this.dist[t_row, t_col + 1] < num)
+                while (t_col + 1 <= SK.MAX_X && this.dist[t_row, t_col + 1] < num)
                 {
                     ++t_col;
                     num = this.dist[t_row, t_col];
@@ -105,14 +105,14 @@ namespace fenmevan
             List<Point> pointList = new List<Point>();
             if (t_col == _x && t_row == _y)
                 return pointList;
-            for (int index = 0; index <= 59; ++index)
+            for (int index = 0; index <= SK.MAX_Y; ++index)
             {
-                for (int c = 0; c <= 59; ++c)
+                for (int c = 0; c <= SK.MAX_X; ++c)
                 {
                     if (_map.IsEmpty(index, c) || t_col == c && t_row == index)
                         this.dist[index, c] = 0;
                     else
-                        this.dist[index, c] = (int)short.MaxValue;
+                        this.dist[index, c] = SK.PATH_WALL;
                 }
             }
             this.BFS(_x, _y);
@@ -134,7 +134,7 @@ namespace fenmevan
                     pointList.Add(new Point(t_col, t_row));
                     continue;
                 }
-                while (t_row + 1 <= 59 && this.dist[t_row + 1, t_col] < num)
+                while (t_row + 1 <= SK.MAX_Y && this.dist[t_row + 1, t_col] < num)
                 {
                     ++t_row;
                     num = this.dist[t_row, t_col];
@@ -154,7 +154,7 @@ namespace fenmevan
                     pointList.Add(new Point(t_col, t_row));
                     continue;
                 }
-                while (t_col + 1 <= 59 && this.dist[t_row, t_col + 1] < num)
+                while (t_col + 1 <= SK.MAX_X && this.dist[t_row, t_col + 1] < num)
                 {
                     ++t_col;
                     num = this.dist[t_row, t_col];
