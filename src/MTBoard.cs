@@ -177,8 +177,8 @@ namespace fenmevan
 			if (Width != 0)
 			{
 				int row = Data.ggd.ca;
-				int w = (int)(Width);
-				int h = (int)(Height);
+				int w = Width;
+				int h = Height;
 				int cw = (int)(w / row - 1);
 				int ch = Card.shfromw(cw);
 				int dx = 0, dy = 0;

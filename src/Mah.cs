@@ -106,43 +106,43 @@ namespace fenmevan
                 lgb = new LinearGradient[5];
 
             lgb[0] = new LinearGradient(0, 0, _Width - _tz, _Height - _tz, new int[] {
-                    (int)mUtils.mExtensions.ToColor (0xffF3D09A),
-                    (int)mUtils.mExtensions.ToColor (0xffF0D097), 
-                    (int)mUtils.mExtensions.ToColor (0xffFFE1A8),
-                    (int)mUtils.mExtensions.ToColor (0xffF6D79E),
-                    (int)mUtils.mExtensions.ToColor (0xffE6C78E),
-                    (int)mUtils.mExtensions.ToColor (0xffEBCD91)
+                    mUtils.mExtensions.ToColor (0xffF3D09A),
+                    mUtils.mExtensions.ToColor (0xffF0D097), 
+                    mUtils.mExtensions.ToColor (0xffFFE1A8),
+                    mUtils.mExtensions.ToColor (0xffF6D79E),
+                    mUtils.mExtensions.ToColor (0xffE6C78E),
+                    mUtils.mExtensions.ToColor (0xffEBCD91)
                 }, new float[] { 0f, 0.20000096f, 0.39999953f, 0.6000005f, 0.79999906f, 1f }, Shader.TileMode.Clamp);
             lgb[1] = new LinearGradient(0, 0, _Width - _tz, _Height - _tz, new int[] { Color.Argb(255, 235, 188, 116), Color.Argb(255, 238, 191, 123), Color.Argb(255, 226, 183, 130), Color.Argb(255, 207, 171, 119) }, new float[] { 0f, 0.30825225f, 0.6165045f, 0.92475677f }, Shader.TileMode.Clamp);
             lgb[2] = new LinearGradient(0, 0, _Width - _tz, _Height - _tz, new int[] {
-                (int)mUtils.mExtensions.ToColor (0xffEBEBEB),
-                (int)mUtils.mExtensions.ToColor (0xffEAEAEA),
-                (int)mUtils.mExtensions.ToColor (0xffE7E7E7),
-                (int)mUtils.mExtensions.ToColor (0xffDDDDDD),
-                (int)mUtils.mExtensions.ToColor (0xffD6D6D6),
-                (int)mUtils.mExtensions.ToColor (0xffD6D6D6),
-                (int)mUtils.mExtensions.ToColor (0xffCBCBCB) 
+                mUtils.mExtensions.ToColor (0xffEBEBEB),
+                mUtils.mExtensions.ToColor (0xffEAEAEA),
+                mUtils.mExtensions.ToColor (0xffE7E7E7),
+                mUtils.mExtensions.ToColor (0xffDDDDDD),
+                mUtils.mExtensions.ToColor (0xffD6D6D6),
+                mUtils.mExtensions.ToColor (0xffD6D6D6),
+                mUtils.mExtensions.ToColor (0xffCBCBCB) 
             }, new float[] { 0f, 0.14285867f, 0.2857138f, 0.5714276f, 0.67142755f, 0.8571449f, 1f }, Shader.TileMode.Clamp);
             lgb[3] = new LinearGradient(0, 0, _Width - _tz, _Height - _tz, new int[] {
-                (int)mUtils.mExtensions.ToColor (0xffDEB59F),
-                (int)mUtils.mExtensions.ToColor (0xffDCB49B),
-                (int)mUtils.mExtensions.ToColor (0xffE0B89F),
-                (int)mUtils.mExtensions.ToColor (0xffD9B198),
-                (int)mUtils.mExtensions.ToColor (0xffDCB49B),
-                (int)mUtils.mExtensions.ToColor (0xffECC4AB),
-                (int)mUtils.mExtensions.ToColor (0xffE8C0A7),
-                (int)mUtils.mExtensions.ToColor (0xffD6AE95),
-                (int)mUtils.mExtensions.ToColor (0xffD0A88F),
-                (int)mUtils.mExtensions.ToColor (0xffD8B097)
+                mUtils.mExtensions.ToColor (0xffDEB59F),
+                mUtils.mExtensions.ToColor (0xffDCB49B),
+                mUtils.mExtensions.ToColor (0xffE0B89F),
+                mUtils.mExtensions.ToColor (0xffD9B198),
+                mUtils.mExtensions.ToColor (0xffDCB49B),
+                mUtils.mExtensions.ToColor (0xffECC4AB),
+                mUtils.mExtensions.ToColor (0xffE8C0A7),
+                mUtils.mExtensions.ToColor (0xffD6AE95),
+                mUtils.mExtensions.ToColor (0xffD0A88F),
+                mUtils.mExtensions.ToColor (0xffD8B097)
             }, new float[] { 0f, 0.111110665f, 0.22222267f, 0.33333334f, 0.444444f, 0.5555547f, 0.6666667f, 0.7777773f, 0.8888893f, 1f }, Shader.TileMode.Clamp);
             lgb[4] = new LinearGradient(0, 0, _Width - _tz, _Height - _tz, new int[] {
-                (int)mUtils.mExtensions.ToColor (0xffBF9E8F),
-                (int)mUtils.mExtensions.ToColor (0xffBF9E8F),
-                (int)mUtils.mExtensions.ToColor (0xffBC9B8A),
-                (int)mUtils.mExtensions.ToColor (0xffBB9A89),
-                (int)mUtils.mExtensions.ToColor (0xffC1A08F),
-                (int)mUtils.mExtensions.ToColor (0xffC2A190),
-                (int)mUtils.mExtensions.ToColor (0xffC3A293)
+                mUtils.mExtensions.ToColor (0xffBF9E8F),
+                mUtils.mExtensions.ToColor (0xffBF9E8F),
+                mUtils.mExtensions.ToColor (0xffBC9B8A),
+                mUtils.mExtensions.ToColor (0xffBB9A89),
+                mUtils.mExtensions.ToColor (0xffC1A08F),
+                mUtils.mExtensions.ToColor (0xffC2A190),
+                mUtils.mExtensions.ToColor (0xffC3A293)
             }, new float[] { 0f, 0.19999929f, 0.39999858f, 0.5000018f, 0.60000145f, 0.70000106f, 0.8000007f }, Shader.TileMode.Clamp);
         }
 
@@ -156,20 +156,17 @@ namespace fenmevan
         
         public Mah (int b) : base(Card._Activity)
         {
-            var v = b & 0x3F;
-            Init (v);
+            Init (b & 0x3F);
             Disabled = (b & 0x40) != 0;
         }
         public Mah (byte b) : base(Card._Activity)
         {
-            var v = b & 0x3F;
-            Init (v);
+            Init (b & 0x3F);
             Disabled = (b & 0x40) != 0;
         }
         public Mah (Mah other) : base(Card._Activity)
         {
-            var v = other.Value;
-            Init (v);
+            Init (other.Value);
             Disabled = other.Disabled;
             Set (other.xWidth, other.xHeight, other.xX, other.xY);
         }

@@ -233,7 +233,7 @@ namespace fenmevan
             int a = 3;
             if (_w > _h)
             {
-                cardh = (int)_h / rows;
+                cardh = _h / rows;
                 cardw = Mah.wh(cardh);
                 while (cardw * cols >= _w) cardw--;
                 cardh = Mah.hw(cardw);

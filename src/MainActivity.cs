@@ -170,8 +170,7 @@ namespace fenmevan
                 case BoardState.UserInfo:
                     RunOnUiThread(() =>
                     {
-                        String s = e.Msg;
-                        infou.Text = s;
+                        infou.Text = e.Msg;
                     });
                     break;
                 case BoardState.InfoUpdate:
@@ -546,9 +545,9 @@ namespace fenmevan
             Random rnd = new Random(DateTime.Now.Millisecond);
             if (n==-1)
             {
-                n = (int)mUtils.mSettings.LoadInt("BACKGROUND", 19);
+                n = mUtils.mSettings.LoadInt("BACKGROUND", 19);
             }
-            Bitmap b = mBitmap.GetBitmapFromAssets(cbaks[n >= 0 && n < cbaks.Length ? n : rnd.Next(0, (int)cbaks.Length)], Card._Activity, null);
+            Bitmap b = mBitmap.GetBitmapFromAssets(cbaks[n >= 0 && n < cbaks.Length ? n : rnd.Next(0, cbaks.Length)], Card._Activity, null);
             bak = new BitmapDrawable(Resources, b);
             bak.TileModeX = Android.Graphics.Shader.TileMode.Repeat;
             bak.TileModeY = Android.Graphics.Shader.TileMode.Repeat;
@@ -633,7 +632,7 @@ namespace fenmevan
             _handler = new Handler();
             Card._Handler = _handler;
             mUtils.mSettings.Load();
-            int cg = (int)mUtils.mSettings.LoadInt("goodie", 0);
+            int cg = mUtils.mSettings.LoadInt("goodie", 0);
             if (cg == 8)
             {
                 mVersion.Set(true);
@@ -834,21 +833,21 @@ namespace fenmevan
         private void LoadSettings()
         {
             mUtils.mSound.SetVolume((float)mUtils.mSettings.LoadDouble("SoundVol", 1));
-            Data.BaseTop = (int)mUtils.mSettings.LoadInt("BaseTop", 0);
-            Data.AlwaysLongMove = (int)mUtils.mSettings.LoadInt("alwayslongmove", 0);
-            Data.af = (int)mUtils.mSettings.LoadInt("af", Data.af);
-            Data.score = (int)mUtils.mSettings.LoadInt("score", 1);
-            Data.timer = (int)mUtils.mSettings.LoadInt("timer", 1);
-            Data.fromfund = (int)mUtils.mSettings.LoadInt("fromfund", Data.fromfund);
-            Data.FreeCellRestrict = (int)mUtils.mSettings.LoadInt("fcr", 0);
-            Data.VegasLimit = (int)mUtils.mSettings.LoadInt("vegaslimit", Data.VegasLimit);
+            Data.BaseTop = mUtils.mSettings.LoadInt("BaseTop", 0);
+            Data.AlwaysLongMove = mUtils.mSettings.LoadInt("alwayslongmove", 0);
+            Data.af = mUtils.mSettings.LoadInt("af", Data.af);
+            Data.score = mUtils.mSettings.LoadInt("score", 1);
+            Data.timer = mUtils.mSettings.LoadInt("timer", 1);
+            Data.fromfund = mUtils.mSettings.LoadInt("fromfund", Data.fromfund);
+            Data.FreeCellRestrict = mUtils.mSettings.LoadInt("fcr", 0);
+            Data.VegasLimit = mUtils.mSettings.LoadInt("vegaslimit", Data.VegasLimit);
             mUtils.mSettings.LoadInt("rmmode", 1);
             Domino.staticoverride = (DominoType)mUtils.mSettings.LoadInt("domino", 0);
-            Card.SAnimation = (int)mUtils.mSettings.LoadInt("sanimation", 1) == 1 ? true : false;
+            Card.SAnimation = mUtils.mSettings.LoadInt("sanimation", 1) == 1 ? true : false;
             Card.type = (CardType)mUtils.mSettings.LoadInt("cardtype", (int)Card.type);
-            Card.DifferentColors = (int)mUtils.mSettings.LoadInt("difclr", 0);
-            Card.baktype = (int)mUtils.mSettings.LoadInt("TBACK", Card.baktype);
-            Card.RangesIndex = (int)mUtils.mSettings.LoadInt("Rank", 0);
+            Card.DifferentColors = mUtils.mSettings.LoadInt("difclr", 0);
+            Card.baktype = mUtils.mSettings.LoadInt("TBACK", Card.baktype);
+            Card.RangesIndex = mUtils.mSettings.LoadInt("Rank", 0);
             Card.ModifyRanks();
 
         }
@@ -1031,7 +1030,7 @@ namespace fenmevan
             int er = 0;
             GameEngine ge = Data.ggd.engine;
             Random rnd = new Random(DateTime.Now.Millisecond);
-            int rndmode = (int)mUtils.mSettings.LoadInt("rmmode", 1);
+            int rndmode = mUtils.mSettings.LoadInt("rmmode", 1);
             do
             {
                 Data.mode = (Games)rnd.Next(0, (int)Games.last);
@@ -1117,7 +1116,7 @@ namespace fenmevan
 
         private void ChkCardType()
         {
-            int charr = (int)mUtils.mSettings.LoadInt("cardntype", 0);
+            int charr = mUtils.mSettings.LoadInt("cardntype", 0);
             if (charr < CardTypes.suits4.Length && Card.type != CardTypes.suits4[charr])
             {
                 if (Data.ggd.suits.Length <= 4)
@@ -1129,7 +1128,7 @@ namespace fenmevan
         }
         private void SetCardType()
         {
-            int charr = (int)mUtils.mSettings.LoadInt("cardntype", 0);
+            int charr = mUtils.mSettings.LoadInt("cardntype", 0);
             if (charr >= CardTypes.suits4.Length)
             {
                 SetRandomCardType();
@@ -1199,8 +1198,8 @@ namespace fenmevan
 
         private void trialmsg()
         {
-            int rpos = (int)mUtils.mSettings.LoadInt("rpos", 1);
-            Toast.MakeText(Card._Activity, string.Format(mUtils.Res.ByName("TRIAL"), rpos, (int)5), ToastLength.Long).Show();
+            int rpos = mUtils.mSettings.LoadInt("rpos", 1);
+            Toast.MakeText(Card._Activity, string.Format(mUtils.Res.ByName("TRIAL"), rpos, 5), ToastLength.Long).Show();
         }
 
         int LayoutChangeNum = 0;
@@ -1320,8 +1319,8 @@ namespace fenmevan
         int oldcbak;
         private void Settings()
         {
-            oldbak = (int)mUtils.mSettings.LoadInt("BACKGROUND", 19);
-            oldcbak = (int)mUtils.mSettings.LoadInt("CBACK", 5);
+            oldbak = mUtils.mSettings.LoadInt("BACKGROUND", 19);
+            oldcbak = mUtils.mSettings.LoadInt("CBACK", 5);
             GameSettings sgs = new GameSettings(this);
             sgs.DismissEvent += Sgs_DismissEvent;
             sgs.Show();
@@ -1335,11 +1334,11 @@ namespace fenmevan
             {
                 board.Update();
             }
-            if (oldbak != (int)mUtils.mSettings.LoadInt("BACKGROUND", 19))
+            if (oldbak != mUtils.mSettings.LoadInt("BACKGROUND", 19))
             {
                 setback();
             }
-            if (oldcbak != (int)mUtils.mSettings.LoadInt("CBACK", 5))
+            if (oldcbak != mUtils.mSettings.LoadInt("CBACK", 5))
             {
                 Card.setback();
             }
@@ -1537,17 +1536,17 @@ namespace fenmevan
             int mm = (int)Data.mode;
             for (int i = 0; i < (int)Games.last + 1; i++)
             {
-                ats += mUtils.Stat.atime[(int)i];
+                ats += mUtils.Stat.atime[i];
             }
             result += mUtils.Res.ByName("ALLGTIME") + " : " + mStr.IntToTimeStr((int)ats) + ".<br/>";
             result += mUtils.Res.ByName("VEGASC") + " : " + mUtils.Stat.vegas.ToString() + ".<br/>";
             result += mUtils.Res.ByName("RMODECAPTION") + " : " + (Data.RandomMode > 0 ? string.Format(mUtils.Res.ByName("RNDSTATC"), Data.RandomModeCurrent, Data.RANDOMMODENUM) : "") + string.Format(mUtils.Res.ByName("RNDSTATALL"), Data.RandomModeWin, Data.RandomModeLost) + ".<br/>";
-            result += mUtils.Res.ByName(((Games)mm).ToString()) + " " + mUtils.Res.ByName("ALLTIME") + " : " + mStr.IntToTimeStr((int)mUtils.Stat.atime[(int)mm]) + ". ";
-            result += mUtils.Res.ByName("BESTTIME") + " : " + mStr.IntToTimeStr((int)mUtils.Stat.time[(int)mm]) + ". ";
-            result += mUtils.Res.ByName("BESTSCORE") + " : " + mUtils.Stat.score[(int)mm].ToString() + ". ";
-            result += mUtils.Res.ByName("BESTSCOREV") + " : " + mUtils.Stat.scorev[(int)mm].ToString() + ".<br/>";
-            result += mUtils.Res.ByName("WINS") + " : " + mUtils.Stat.w[(int)mm].ToString() + ". ";
-            result += mUtils.Res.ByName("LOSTS") + " : " + mUtils.Stat.l[(int)mm].ToString() + ".";
+            result += mUtils.Res.ByName(((Games)mm).ToString()) + " " + mUtils.Res.ByName("ALLTIME") + " : " + mStr.IntToTimeStr((int)mUtils.Stat.atime[mm]) + ". ";
+            result += mUtils.Res.ByName("BESTTIME") + " : " + mStr.IntToTimeStr((int)mUtils.Stat.time[mm]) + ". ";
+            result += mUtils.Res.ByName("BESTSCORE") + " : " + mUtils.Stat.score[mm].ToString() + ". ";
+            result += mUtils.Res.ByName("BESTSCOREV") + " : " + mUtils.Stat.scorev[mm].ToString() + ".<br/>";
+            result += mUtils.Res.ByName("WINS") + " : " + mUtils.Stat.w[mm].ToString() + ". ";
+            result += mUtils.Res.ByName("LOSTS") + " : " + mUtils.Stat.l[mm].ToString() + ".";
             return result;
         }
 

@@ -570,7 +570,7 @@ namespace fenmevan
 			rows = (int)Math.Ceiling((double)Data.ggd.ca / (double)col);
 			m = (3 * (((int)(w / col)) - k)) / (x + 3);
 			m1 = Card.shfromw(m);
-            while (h <= (int)(rows)* m1)
+            while (h <= rows * m1)
             {
 				m1--;
 			}
@@ -611,7 +611,7 @@ namespace fenmevan
 			var ds = m + (int)(m / 3) * x;
 			for (i = 0; i < work.Length; i++)
 			{
-				work[i].Size((int)Cards._cw, Cards._ch, ds);
+				work[i].Size(Cards._cw, Cards._ch, ds);
 				work[i].sw.SetXY(rcl[i].X, rcl[i].Y);
 			}
 		}

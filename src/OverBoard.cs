@@ -604,7 +604,7 @@ namespace fenmevan
 				}
 				y1 = (int)((mainHeight - ((_h + 4) * NumRows)) / 2);
 				x1 = (int)((mainWidth - ((_w + 2) * mc)) / 2);
-				Dominos._cw = (int)_w;
+				Dominos._cw = _w;
 				Dominos._ch = _h;
 
 				main.SetWH(mainWidth-x1, mainHeight-y1);
@@ -612,7 +612,7 @@ namespace fenmevan
 
 				for (int i = 0; i < NumRows; i++)
 				{
-					desk[i].Size(((int)_w + 2) * mc, _h-1);
+					desk[i].Size((_w + 2) * mc, _h-1);
 					desk[i].sp.CenterHorizontal = false;
 				}
 			}

@@ -644,9 +644,8 @@ namespace fenmevan
             Cards._ch = sh;
 
 
-            int vsh = sh;
 
-            dy = h - vsh;
+            dy = h - sh;
 
 
             main.SetWH(w, h);

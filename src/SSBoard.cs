@@ -440,8 +440,7 @@ namespace fenmevan
                                 if (Card.SAnimation) {
                                     from = e.Card;
                                     _fakecard = new Card(c2);
-                                    BoardState st = BoardState.DealNext;
-                                    dm(st);
+                                    dm(BoardState.DealNext);
                                     return;
                                 }
                             }

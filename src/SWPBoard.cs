@@ -392,7 +392,7 @@ namespace fenmevan
             m_cards = new List<Card>();
             m_target = new List<Card>();
             tomovebase = new List<View>();
-            for (int i = (int)Data.ggd.ca - 1; i >= 0; i--)
+            for (int i = Data.ggd.ca - 1; i >= 0; i--)
                 for (int j = 0; j < Data.ggd.basecard; j++)
                     if (deck[i][j].Range == 0)
                     {
@@ -681,7 +681,7 @@ namespace fenmevan
             int h = panelHeight;
             if (w == 0 || h == 0 || (!allow)) return;
             if (Data.ggd.basecard == 0) return;
-            int y = (int)Data.ggd.ca + 1;
+            int y = Data.ggd.ca + 1;
 
             int bc = Data.ggd.basecard;
             int x = w / bc;
@@ -691,8 +691,7 @@ namespace fenmevan
             Cards._cw = Card.swfromh(ch);
             Cards._ch = ch;
 
-            int _bh = Cards._ch;
-            dy = h - _bh;
+            dy = h - Cards._ch;
 
             mUtils.ViewGroupExtensions.SetWH(main, w, h);
             for (int i = 0; i < Data.ggd.ca; i++)
@@ -780,7 +779,7 @@ namespace fenmevan
         {
             bool z = false;
             for (int j = 0; j < Data.ggd.basecard; j++)
-                for (int i = (int)Data.ggd.ca - 1; i > 0; i--)
+                for (int i = Data.ggd.ca - 1; i > 0; i--)
                     if ((deck[i][j].Range == 0) && (deck[i - 1][j].Range != 0))
                     {
                         deck[i][j].set(deck[i - 1][j].Suit, deck[i - 1][j].Range);
@@ -793,8 +792,8 @@ namespace fenmevan
         {
             bool z = false;
             if (shift > 0)
-                for (int i = 0; i < (int)Data.ggd.ca; i++)
-                    for (int j = 0; j < (int)Data.ggd.basecard - 1; j++)
+                for (int i = 0; i < Data.ggd.ca; i++)
+                    for (int j = 0; j < Data.ggd.basecard - 1; j++)
                         if ((deck[i][j].Range == 0) && (deck[i][j + 1].Range != 0))
                         {
                             deck[i][j].set(deck[i][j + 1].Suit, deck[i][j + 1].Range);

@@ -368,7 +368,7 @@ namespace fenmevan
 		{
 			for (int i = 0; i < Data.ggd.ca; i++) {
 				if (deck [i].FirstSelected () != null) {
-					return deck [i] as Deck;
+					return deck [i];
 				}
 			}
 			return null;

@@ -4376,7 +4376,7 @@ namespace fenmevan
                         Cards._cw = bw;
                         Cards._ch = Card.shfromw(bw);
 
-                        x = Cards._cw * ((int)kc - rl);
+                        x = Cards._cw * (kc - rl);
 
                         y = h;
                         dc = h;
@@ -4419,19 +4419,19 @@ namespace fenmevan
                             continue;
                         }
 
-                        if (x - Cards._cw * ((int)kc + 3) > 0)
+                        if (x - Cards._cw * (kc + 3) > 0)
                             rl++;
                         else
                             fit = true;
                     }
 
                     {
-                        while (x < Cards._cw * (int)kc)
+                        while (x < Cards._cw * kc)
                             Cards._cw--;
 
                         Cards._ch = Card.shfromw(Cards._cw);
 
-                        int hh = (int)Cards._ch;
+                        int hh = Cards._ch;
                         while (y < ((hh + b2y) * (t.Lines + 1)))
                             hh--;
 
@@ -4453,22 +4453,22 @@ namespace fenmevan
 
                 for (int r = 0; r < dd; r++)
                 {
-                    deck[r].Size((int)Cards._cw, dc);
+                    deck[r].Size(Cards._cw, dc);
                 }
 
                 var tg = target.Count();
 
                 for (int r = 0; r < tg; r++)
                 {
-                    target[r].Size((int)Cards._cw, (int)Cards._ch, 0);
+                    target[r].Size(Cards._cw, Cards._ch, 0);
                 }
 
                 if (Data.ggd.NoMainDeck == 0)
                 {
-                    coloda.Size((int)Cards._cw + 1, (int)Cards._ch + 1, 0);
+                    coloda.Size(Cards._cw + 1, Cards._ch + 1, 0);
                     if (Data.ggd.dealtowaste > 0)
                         coloda3.Size((int)((Cards._cw + b2x) * ((Data.ggd.draw > 1) ? Data.ggd.draw * 0.6 : 1)),
-                                            (int)Cards._ch);
+                                            Cards._ch);
                 }
             }
         }

@@ -692,8 +692,7 @@ namespace fenmevan
 		for(;(cardHeight+main.verticalSpacing)*(r+1)>=h;cardHeight--);	
     		Cards._cw=  Card.swfromh( cardHeight);
 		Cards._ch=cardHeight;
-		int curwh=cardHeight;
-		dy=h-curwh;
+		dy=h-cardHeight;
 		main.SetWH(w,h);
 		for(int i=0;i<Data.ggd.ca;i++)
 			deck[i].Size(szWeight1*c,cardHeight);

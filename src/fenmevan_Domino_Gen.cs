@@ -78,7 +78,7 @@ namespace fenmevan
          }
          while (lbt.Count > 0)
          {
-            byte b = (byte)lbt[r.Next(0,lbt.Count)];
+            byte b = lbt[r.Next(0,lbt.Count)];
             lbt.Remove(b);
             Add(b);
          }
