@@ -1313,7 +1313,7 @@ namespace fenmevan
 			if (float.IsNaN(w))
 				return;
 
-			Set((int)w, (int)h, (int)x, (int)y);
+			Set((int)w, (int)h, x, y);
 		}
 
 		protected void VisFromType()

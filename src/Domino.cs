@@ -391,7 +391,7 @@ namespace fenmevan
 
         public byte ToByte()
         {
-            return (byte)((byte)(BOTTOM + (TOP << 3) + ((Back ? 0x80 : 0)) + ((Disabled ? 0x40 : 0))));
+            return (byte)(BOTTOM + (TOP << 3) + ((Back ? 0x80 : 0)) + ((Disabled ? 0x40 : 0)));
         }
 
         public void FromByte(byte b)

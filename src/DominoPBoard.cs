@@ -399,7 +399,7 @@ namespace fenmevan
 
             Domino selected = null;
            
-            selected = work.FirstSelected() as Domino;
+            selected = work.FirstSelected();
 
             return selected;
         }

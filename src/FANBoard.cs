@@ -2317,7 +2317,7 @@ namespace fenmevan
         #region IsTarget override
         override public bool IsTarget(Card e, Cards trgt)
         {
-            return CanDrop((Cards)trgt, e);
+            return CanDrop(trgt, e);
         }
         #endregion
 

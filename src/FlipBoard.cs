@@ -602,35 +602,35 @@ namespace fenmevan
             Data.cw = (int)(j - 2);
             Data.ch = (int)(k - 2);
             Cards._ch = (int)(Data.ch * 0.85);
-            Cards._cw = Card.swfromh((int)Cards._ch);
+            Cards._cw = Card.swfromh(Cards._ch);
             var s = k;
-            dy = h - (int)s;
+            dy = h - s;
 
             ChkCardSize();
             panel.SetWH(w, h);
             main.SetWH(w, dy);
-            main2.SetWH((int)w, (int)s);
+            main2.SetWH(w, s);
 
-            int v_y = (int)((h - k) / 2) - lenh((int)k, l) / 2;
+            int v_y = (int)((h - k) / 2) - lenh(k, l) / 2;
 
 
             List<Point> l_temp = new List<Point>();
-            m = 0; n = 0; o = (((int)v_y > 1) ? (int)v_y : 0);
+            m = 0; n = 0; o = ((v_y > 1) ? v_y : 0);
 
 
             for (i = 0; i < Data.ggd.deal.Count(); i++)
             {
                 if (Data.ggd.NoBuild != null)
                 {
-                    o += (int)k * Data.ggd.NoBuild[i];
+                    o += k * Data.ggd.NoBuild[i];
                 }
-                m = l != 0 ? (int)l * i + o : (int)k * i + o;
+                m = l != 0 ? l * i + o : k * i + o;
                 n = (int)((w - Data.ggd.deal[i] * (2 + j)) / 2);
                 for (var i2 = 0; i2 < Data.ggd.deal[i]; i2++)
                 {
                     Point p = new Point();
                     p.Y = m;
-                    p.X = n + i2 * (int)j;
+                    p.X = n + i2 * j;
                     l_temp.Add(p);
                 }
             }
@@ -642,7 +642,7 @@ namespace fenmevan
             }
 
 
-            coloda3.Size((int)(w * 0.9), (int)Cards._ch, (int)(w * 0.9));
+            coloda3.Size((int)(w * 0.9), Cards._ch, (int)(w * 0.9));
         }
     }
 }

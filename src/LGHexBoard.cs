@@ -634,7 +634,7 @@ namespace fenmevan
                     Deselect();
                     break;
                 case CardAction.Tap:
-                    if ((e.Card as Card).IsSelected)
+                    if (e.Card.IsSelected)
                     {
                         e.Card.Deselect();
                     }
