@@ -398,7 +398,7 @@ namespace fenmevan
 				return;
 			int s_width = W / 7;
 			int s_height = Domino.hw(s_width);
-			while (s_height > 1 && Domino.wh (s_height - 1) > 0 && (s_height + 4) * ((28 / (W / s_width)) + 1) >= H) {
+			while (Domino.wh (s_height - 1) > 0 && (s_height + 4) * ((28 / (W / s_width)) + 1) >= H) {
 				s_height--;
 				s_width = Domino.wh (s_height);
 			}
