@@ -144,9 +144,9 @@ namespace fenmevan
 
             if (deck1.Count > 0)
             {
+                makeundo();
                 if (Data.User4 > 0) Score(-1);
                 Data.User4++;
-                makeundo();
 
                 deck.Deselect();
 

@@ -418,14 +418,14 @@ namespace fenmevan
 								} else {
 									if (IsNei (e.Card, selected)) {
 										if (HasSame (e.Card, selected)) {
+											makeundo ();
+
 											Data.User1++;
 
 											Score (50 * Data.User1);
 
 											mSound.PlayEffect ("/DSound/Move.mp3");	
 
-
-											makeundo ();
 
 											Deselect ();
 											e.Card.set (Domino.HiddenRange, Domino.HiddenRange);

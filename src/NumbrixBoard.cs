@@ -73,7 +73,7 @@ namespace fenmevan
             }
             else if (Data.score == 2 || Data.score == 3)
             {
-                if (s == 100)
+                if (s == 50)
                 {
                     Data.s4et += 5;
                     infoupdate();

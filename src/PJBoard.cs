@@ -286,11 +286,11 @@ namespace fenmevan
                         }
                     }
 
+                    makeundo();
+
                     Score(n);
                     dm(BoardState.Info, SetTextScore());
                     mSound.PlayEffect("/Sound/Dealing_Cards.mp3");
-
-                    makeundo();
 
                     if (Card.SAnimation)
                     {

@@ -490,6 +490,62 @@ namespace fenmevan.Tests
 		}
 
 		[Fact]
+		public void NeighboursScoresANeighbouringPairSharingAValueAndItsUndoTakesThePointsBack()
+		{
+			var b = Start(Games.NEIGBOR);
+			List<Domino> open() => App.Pile<DominoDeckMT[]>("desk").Skip(5).SelectMany(d => d).Where(d => d.BOTTOM != Domino.HiddenRange).ToList();
+			bool same(Domino x, Domino y) => x.TOP == y.TOP || x.TOP == y.BOTTOM || x.BOTTOM == y.TOP || x.BOTTOM == y.BOTTOM;
+			(Domino x, Domino y) pair() => (from x in open() from y in open() where x != y && Math.Abs(x.posY - y.posY) <= 1 && same(x, y) select (x, y)).FirstOrDefault();
+			for (int k = 0; k < 20 && pair().x == null; k++)
+			{
+				b.newgame(false);
+				Host.Settle();
+			}
+			var (a, z) = pair();
+			Tap(a);
+			Tap(z);
+			Assert.Equal(50, Data.s4et);
+			Assert.Equal(4, open().Count);
+
+			App.Tap("@");
+			Assert.Equal(6, open().Count);
+			Assert.Equal(0, Data.s4et);
+		}
+
+		[Fact]
+		public void NumbrixScoresFiveForACardPlacedInVegas()
+		{
+			Start(Games.NUMBRIX);
+			Data.score = 2;
+			var list = App.Pile<Cards>("list");
+			int n = list.Count, s = Data.s4et;
+			foreach (var cell in App.Pile<DeckMT[]>("deck").SelectMany(d => d).Where(c => c.Range == Data.ggd.draw).ToList())
+			{
+				Tap(cell);
+				if (list.Count < n)
+					break;
+			}
+			Assert.Equal(n - 1, list.Count);
+			Assert.Equal(s + 5, Data.s4et);
+		}
+
+		[Fact]
+		public void DecadeCountsADealTakenBackByItsUndoAsNeverMade()
+		{
+			Start(Games.DECADE);
+			var stock = App.Pile<Cards>("deck1");
+			int n = stock.Count;
+			Data.s4et = 10;
+			App.Tap("Ђ");
+			int score = Data.s4et;
+			App.Tap("@");
+			Assert.Equal(n, App.Pile<Cards>("deck1").Count);
+			App.Tap("Ђ");
+			Assert.Equal(n - 1, App.Pile<Cards>("deck1").Count);
+			Assert.Equal(score, Data.s4et);
+		}
+
+		[Fact]
 		public void PretzelsTimerTakesItsSixtyPointsOnlyFromAScoreThatHasThem()
 		{
 			var b = Start(Games.PRETZELSOLITAIRE);

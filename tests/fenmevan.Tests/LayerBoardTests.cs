@@ -88,7 +88,7 @@ namespace fenmevan.Tests
 			}
 			var two = pairs[0].Take(2).Concat(pairs[1].Take(2)).ToList();
 			var odd = free().First(c => c.Range != pairs[0].Key && c.Range != pairs[1].Key);
-			int n = cards().Count;
+			int n = cards().Count, score = Data.s4et;
 
 			// a pair with an odd card is no hand
 			Tap(two[0]);
@@ -104,6 +104,12 @@ namespace fenmevan.Tests
 			Assert.Equal(n - 4, cards().Count);
 			Assert.All(two, c => Assert.DoesNotContain(c, cards()));
 			Assert.Equal("toast: \"" + mUtils.Res.ByName("TWOPAIR") + " 5\"", App.Toast);
+			Assert.Equal(score + 5, Data.s4et);
+
+			// its undo brings the hand back and takes its points back
+			App.Tap("@");
+			Assert.Equal(n, cards().Count);
+			Assert.Equal(score, Data.s4et);
 		}
 
 		[Fact]
