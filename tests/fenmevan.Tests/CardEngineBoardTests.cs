@@ -539,9 +539,9 @@ namespace fenmevan.Tests
 			App.Tap("Ђ");
 			int score = Data.s4et;
 			App.Tap("@");
-			Assert.Equal(n, App.Pile<Cards>("deck1").Count);
+			Assert.Equal(n, stock.Count);
 			App.Tap("Ђ");
-			Assert.Equal(n - 1, App.Pile<Cards>("deck1").Count);
+			Assert.Equal(n - 1, stock.Count);
 			Assert.Equal(score, Data.s4et);
 		}
 
